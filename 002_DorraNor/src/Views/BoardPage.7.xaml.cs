@@ -1,0 +1,39 @@
+using DorraNor.ViewModels;
+using DorraNor.Models;
+using Xamarin.Forms;
+using Belnolin.BLL.Models;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Internals;
+using System;
+using Belnolin.DAL.Repository;
+
+namespace DorraNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BoardPage : NoTabBarPage
+    {
+
+        public override void OnAppearing()
+        {
+            base.OnAppearing();
+        }
+        private void BiddingRound_Clicked(object sender, EventArgs e)
+        {
+            (this.BindingContext as BoardViewModel).AddBiddingCommand.Execute();
+        }
+
+        private void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            // Selection also changes to null when an item is deselected, and that event has to be
+            // ignored.
+            if (e.SelectedItem != null)
+            {
+                // The cast gives null when the item is not a BidDetailModel, and null is then
+                // passed on.
+                var bidDetail = e.SelectedItem as BidDetailModel;
+                (this.BindingContext as BoardViewModel).OnSelectItemAction(bidDetail);
+                
+            }
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Threading.Tasks;
+using DorraNor.Effects;
+using DorraNor.Events;
+using DorraNor.Resources;
+using DorraNor.ViewModels;
+using Prism;
+using Prism.Events;
+using Prism.Unity;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using Xamarin.Forms.Xaml;
+
+namespace DorraNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BoardPage : NoTabBarPage
+    {
+        private readonly IToolTipManager _toolTipManager;
+
+        public BoardPage(
+            IEventAggregator eventAggregator)
+        {
+            InitializeComponent();
+            eventAggregator.GetEvent<BoardNavigatedEvent>().Subscribe(HandleBoardNavigatedEventAsync);
+            _toolTipManager = DependencyService.Get<IToolTipManager>();
+
+            NavigationPage.SetBackButtonTitle(this, string.Empty);
+        }
+
+        void Handle_Scrolled(object sender, ScrolledEventArgs e)
+        {
+            _toolTipManager.Dismiss();
+        }
+
+        private void HandleBoardNavigatedEventAsync()
+        {
+            // The event may be raised off the UI thread, and the banner's label and animations
+            // must be changed on the main thread.
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                // Stops any banner animation still running from an earlier navigation, so rapid
+                // deal changes restart the banner.
+                CancelNavigationProgressAnimation();
+                await PopUpNavigationProgressAnimationAsync();
+            });
+        }
+
+        private void CancelNavigationProgressAnimation()
+        {
+            NavigationNotificationBlock.CancelAnimations();
+        }
+
+        private async Task PopUpNavigationProgressAnimationAsync()
+        {
+            try
+            {
+                var currentIndex = ((BoardPageViewModel)BindingContext).CurrentBoardIndex;
+                var count = ((BoardPageViewModel)BindingContext).Auctions.Count;
+
+                NavigationNotification.Text = string.Format(
+                    AppResources.BoardNavigationProgressNotificationText,
+                    currentIndex + 1,
+                    count);
+                
+                // Height 60 gives -50, so the block moves up 50 units.
+                var hidedTranslationY = -(NavigationNotificationBlock.Height - 10);
+
+                NavigationNotificationBlock.CancelAnimations();
+
+                await NavigationNotificationBlock.TranslateTo(0, hidedTranslationY, 250, Easing.SpringOut);
+                // The banner stays in view for two seconds before sliding back to its resting
+                // offset of 0.
+                await Task.Delay(2000);
+                await NavigationNotificationBlock.TranslateTo(0, 0, 150, Easing.SpringIn);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // The keyboard pans only this page; leaving restores resizing for the other pages.
+            PrismApplicationBase.Current.On<Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Resize);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            PrismApplicationBase.Current.On<Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Pan);
+        }
+
+        private void OnBoardChanged(object sender, EventArgs e)
+        {
+            _toolTipManager.Dismiss();
+        }
+
+        private void SwipeItem_Invoked(object sender, EventArgs e)
+        {
+            _toolTipManager.Dismiss();
+        }
+    }
+}
