@@ -27,9 +27,9 @@ namespace Belnolin.Core.Shared.Models
         public int BidPoints { get; set; }
 
         /// <summary>
-        /// Any level other than Beginner counts as guru.
+        /// Any level other than None counts as guru; Starter is the first guru level.
         /// </summary>
-        public bool IsGuru => GuruLevel != DifficultyLevel.Beginner;
+        public bool IsGuru => GuruLevel != DifficultyLevel.None;
         public DifficultyLevel GuruLevel { get; set; }
 
         public string PlayerName { get; set; }
