@@ -14,7 +14,7 @@ using DorraNor.Services;
 namespace DorraNor.Helpers
 {
     [AddINotifyPropertyChangedInterface]
-    public class LocalizationResourceManager
+    public class LocalizationResourceManager : INotifyPropertyChanged
     {
         public string this[string text]
             =>  //Here we refer to our resource class "AppResources" that include our Resx

@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 #pragma warning disable 1591
 
 namespace DorraNor.Migrations

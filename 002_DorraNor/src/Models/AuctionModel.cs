@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Belnolin.Core.Shared.CountingMethods;
 using Belnolin.Core.Shared.Enum;
 using Belnolin.Core.Shared.Extensions;
 using DorraNor.Extensions;

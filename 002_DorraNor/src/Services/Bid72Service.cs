@@ -6,7 +6,6 @@ using AutoMapper;
 using Belnolin.Core.Shared.ApiRequests;
 using Belnolin.Core.Shared.ApiResponses;
 using Belnolin.Core.Shared.ApiResponses.CompactBoards;
-using Belnolin.Core.Shared.Constants;
 using Belnolin.Core.Shared.Models;
 using DorraNor.DTOs;
 using DorraNor.Enums;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraNor.ViewCells
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FinishedBoardViewCell : ViewCell
     {
     }

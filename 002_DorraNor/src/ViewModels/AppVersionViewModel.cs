@@ -38,16 +38,16 @@ namespace DorraNor.ViewModels
             // A null response is treated as a failed version check, while a value of another type
             // makes this cast throw.
             var routingResponse = (AppVersionResponse)parameters["versionCheckResponse"];
-            // Only an Allow action lets the user dismiss; a missing response or any other action
+            // Only an UpdateWarning action lets the user dismiss; a missing response or any other action
             // leaves the update as the only way forward.
-            DismissButtonVisible = routingResponse != null && routingResponse.VersionAction == VersionAction.Allow;
+            DismissButtonVisible = routingResponse != null && routingResponse.VersionAction == VersionAction.UpdateWarning;
             if (routingResponse == null)
             {
                 MessageText = "There went something wrong while checking your current app version.";
             }
             else
             {
-                if (routingResponse.VersionAction == VersionAction.Allow)
+                if (routingResponse.VersionAction == VersionAction.UpdateWarning)
                 {
                     MessageText = $"A new version of the app is available, though you can still use the current version ({CrossDeviceInfo.Current.AppVersion}).";
                 }

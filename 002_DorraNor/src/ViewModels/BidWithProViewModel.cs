@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Belnolin.Core.Shared.Constants;
 using Belnolin.Core.Shared.Enums;
 using Belnolin.Core.Shared.Models;
 using DorraNor.Interfaces;

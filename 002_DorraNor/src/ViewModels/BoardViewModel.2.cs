@@ -39,7 +39,7 @@ namespace DorraNor.ViewModels
     /// finished one (FinishedBoardDto), and _isActiveAuction decides which one RefreshBoardAsync
     /// loads. It raises and clears IsBusy together with the page view model.
     /// </summary>
-    public class BoardViewModel : BindableBase
+    public partial class BoardViewModel : BindableBase
     {
         #region Member
         private bool _firstInitializeCompleted;
@@ -1316,8 +1316,8 @@ namespace DorraNor.ViewModels
                     }
 
                     break;
-                case DifficultyLevel.Medium:
-                case DifficultyLevel.Hard:
+                case DifficultyLevel.Intermediate:
+                case DifficultyLevel.Expert:
                     var nonStarterStatistics = FinishedBoardDto.NonStarterStatistics;
                     if (nonStarterStatistics == null)
                     {

@@ -1,19 +1,18 @@
-using Belnolin.BLL.Models;
-using Belnolin.DAL.Repository;
-using Belnolin.WebBLL;
+using DorraNor.Extensions;
 using DorraNor.Models;
 using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
+using BidDetailModel = DorraNor.Models.BiddingRound;
 
 namespace DorraNor.ViewModels
 {
-    public class BoardViewModel : NavigationViewModelBase
+    public partial class BoardViewModel
     {
         public List<BiddingRound> CurRounderationResult;
         #region Constructors
-        public BoardViewModel(INavigationService navigationService) : base(navigationService)
+        public BoardViewModel(INavigationService navigationService) : this(null, navigationService, null, null, null, null, null, null, 0)
         {
             // The command can only run while IsBusy is false. Its CanExecute is read when the
             // command is evaluated, so a change to IsBusy reaches bound buttons only after
@@ -48,9 +47,8 @@ namespace DorraNor.ViewModels
         #endregion
 
         #region Added Methods
-        public override void OnNavigatedTo(INavigationParameters parameters)
+        public void OnNavigatedTo(INavigationParameters parameters)
         {
-            base.OnNavigatedTo(parameters);
         }
         #endregion
 
@@ -64,15 +62,28 @@ namespace DorraNor.ViewModels
             // IdBoard is appended unencoded, so if it is null the query reads "BoardIndex=" with
             // no value.
             var page = "BiddingRoundPage?BoardIndex=" + IdBoard;
-            await NavigationService.NavigateAsync(page);
+            await _navigationService.NavigateAsync(page);
         }
 
         public async void OnSelectItemAction(BidDetailModel data)
         {
             var param = new NavigationParameters();
             param.Add("BidDetailData", data);
-            await NavigationService.NavigateAsync("BiddingRoundPage", param).HandleErrorAsync();
+            await _navigationService.NavigateAsync("BiddingRoundPage", param).HandleErrorAsync();
         }
         #endregion
+
+        // Stand-in for the old variant's game manager, which this app does not have. Nothing sets
+        // GameRecord, so it stays null.
+        private static class GameManager
+        {
+            public static GameRecordModel GameRecord;
+
+            public class GameRecordModel
+            {
+                public string GameIndex1;
+                public List<BiddingRound> BiddingRounds;
+            }
+        }
     }
 }

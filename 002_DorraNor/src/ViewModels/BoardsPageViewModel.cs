@@ -11,7 +11,6 @@ using DorraNor.Interfaces;
 using DorraNor.Models;
 using DorraNor.Services;
 using DorraNor.Views;
-using DorraNor.Views.TabPages;
 using Microsoft.AppCenter.Crashes;
 using Prism.Events;
 using Prism.Mvvm;
@@ -92,7 +91,7 @@ namespace DorraNor.ViewModels
             ActiveBoardsFilter = new BoardsFilter
             {
                 Type = BoardFilterType.Partner,
-                Order = BoardModel.BoardsOrder.MostRecentFirst
+                Order = Models.BoardModel.BoardsOrder.MostRecentFirst
             };
 
             IsActiveChanged += HandleBoardsPageActivatingAsync;
@@ -450,7 +449,7 @@ namespace DorraNor.ViewModels
 
             //get the newest state of the boards from the local database, it does not matter what is passed as start and end date, because we are specifying the boeard ids
             var chunk = await _finishedBoardRepository.GetBoardsByIdsAsync(_finishedBoards.Select(b => b.BoardId).ToArray(), null, null, 0,
-                _finishedBoards.Count, false, BoardModel.BoardsOrder.UnreadFirst);
+                _finishedBoards.Count, false, Models.BoardModel.BoardsOrder.UnreadFirst);
 
             //update the chat states
             foreach (var auction in Auctions)
@@ -936,8 +935,8 @@ namespace DorraNor.ViewModels
         {
             switch (message.WebSocketMessageType)
             {
-                case WebSocketMessageType.ReceiveBid:
-                case WebSocketMessageType.ReceiveChat:
+                case WebSocketMessageType.Bid:
+                case WebSocketMessageType.Chat:
                     if (!IsActive)
                     {
                         //return if the boards page is not visible, the boards are refreshed when the page is activated again

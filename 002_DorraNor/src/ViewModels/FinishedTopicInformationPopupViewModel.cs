@@ -1,9 +1,7 @@
-using DorraNor.Model;
 using System;
 using Rg.Plugins.Popup.Services;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Bid72.Library.Shared.Enums;
 using Belnolin.Core.Shared.Models;
 using Prism.Mvvm;
 

@@ -71,7 +71,7 @@ namespace DorraNor.ViewModels
             // they stay null.
             switch (lvl)
             {
-                case DifficultyLevel.Begin:
+                case DifficultyLevel.Starter:
                     Title = "Starter";
                     // These file names are used exactly as written and do not share a common
                     // pattern across levels.

@@ -6,7 +6,6 @@ using DorraNor.AppLogging.Interfaces;
 using DorraNor.Enums;
 using DorraNor.Helpers;
 using DorraNor.Interfaces;
-using DorraNor.InternetConnection;
 using Microsoft.AppCenter.Crashes;
 using Prism.Mvvm;
 using Prism.Navigation;

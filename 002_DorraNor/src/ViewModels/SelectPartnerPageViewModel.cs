@@ -17,6 +17,7 @@ using Prism.Common;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Navigation;
+using Prism.Navigation.TabbedPages;
 using Prism.Services;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
@@ -314,15 +315,15 @@ namespace DorraNor.ViewModels
                     var robotPlayersFilter = new List<DifficultyLevel>();
                     if(_selectedTopicsModel.ExpertDifficultySelected)
                     {
-                        robotPlayersFilter.Add(DifficultyLevel.expert);
+                        robotPlayersFilter.Add(DifficultyLevel.Expert);
                     }
                     if(_selectedTopicsModel.IntermediateDifficultySelected)
                     {
-                        robotPlayersFilter.Add(DifficultyLevel.intermediate);
+                        robotPlayersFilter.Add(DifficultyLevel.Intermediate);
                     }
                     if (_selectedTopicsModel.StarterDifficultySelected)
                     {
-                        robotPlayersFilter.Add(DifficultyLevel.starter);
+                        robotPlayersFilter.Add(DifficultyLevel.Starter);
                     }
                     guruModels = guruModels.Where(item => robotPlayersFilter.Contains(item.GuruLevel))
                         .ToList();

@@ -14,7 +14,6 @@ using SlideOverKit;
 using Xamarin.Essentials;
 using DorraNor.Interfaces;
 using DorraNor.Helpers;
-using DorraNor.Services.Navigation;
 using Belnolin.Core.Shared;
 using Belnolin.Core.Shared.ApiResponses.Topics;
 using Belnolin.Core.Shared.Enum;

@@ -1,5 +1,3 @@
-using Belnolin.Core.Shared.Model;
-using Belnolin.Core.Shared.ViewModel;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Navigation;

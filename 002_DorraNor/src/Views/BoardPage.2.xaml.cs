@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Prism.Navigation;
 using DorraNor.ViewModels;
 using DorraNor.Models;
-using DorraNor.Services.Interface;
 using MR.Gestures;
 using Grid = Xamarin.Forms.Grid;
 using NavigationPage = Xamarin.Forms.NavigationPage;
@@ -16,27 +15,12 @@ using Xamarin_Support.Network;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using System.ComponentModel.DataAnnotations;
-using DorraNor.Helper;
 using PanCardView.Processors;
-using DorraNor.VmParam;
-using DorraNor.Services.SubService;
-using Bid72_Database.MSSQL;
 
 namespace DorraNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BoardPage : NoTabBarPage
     {
-        public BoardPage()
-        {
-
-            InitializeComponent();
-            // BindLayout has to run after InitializeComponent, because CarouselView,
-            // ShowHideBiddingBoxButton and StickyCardsView are the named XAML elements that
-            // InitializeComponent assigns, and they are null before it runs.
-            BindLayout();
-        }
-
         void OnClick_HandComplete(object sender, EventArgs e)
         {
         }
@@ -45,6 +29,9 @@ namespace DorraNor.Views
         private void CarouselView_ItemSelectionChanged(object sender, DataTransferEventArgs e)
         {
         }
+
+        // Stand-in for the old variant's event-args type, which no library here provides.
+        private class DataTransferEventArgs : EventArgs { }
         #endregion
 
         #region "Layout"

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BoardPage : NoTabBarPage
     {
         private View CreateBoardSection()

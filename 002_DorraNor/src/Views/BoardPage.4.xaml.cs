@@ -9,17 +9,8 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace DorraNor.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BoardPage : DorraNor.Views.NoTabBarPage
 	{
-		public BoardPage ()
-		{
-			InitializeComponent ();
-            // Picks a layout from the device orientation before any size is known, so the page has
-            // content on first display; OnSizeAllocated then replaces it from the actual size.
-            AdaptPage();
-        }
-
         private void AdaptPage()
         {
             if (DeviceDisplay.MainDisplayInfo.Orientation == DisplayOrientation.Landscape)

@@ -1,22 +1,16 @@
 using DorraNor.ViewModels;
 using DorraNor.Models;
 using Xamarin.Forms;
-using Belnolin.BLL.Models;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using System;
-using Belnolin.DAL.Repository;
+using BidDetailModel = DorraNor.Models.BiddingRound;
 
 namespace DorraNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BoardPage : NoTabBarPage
     {
 
-        public override void OnAppearing()
-        {
-            base.OnAppearing();
-        }
         private void BiddingRound_Clicked(object sender, EventArgs e)
         {
             (this.BindingContext as BoardViewModel).AddBiddingCommand.Execute();

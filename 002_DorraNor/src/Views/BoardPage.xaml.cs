@@ -23,6 +23,13 @@ namespace DorraNor.Views
             IEventAggregator eventAggregator)
         {
             InitializeComponent();
+            // BindLayout has to run after InitializeComponent, because CarouselView,
+            // ShowHideBiddingBoxButton and StickyCardsView are the named XAML elements that
+            // InitializeComponent assigns, and they are null before it runs.
+            BindLayout();
+            // Picks a layout from the device orientation before any size is known, so the page has
+            // content on first display; OnSizeAllocated then replaces it from the actual size.
+            AdaptPage();
             eventAggregator.GetEvent<BoardNavigatedEvent>().Subscribe(HandleBoardNavigatedEventAsync);
             _toolTipManager = DependencyService.Get<IToolTipManager>();
 

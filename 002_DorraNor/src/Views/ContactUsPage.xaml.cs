@@ -1,5 +1,4 @@
 using System;
-using DorraNor.Main;
 using DorraNor.Markup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -6,7 +6,7 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace DorraNor.Views
 {
-    public partial class MainPage : TabbedPage
+    public partial class MainPage : Xamarin.Forms.TabbedPage
     {
         /// <summary>
         /// Defaults to false, so the tab bar shows until set. Bindings are one-way, from the source

@@ -1,5 +1,3 @@
-using Belnolin.Core.Models.Custom;
-using Belnolin.Core.Models.Message;
 using DorraNor.Converters;
 using DorraNor.CustomCells;
 using Xamarin.Forms;

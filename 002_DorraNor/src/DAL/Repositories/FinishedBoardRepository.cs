@@ -85,7 +85,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst)
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst)
         {
             await semaphoreSlim.WaitAsync();
             try
@@ -112,7 +112,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst
         )
         {
             await semaphoreSlim.WaitAsync();
@@ -142,7 +142,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst
         )
         {
             await semaphoreSlim.WaitAsync();
@@ -172,7 +172,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst
         )
         {
             await semaphoreSlim.WaitAsync();
@@ -270,7 +270,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst
         )
         {
             await semaphoreSlim.WaitAsync();
@@ -549,7 +549,7 @@ namespace DorraNor.DAL.Repositories
             int skip,
             int take,
             bool includeHidden = false,
-            BoardModel.BoardsOrder order = BoardModel.BoardsOrder.UnreadFirst)
+            Models.BoardModel.BoardsOrder order = Models.BoardModel.BoardsOrder.UnreadFirst)
         {
             if (!includeHidden)
             {
@@ -568,7 +568,7 @@ namespace DorraNor.DAL.Repositories
             // page.
             var totalCount = await query.CountAsync();
 
-            if (order == BoardModel.BoardsOrder.UnreadFirst)
+            if (order == Models.BoardModel.BoardsOrder.UnreadFirst)
             {
                 // false sorts before true, so never-observed boards come first, then boards with
                 // unread messages, then the newest.

@@ -1,5 +1,6 @@
 using AutoMapper;
 using DorraNor.Infrastructure.Automapper.Mappings;
+using IObjectMapper = DorraNor.Infrastructure.Automapper.Mappings.IObjectMapper;
 using System;
 using System.Linq;
 using System.Reflection;

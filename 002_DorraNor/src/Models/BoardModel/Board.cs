@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belnolin.Core.Shared.Enum;
-using Deck = DorraNor.Models.BridgeModel.Deck;
+using Deck = BridgeModel.Deck;
 
 namespace DorraNor.Models.BoardModel
 {
@@ -377,7 +377,7 @@ namespace DorraNor.Models.BoardModel
             if (this.IsDoublet && o.IsReDoublet) { return false; }
             if (this.IsReDoublet && o.IsDoublet) { return false; }
             if (this.IsNT && o.IsNT) { return _value == o._value; }
-            if (this.IsNT && o._value == Value.One && o.Suit == Suit.Clubs) { return false; }
+            if (this.IsNT && o._value == Value.One && o.Suit == Suit.Club) { return false; }
             return Suit == o.Suit && _value == o._value;
         }
 

@@ -9,7 +9,6 @@ using DorraNor.Helpers;
 using DorraNor.Models;
 using DorraNor.Models.BoardModel;
 using DorraNor.ViewModels;
-using CardIconsSharedProject.Models;
 using Board = DorraNor.Models.BoardModel.Board;
 
 namespace DorraNor.Infrastructure.Automapper.Mappings

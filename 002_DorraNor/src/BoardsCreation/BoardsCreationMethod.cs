@@ -1,0 +1,66 @@
+using System;
+using System.Threading.Tasks;
+using DorraNor.Interfaces;
+using Prism.Services;
+
+namespace DorraNor.BoardsCreation
+{
+    /// <summary>
+    /// Creates boards with the strategy and parameters set last: SetBoardsCreationStrategy and
+    /// SetCreationParameters must both have run before the create call.
+    /// </summary>
+    public class BoardsCreationMethod
+    {
+        private readonly IBid72Service _bid72Service;
+        private readonly ITopicService _topicService;
+        private readonly IPageDialogService _dialogService;
+        private IBoardsCreationStrategy _strategy;
+        private int? _partnerId;
+        private int _boardsCount;
+
+        public BoardsCreationMethod(IBid72Service bid72Service, ITopicService topicService, IPageDialogService dialogService)
+        {
+            _bid72Service = bid72Service;
+            _topicService = topicService;
+            _dialogService = dialogService;
+        }
+
+        public void SetBoardsCreationStrategy(IBoardsCreationStrategy strategy)
+        {
+            _strategy = strategy ?? throw new ArgumentNullException(nameof(strategy));
+        }
+
+        /// <summary>
+        /// The partner to play the new boards with and how many boards to create (at least one).
+        /// </summary>
+        public void SetCreationParameters(int partnerId, int boardsCount)
+        {
+            if (boardsCount < 1)
+            {
+                throw new ArgumentOutOfRangeException(nameof(boardsCount), boardsCount, "At least one board must be created");
+            }
+
+            _partnerId = partnerId;
+            _boardsCount = boardsCount;
+        }
+
+        /// <summary>
+        /// Runs the strategy. The first letter of the name is the Cyrillic "С" (U+0421), as
+        /// BoardPageViewModel calls it.
+        /// </summary>
+        public Task<BoardsCreationResult> СreateBoardsAsync()
+        {
+            if (_strategy == null)
+            {
+                throw new InvalidOperationException("SetBoardsCreationStrategy must be called before the boards are created");
+            }
+
+            if (!_partnerId.HasValue)
+            {
+                throw new InvalidOperationException("SetCreationParameters must be called before the boards are created");
+            }
+
+            return _strategy.CreateBoardsAsync(_partnerId.Value, _boardsCount, _bid72Service, _topicService, _dialogService);
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using Xamarin.Forms;
+
+namespace Xamarin_Support.Controls
+{
+    /// <summary>
+    /// Shows a PDF document. Without a platform renderer it shows one line naming the document,
+    /// "PDF: name"; the document itself is told by Uri and UriType.
+    /// </summary>
+    public class PDFViewer : ContentView
+    {
+        public const string TextPrefix = "PDF: ";
+
+        public static readonly BindableProperty UriProperty =
+            BindableProperty.Create(nameof(Uri), typeof(string), typeof(PDFViewer), null,
+                propertyChanged: OnDocumentChanged);
+
+        public static readonly BindableProperty UriTypeProperty =
+            BindableProperty.Create(nameof(UriType), typeof(UriType), typeof(PDFViewer), UriType.File,
+                propertyChanged: OnDocumentChanged);
+
+        private static readonly BindablePropertyKey DocumentTextPropertyKey =
+            BindableProperty.CreateReadOnly(nameof(DocumentText), typeof(string), typeof(PDFViewer), string.Empty);
+
+        public static readonly BindableProperty DocumentTextProperty = DocumentTextPropertyKey.BindableProperty;
+
+        private readonly Label _label;
+
+        public PDFViewer()
+        {
+            _label = new Label
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                IsVisible = false
+            };
+            Content = _label;
+        }
+
+        public string Uri
+        {
+            get => (string)GetValue(UriProperty);
+            set => SetValue(UriProperty, value);
+        }
+
+        public UriType UriType
+        {
+            get => (UriType)GetValue(UriTypeProperty);
+            set => SetValue(UriTypeProperty, value);
+        }
+
+        /// <summary>
+        /// "PDF: " and the document's file name, or empty when no document is set.
+        /// </summary>
+        public string DocumentText
+        {
+            get => (string)GetValue(DocumentTextProperty);
+            private set => SetValue(DocumentTextPropertyKey, value);
+        }
+
+        private static void OnDocumentChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var viewer = (PDFViewer)bindable;
+            var name = DocumentName(viewer.Uri, viewer.UriType);
+
+            viewer.DocumentText = string.IsNullOrEmpty(name) ? string.Empty : TextPrefix + name;
+            viewer._label.Text = viewer.DocumentText;
+            viewer._label.IsVisible = !string.IsNullOrEmpty(name);
+        }
+
+        /// <summary>
+        /// The file name of the document: the last path segment of an address (without its query),
+        /// or the file part of a local name.
+        /// </summary>
+        private static string DocumentName(string uri, UriType uriType)
+        {
+            if (string.IsNullOrWhiteSpace(uri))
+            {
+                return null;
+            }
+
+            if (uriType == UriType.HttpOrHttps && System.Uri.TryCreate(uri, UriKind.Absolute, out var address))
+            {
+                var segment = address.Segments.Length > 0 ? address.Segments[address.Segments.Length - 1].Trim('/') : string.Empty;
+                return string.IsNullOrEmpty(segment) ? address.Host : System.Uri.UnescapeDataString(segment);
+            }
+
+            var slash = Math.Max(uri.LastIndexOf('/'), uri.LastIndexOf('\\'));
+            return slash >= 0 && slash < uri.Length - 1 ? uri.Substring(slash + 1) : uri;
+        }
+    }
+}

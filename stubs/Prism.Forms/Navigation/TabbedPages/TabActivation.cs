@@ -1,0 +1,65 @@
+// Stand-in for the Prism library, written for this project: IActiveAware for the tabs of a TabbedPage.
+using System.Runtime.CompilerServices;
+using Prism.Common;
+using Xamarin.Forms;
+
+namespace Prism.Navigation.TabbedPages
+{
+    /// <summary>
+    /// Watches a TabbedPage: when its CurrentPage changes, the tab left gets IsActive false and the
+    /// tab shown gets IsActive true (the tab page, and the root page of a NavigationPage tab, each
+    /// with its own view model).
+    /// </summary>
+    internal static class TabActivation
+    {
+        sealed class State
+        {
+            public Page ActiveTab;
+        }
+
+        static readonly ConditionalWeakTable<TabbedPage, State> Watched = new ConditionalWeakTable<TabbedPage, State>();
+
+        /// <summary>Starts watching the TabbedPage's tab changes (once per page).</summary>
+        internal static void Attach(TabbedPage tabbedPage)
+        {
+            if (Watched.TryGetValue(tabbedPage, out _))
+            {
+                return;
+            }
+
+            Watched.Add(tabbedPage, new State());
+            tabbedPage.CurrentPageChanged += (sender, args) => Activate((TabbedPage)sender);
+        }
+
+        /// <summary>Makes the current tab the active one; used once the TabbedPage is on screen and on each tab change.</summary>
+        internal static void Activate(TabbedPage tabbedPage)
+        {
+            Attach(tabbedPage);
+            var state = Watched.GetValue(tabbedPage, _ => new State());
+            var current = tabbedPage.CurrentPage;
+            if (ReferenceEquals(state.ActiveTab, current))
+            {
+                return;
+            }
+
+            var previous = state.ActiveTab;
+            state.ActiveTab = current;
+            SetIsActive(previous, false);
+            SetIsActive(current, true);
+        }
+
+        static void SetIsActive(Page tab, bool isActive)
+        {
+            if (tab == null)
+            {
+                return;
+            }
+
+            PageUtilities.InvokeViewAndViewModelAction<IActiveAware>(tab, aware => aware.IsActive = isActive);
+            if (tab is NavigationPage navigationPage && navigationPage.RootPage != null)
+            {
+                PageUtilities.InvokeViewAndViewModelAction<IActiveAware>(navigationPage.RootPage, aware => aware.IsActive = isActive);
+            }
+        }
+    }
+}
