@@ -682,7 +682,7 @@ namespace DorraNor.ViewModels
 
             DisplayingBoard.IsArchived = true;
 
-            MessagingCenter.Send<BindableBase, int>(this, MessagingCenterEvents.OnBoardArchived.ToString(), DisplayingBoard.BoardId);
+            MessagingCenter.Send<BindableBase, int>(this, MessagingCenterEvents.RemoveBoard.ToString(), DisplayingBoard.BoardId);
 
             await _navigationService.GoBackAsync();
 

@@ -376,7 +376,7 @@ namespace DorraNor.ViewModels
                         // Subscribers must use the same enum-name key ("G" gives the member name),
                         // BindableBase as sender type and CreateBoardsDto as argument type, or
                         // they will not receive the message.
-                        MessagingCenter.Send<BindableBase, CreateBoardsDto>(this, MessagingCenterEvents.CreateNewBoardConfirmSuccess.ToString("G"), parameters);
+                        MessagingCenter.Send<BindableBase, CreateBoardsDto>(this, MessagingCenterEvents.OnCreateBoardsSendEvent.ToString("G"), parameters);
                     });
                     await PopupNavigation.Instance.PopAsync();
                 });

@@ -1,0 +1,2 @@
+using Xamarin.Forms.Internals;
+namespace Phone { class PhonePlatformServices : IPlatformServices {} }
