@@ -49,7 +49,7 @@ namespace DorraNor.Migrations
 
                     // DateTimeOffset keeps the UTC offset; providers without a native type store
                     // it in a converted form.
-                    b.Property<global::System.DateTimeOffset>("LastModified");
+                    b.Property<global::System.DateTime?>("LastModified");
 
                     b.Property<string>("Notes");
 

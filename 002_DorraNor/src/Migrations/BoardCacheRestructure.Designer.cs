@@ -43,7 +43,7 @@ namespace DorraNor.Migrations
 
                     b.Property<bool>("IsHidden");
 
-                    b.Property<DateTimeOffset>("LastModified");
+                    b.Property<DateTime?>("LastModified");
 
                     b.Property<string>("Notes");
 

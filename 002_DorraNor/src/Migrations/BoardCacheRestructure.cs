@@ -11,8 +11,8 @@ namespace DorraNor.Migrations
 
             // Every cached deal in "Boards" is discarded and nothing is copied across, so the new
             // "Board" table starts empty and the cache must be filled again.
-            migrationBuilder.DropTable(
-                name: "Boards");
+            // A new device has no "Boards" table, since no migration creates it.
+            migrationBuilder.Sql("DROP TABLE IF EXISTS \"Boards\";");
 
             // The designer model for this migration lists the same columns, so a change here needs
             // the matching change there. Only the text columns accept null.
@@ -33,7 +33,7 @@ namespace DorraNor.Migrations
                     HasMessages = table.Column<bool>(nullable: false),
                     HasUnreadMessage = table.Column<bool>(nullable: false),
                     IsHidden = table.Column<bool>(nullable: false),
-                    LastModified = table.Column<DateTimeOffset>(nullable: false),
+                    LastModified = table.Column<DateTime>(nullable: true),
                     Notes = table.Column<string>(nullable: true),
                     PointScoredContract = table.Column<string>(nullable: true),
                     Points = table.Column<int>(nullable: false),

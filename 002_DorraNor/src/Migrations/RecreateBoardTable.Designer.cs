@@ -44,7 +44,7 @@ namespace DorraNor.Migrations
 
                     b.Property<bool>("IsObserved");
 
-                    b.Property<DateTimeOffset>("LastModified");
+                    b.Property<DateTime?>("LastModified");
 
                     b.Property<string>("Notes");
 

@@ -31,7 +31,7 @@ namespace DorraNor.Migrations
                     HasUnreadMessage = table.Column<bool>(nullable: false),
                     IsHidden = table.Column<bool>(nullable: false),
                     IsObserved = table.Column<bool>(nullable: false),
-                    LastModified = table.Column<DateTimeOffset>(nullable: false),
+                    LastModified = table.Column<DateTime>(nullable: true),
                     Notes = table.Column<string>(nullable: true),
                     PointScoredContract = table.Column<string>(nullable: true),
                     Points = table.Column<int>(nullable: false),

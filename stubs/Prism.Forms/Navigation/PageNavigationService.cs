@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Prism.Common;
 using Prism.Ioc;
@@ -154,6 +153,7 @@ namespace Prism.Navigation
 
             var from = absolute ? null : CurrentPage;
             var created = new List<Created>();
+            var removed = new List<Page>();
             var queue = new Queue<Segment>(segments);
             bool first = true;
             while (queue.Count > 0)
@@ -171,11 +171,11 @@ namespace Prism.Navigation
 
                 if (first && absolute)
                 {
-                    await ReplaceMainPageAsync(application, page);
+                    removed.AddRange(await ReplaceMainPageAsync(application, page));
                 }
                 else
                 {
-                    await PushAsync(application, from, page, first ? useModalNavigation : null, first ? pops : 0, animated);
+                    removed.AddRange(await PushAsync(application, from, page, first ? useModalNavigation : null, first ? pops : 0, animated));
                 }
 
                 from = PageUtilities.GetCurrentPage(page);
@@ -196,6 +196,12 @@ namespace Prism.Navigation
 
                     TabActivation.Activate(tabbedPage);
                 }
+            }
+
+            // Pages taken off screen by "/" or "../" go last, once the new pages have been told.
+            foreach (var old in removed)
+            {
+                PageUtilities.DestroyPage(old);
             }
         }
 
@@ -334,7 +340,8 @@ namespace Prism.Navigation
             return null;
         }
 
-        static async Task ReplaceMainPageAsync(Application application, Page page)
+        /// <summary>Closes every modal page and replaces MainPage; returns the pages taken away, top first.</summary>
+        static async Task<List<Page>> ReplaceMainPageAsync(Application application, Page page)
         {
             var oldMain = application.MainPage;
             var removed = new List<Page>();
@@ -349,18 +356,21 @@ namespace Prism.Navigation
             }
 
             application.MainPage = page;
-            foreach (var old in removed)
-            {
-                PageUtilities.DestroyPage(old);
-            }
+            return removed;
         }
 
-        static async Task PushAsync(Application application, Page from, Page page, bool? useModalNavigation, int pops, bool animated)
+        /// <summary>
+        /// Pushes the page onto the NavigationPage that holds 'from', or modally when asked, when the
+        /// page is itself a NavigationPage, or when 'from' has no NavigationPage; removes 'pops' pages
+        /// below it and returns them.
+        /// </summary>
+        static async Task<List<Page>> PushAsync(Application application, Page from, Page page, bool? useModalNavigation, int pops, bool animated)
         {
+            var removed = new List<Page>();
             if (application.MainPage == null)
             {
                 application.MainPage = page;
-                return;
+                return removed;
             }
 
             var navigationPage = GetNavigationPage(from);
@@ -373,11 +383,10 @@ namespace Prism.Navigation
                 }
 
                 await application.MainPage.Navigation.PushModalAsync(page, animated);
-                return;
+                return removed;
             }
 
             await navigationPage.PushAsync(page, animated);
-            var removed = new List<Page>();
             for (int i = 0; i < pops; i++)
             {
                 var stack = navigationPage.Navigation.NavigationStack;
@@ -391,10 +400,7 @@ namespace Prism.Navigation
                 removed.Add(below);
             }
 
-            foreach (var old in removed)
-            {
-                PageUtilities.DestroyPage(old);
-            }
+            return removed;
         }
 
         async Task GoBackCoreAsync(INavigationParameters parameters, bool? useModalNavigation, bool animated)

@@ -27,6 +27,9 @@ namespace DorraNor.Infrastructure.Automapper
 
                 Mapper.Initialize(cfg =>
                 {
+                    // Linq's generic extension methods carry constraints on this runtime that
+                    // AutoMapper 8 cannot bind to the mapped types, so they are not searched.
+                    ((System.Collections.Generic.List<MethodInfo>)((AutoMapper.Configuration.IProfileConfiguration)cfg).SourceExtensionMethods).Clear();
                     // Every non-abstract-checked class in the assembly implementing IObjectMapper
                     // is created, so each needs a public parameterless constructor or setup
                     // throws.

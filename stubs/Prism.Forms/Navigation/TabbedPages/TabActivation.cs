@@ -14,6 +14,9 @@ namespace Prism.Navigation.TabbedPages
     {
         sealed class State
         {
+            /// <summary>False until the TabbedPage is on screen, so tabs added while it is built do not count.</summary>
+            public bool Shown;
+
             public Page ActiveTab;
         }
 
@@ -28,14 +31,22 @@ namespace Prism.Navigation.TabbedPages
             }
 
             Watched.Add(tabbedPage, new State());
-            tabbedPage.CurrentPageChanged += (sender, args) => Activate((TabbedPage)sender);
+            tabbedPage.CurrentPageChanged += (sender, args) =>
+            {
+                var page = (TabbedPage)sender;
+                if (Watched.TryGetValue(page, out var watched) && watched.Shown)
+                {
+                    Activate(page);
+                }
+            };
         }
 
-        /// <summary>Makes the current tab the active one; used once the TabbedPage is on screen and on each tab change.</summary>
+        /// <summary>Makes the current tab the active one: called once the TabbedPage is on screen, then on each tab change.</summary>
         internal static void Activate(TabbedPage tabbedPage)
         {
             Attach(tabbedPage);
             var state = Watched.GetValue(tabbedPage, _ => new State());
+            state.Shown = true;
             var current = tabbedPage.CurrentPage;
             if (ReferenceEquals(state.ActiveTab, current))
             {
