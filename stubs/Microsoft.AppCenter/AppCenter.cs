@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Xamarin.Essentials;
 
 namespace Microsoft.AppCenter
 {
@@ -15,32 +16,13 @@ namespace Microsoft.AppCenter
         {
             lock (Gate)
             {
-                var path = Path.Combine(DataFolder(), "appcenter-install-id");
+                var path = Path.Combine(FileSystem.AppDataDirectory, "appcenter-install-id");
                 if (File.Exists(path) && Guid.TryParse(File.ReadAllText(path).Trim(), out var kept))
                     return Task.FromResult<Guid?>(kept);
                 var made = Guid.NewGuid();
                 File.WriteAllText(path, made.ToString("D"));
                 return Task.FromResult<Guid?>(made);
             }
-        }
-
-        /// <summary>
-        /// The phone's data folder, found the same way as Xamarin.Essentials.FileSystem.AppDataDirectory
-        /// in that stand-in: DORRANOR_DATA, else "dorranor-phone" under local application data.
-        /// </summary>
-        private static string DataFolder()
-        {
-            var folder = Environment.GetEnvironmentVariable("DORRANOR_DATA");
-            if (string.IsNullOrWhiteSpace(folder))
-            {
-                var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
-                if (string.IsNullOrEmpty(local))
-                    local = Path.GetTempPath();
-                folder = Path.Combine(local, "dorranor-phone");
-            }
-            folder = Path.GetFullPath(folder);
-            Directory.CreateDirectory(folder);
-            return folder;
         }
     }
 }

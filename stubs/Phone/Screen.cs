@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using LabelHtml.Forms.Plugin.Abstractions;
+using Prism.Common;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -32,57 +33,10 @@ namespace Phone
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> CollectionContents =
             new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
 
-        public static Page TopPage()
-        {
-            var main = Application.Current?.MainPage;
-            if (main == null)
-                return null;
-            var modals = main.Navigation.ModalStack;
-            return modals.Count > 0 ? modals[modals.Count - 1] : main;
-        }
+        public static Page TopPage() => PageUtilities.GetTopPage();
 
-        /// <summary>The innermost page shown: through navigation pages, tabs and flyouts.</summary>
-        public static Page Current(Page page)
-        {
-            while (true)
-            {
-                switch (page)
-                {
-                    case NavigationPage nav when nav.CurrentPage != null:
-                        page = nav.CurrentPage;
-                        continue;
-                    case TabbedPage tabs when tabs.CurrentPage != null:
-                        page = tabs.CurrentPage;
-                        continue;
-                    case CarouselPage carousel when carousel.CurrentPage != null:
-                        page = carousel.CurrentPage;
-                        continue;
-                    case FlyoutPage flyout:
-                        page = flyout.IsPresented ? flyout.Flyout : flyout.Detail;
-                        if (page == null) return flyout;
-                        continue;
-                    default:
-                        return page;
-                }
-            }
-        }
-
-        static IEnumerable<Page> Chain(Page page)
-        {
-            while (page != null)
-            {
-                yield return page;
-                var next = page switch
-                {
-                    NavigationPage nav => nav.CurrentPage,
-                    TabbedPage tabs => tabs.CurrentPage,
-                    CarouselPage carousel => carousel.CurrentPage,
-                    FlyoutPage flyout => flyout.IsPresented ? flyout.Flyout : flyout.Detail,
-                    _ => null
-                };
-                page = next;
-            }
-        }
+        /// <summary>The innermost page shown: through navigation pages and tabs.</summary>
+        public static Page Current(Page page) => PageUtilities.GetCurrentPage(page);
 
         static string Name(Page page)
         {
@@ -123,7 +77,7 @@ namespace Phone
         static List<ScreenItem> PageItems(Page top)
         {
             var items = new List<ScreenItem>();
-            foreach (var page in Chain(top))
+            foreach (var page in PageUtilities.GetCurrentChain(top))
             {
                 if (page is TabbedPage tabs)
                 {
@@ -144,7 +98,7 @@ namespace Phone
                 }
             }
             var current = Current(top);
-            foreach (var page in Chain(top).Where(p => p.ToolbarItems.Count > 0))
+            foreach (var page in PageUtilities.GetCurrentChain(top).Where(p => p.ToolbarItems.Count > 0))
             {
                 foreach (var toolbarItem in page.ToolbarItems)
                 {

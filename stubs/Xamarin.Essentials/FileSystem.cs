@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials FileSystem: the phone's data folder on this machine.
 // The folder is DORRANOR_DATA when that variable is set, else "dorranor-phone" under the user's
-// local application data folder. Microsoft.AppCenter's stand-in reads the same variable.
+// local application data folder. Microsoft.AppCenter's stand-in keeps its install id here too.
 using System;
 using System.IO;
 

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Windows.Input;
 using DorraNor.Models.BoardModel;
 using Xamarin.Forms;
 
@@ -9,27 +8,13 @@ namespace DorraNor.Controls
     /// Magazine contests grouped by event: a tappable header per event over one row per contest
     /// deal set, with its price and a buy button.
     /// </summary>
-    public class MagazineContestTreeView : StackLayout
+    public class MagazineContestTreeView : CommandTreeView
     {
         public static readonly BindableProperty ItemsSourceProperty =
             BindableProperty.Create(nameof(ItemsSource), typeof(ObservableCollection<GroupMagazineContest>), typeof(MagazineContestTreeView),
                 propertyChanged: (bindable, oldValue, newValue) => ((MagazineContestTreeView)bindable).AddChildren());
-        public static readonly BindableProperty BuyTopicCommandProperty =
-            BindableProperty.Create(nameof(BuyTopicCommand), typeof(ICommand), typeof(MagazineContestTreeView));
-        public static readonly BindableProperty BundlePressedCommandProperty =
-            BindableProperty.Create(nameof(BundlePressedCommand), typeof(ICommand), typeof(MagazineContestTreeView));
-        public static readonly BindableProperty ToggleTopicSelectionCommandProperty =
-            BindableProperty.Create(nameof(ToggleTopicSelectionCommand), typeof(ICommand), typeof(MagazineContestTreeView));
-
-        public MagazineContestTreeView()
-        {
-            Spacing = 0;
-        }
 
         public ObservableCollection<GroupMagazineContest> ItemsSource { get => (ObservableCollection<GroupMagazineContest>)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public ICommand BuyTopicCommand { get => (ICommand)GetValue(BuyTopicCommandProperty); set => SetValue(BuyTopicCommandProperty, value); }
-        public ICommand BundlePressedCommand { get => (ICommand)GetValue(BundlePressedCommandProperty); set => SetValue(BundlePressedCommandProperty, value); }
-        public ICommand ToggleTopicSelectionCommand { get => (ICommand)GetValue(ToggleTopicSelectionCommandProperty); set => SetValue(ToggleTopicSelectionCommandProperty, value); }
 
         void AddChildren()
         {
@@ -47,8 +32,7 @@ namespace DorraNor.Controls
                 {
                     group.IsExpanded = !group.IsExpanded;
                     body.IsVisible = group.IsExpanded;
-                    if (BundlePressedCommand?.CanExecute(group) == true)
-                        BundlePressedCommand.Execute(group);
+                    Run(BundlePressedCommand, group);
                 };
                 header.GestureRecognizers.Add(tap);
                 Children.Add(header);
@@ -60,11 +44,7 @@ namespace DorraNor.Controls
                     row.Children.Add(new Label { Text = contest.eventrounddescription, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center });
                     row.Children.Add(new Label { Text = $"{contest.price} bp", VerticalOptions = LayoutOptions.Center });
                     var buy = new Button { Text = "Buy" };
-                    buy.Clicked += (s, e) =>
-                    {
-                        if (BuyTopicCommand?.CanExecute(contest) == true)
-                            BuyTopicCommand.Execute(contest);
-                    };
+                    buy.Clicked += (s, e) => Run(BuyTopicCommand, contest);
                     row.Children.Add(buy);
                     body.Children.Add(row);
                 }

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Windows.Input;
 using DorraNor.ViewModels;
 using Xamarin.Forms;
 
@@ -10,27 +9,13 @@ namespace DorraNor.Controls
     /// topics) and its own topics. A topic row shows its title and price, a switch that turns it
     /// on for topic boards and a buy button while it is not owned.
     /// </summary>
-    public class TopicsTreeView : StackLayout
+    public class TopicsTreeView : CommandTreeView
     {
         public static readonly BindableProperty ItemsSourceProperty =
             BindableProperty.Create(nameof(ItemsSource), typeof(ObservableCollection<Level>), typeof(TopicsTreeView),
                 propertyChanged: (bindable, oldValue, newValue) => ((TopicsTreeView)bindable).AddChildren());
-        public static readonly BindableProperty BuyTopicCommandProperty =
-            BindableProperty.Create(nameof(BuyTopicCommand), typeof(ICommand), typeof(TopicsTreeView));
-        public static readonly BindableProperty BundlePressedCommandProperty =
-            BindableProperty.Create(nameof(BundlePressedCommand), typeof(ICommand), typeof(TopicsTreeView));
-        public static readonly BindableProperty ToggleTopicSelectionCommandProperty =
-            BindableProperty.Create(nameof(ToggleTopicSelectionCommand), typeof(ICommand), typeof(TopicsTreeView));
-
-        public TopicsTreeView()
-        {
-            Spacing = 0;
-        }
 
         public ObservableCollection<Level> ItemsSource { get => (ObservableCollection<Level>)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public ICommand BuyTopicCommand { get => (ICommand)GetValue(BuyTopicCommandProperty); set => SetValue(BuyTopicCommandProperty, value); }
-        public ICommand BundlePressedCommand { get => (ICommand)GetValue(BundlePressedCommandProperty); set => SetValue(BundlePressedCommandProperty, value); }
-        public ICommand ToggleTopicSelectionCommand { get => (ICommand)GetValue(ToggleTopicSelectionCommandProperty); set => SetValue(ToggleTopicSelectionCommandProperty, value); }
 
         void AddChildren()
         {
@@ -53,8 +38,7 @@ namespace DorraNor.Controls
                         body.Children.Add(Header(bundle.Title, () =>
                         {
                             bundle.IsExpanded = !bundle.IsExpanded;
-                            if (BundlePressedCommand?.CanExecute(bundle) == true)
-                                BundlePressedCommand.Execute(bundle);
+                            Run(BundlePressedCommand, bundle);
                         }));
                         body.Children.Add(topics);
                         foreach (var topic in bundle.Topics)
@@ -86,20 +70,12 @@ namespace DorraNor.Controls
             var selection = new Switch();
             selection.SetBinding(Switch.IsToggledProperty, nameof(Topic.IsSelected));
             selection.SetBinding(IsVisibleProperty, nameof(Topic.IsPurchased));
-            selection.Toggled += (s, e) =>
-            {
-                if (ToggleTopicSelectionCommand?.CanExecute(topic) == true)
-                    ToggleTopicSelectionCommand.Execute(topic);
-            };
+            selection.Toggled += (s, e) => Run(ToggleTopicSelectionCommand, topic);
             row.Children.Add(selection);
 
             var buy = new Button { Text = "Buy" };
             buy.SetBinding(IsVisibleProperty, nameof(Topic.IsPurchased), converter: new Converters.InverseBooleanConverter());
-            buy.Clicked += (s, e) =>
-            {
-                if (BuyTopicCommand?.CanExecute(topic) == true)
-                    BuyTopicCommand.Execute(topic);
-            };
+            buy.Clicked += (s, e) => Run(BuyTopicCommand, topic);
             row.Children.Add(buy);
             return row;
         }

@@ -22,28 +22,11 @@ namespace Xamarin_Support.Network
         private readonly ISecureStorageService _secureStorageService;
         private readonly HttpClient _httpClient;
 
-        /// <summary>
-        /// The one public constructor, so that a container builds it from the two services.
-        /// </summary>
         public HttpService(IConfiguration configuration, ISecureStorageService secureStorageService)
-            : this(configuration, secureStorageService, new HttpClient())
-        {
-        }
-
-        private HttpService(IConfiguration configuration, ISecureStorageService secureStorageService, HttpClient httpClient)
         {
             _configuration = configuration;
             _secureStorageService = secureStorageService;
-            _httpClient = httpClient;
-        }
-
-        /// <summary>
-        /// An HttpService sending through the given client, e.g. one bound to an in-process test
-        /// server. Only the client's handler is used; the address still comes from BackendUrl.
-        /// </summary>
-        public static HttpService WithHttpClient(IConfiguration configuration, ISecureStorageService secureStorageService, HttpClient httpClient)
-        {
-            return new HttpService(configuration, secureStorageService, httpClient);
+            _httpClient = new HttpClient();
         }
 
         public async Task<T> GetAsync<T>(string url)

@@ -50,7 +50,7 @@ namespace Prism.Common
         }
 
         /// <summary>The page itself and the current pages inside it, outermost first.</summary>
-        internal static List<Page> GetCurrentChain(Page page)
+        public static List<Page> GetCurrentChain(Page page)
         {
             var chain = new List<Page>();
             while (page != null)
