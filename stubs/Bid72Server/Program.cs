@@ -1,0 +1,49 @@
+// Stand-in for the app's backend (HTTP API, SignalR hub, file share download): a plain in-memory
+// ASP.NET Core server on this machine. Run it with `dotnet run --project stubs/Bid72Server [url]`
+// (default http://127.0.0.1:5000); tests start it in-process with BackendServer.StartAsync.
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace Bid72Server
+{
+    public static class BackendServer
+    {
+        public const string DefaultUrl = "http://127.0.0.1:5000";
+
+        public static async Task Main(string[] args)
+        {
+            var app = Build(args.FirstOrDefault() ?? DefaultUrl, new ServerState());
+            await app.RunAsync();
+        }
+
+        /// <summary>
+        /// Starts a server on a free port of 127.0.0.1; its address is app.Urls.First().
+        /// </summary>
+        public static async Task<WebApplication> StartAsync(ServerState state)
+        {
+            var app = Build("http://127.0.0.1:0", state);
+            await app.StartAsync();
+            return app;
+        }
+
+        static WebApplication Build(string url, ServerState state)
+        {
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+            builder.WebHost.UseUrls(url);
+            builder.Logging.ClearProviders();
+            builder.Services.AddSingleton(state);
+            builder.Services.AddSignalR();
+            var app = builder.Build();
+            state.Hub = app.Services.GetRequiredService<Microsoft.AspNetCore.SignalR.IHubContext<ChatHub>>();
+            app.MapHub<ChatHub>("/hubs/chat");
+            AccountRoutes.Map(app);
+            return app;
+        }
+    }
+}
