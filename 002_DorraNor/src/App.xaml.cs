@@ -72,7 +72,7 @@ namespace DorraNor
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            containerRegistry.RegisterInstance<IConfiguration>(new Configuration());
+            containerRegistry.RegisterInstance<IConfiguration>(new Configuration { BackendUrl = Constants.SelectedEnvironment });
             containerRegistry.RegisterSingleton<ISecureStorageService, SecureStorageService>();
             containerRegistry.RegisterSingleton<IHttpService, HttpService>();
             containerRegistry.RegisterSingleton<ILoginService, LoginService>();

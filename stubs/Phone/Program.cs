@@ -3,6 +3,7 @@
 // prints the screen.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using DorraNor;
@@ -18,28 +19,17 @@ namespace Phone
 
         public static int Main(string[] args)
         {
-            var ui = new UiThread();
-            UiThread.Current = ui;
+            UiThread ui;
             try
             {
-                ui.Invoke(() =>
-                {
-                    PhonePlatform.Init(ui);
-                    PlatformDependencies.Register();
-                    Dialogs.Subscribe();
-                    var app = new App();
-                    PlatformEnabled.Watch(app);
-                });
+                ui = Start();
             }
             catch (Exception e)
             {
                 Console.WriteLine("error: the app did not start: " + e);
                 return 1;
             }
-            ui.WaitUntilIdle();
-            ui.Invoke(PlatformEnabled.MarkAll);
-            ui.WaitUntilIdle();
-            PrintScreen(ui);
+            Console.Write(Run(ui, "screen"));
 
             string line;
             while (!PhonePlatformServices.QuitRequested && (line = Console.ReadLine()) != null)
@@ -48,59 +38,103 @@ namespace Phone
                 if (line.Length == 0 || line.StartsWith("#"))
                     continue;
                 Console.WriteLine("> " + line);
-                var space = line.IndexOf(' ');
-                var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
-                var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
-                if (command == "quit" || command == "exit")
+                if (line == "quit" || line == "exit")
                     break;
-                try
-                {
-                    switch (command)
-                    {
-                        case "screen":
-                            break;
-                        case "wait":
-                            var seconds = double.Parse(rest, CultureInfo.InvariantCulture);
-                            Thread.Sleep(TimeSpan.FromSeconds(seconds));
-                            break;
-                        case "tap":
-                            ui.Invoke(() => Tap(rest));
-                            break;
-                        case "type":
-                            ui.Invoke(() => TypeInto(rest));
-                            break;
-                        case "answer":
-                            ui.Invoke(() => Dialogs.Answer(rest));
-                            break;
-                        case "back":
-                            ui.Invoke(Back);
-                            break;
-                        default:
-                            Console.WriteLine(Help);
-                            continue;
-                    }
-                }
-                catch (Exception e)
-                {
-                    Console.WriteLine("error: " + e.Message);
-                }
-                ui.WaitUntilIdle();
-                ui.Invoke(PlatformEnabled.MarkAll);
-                ui.WaitUntilIdle();
-                PrintScreen(ui);
+                Console.Write(Run(ui, line));
             }
             return 0;
         }
 
-        static void PrintScreen(UiThread ui)
+        static UiThread _ui;
+
+        /// <summary>
+        /// Sets up the phone (once a process) and starts a new App on it; its work runs on the
+        /// returned UI thread.
+        /// </summary>
+        public static UiThread Start()
         {
+            if (_ui == null)
+            {
+                _ui = new UiThread();
+                UiThread.Current = _ui;
+                _ui.Invoke(() =>
+                {
+                    PhonePlatform.Init(_ui);
+                    PlatformDependencies.Register();
+                    Dialogs.Subscribe();
+                });
+            }
+            _ui.Invoke(() =>
+            {
+                var app = new App();
+                PlatformEnabled.Watch(app);
+            });
+            return _ui;
+        }
+
+        /// <summary>
+        /// Runs one typed command, lets the UI work finish and gives back what was printed
+        /// meanwhile followed by the screen.
+        /// </summary>
+        public static string Run(UiThread ui, string line)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(output));
             try
             {
-                Console.Write(ui.Invoke(Screen.Render));
+                Execute(ui, line);
+                ui.WaitUntilIdle();
+                ui.Invoke(PlatformEnabled.MarkAll);
+                ui.WaitUntilIdle();
+                output.Write(ui.Invoke(Screen.Render));
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: the screen could not be drawn: " + e.Message);
+                output.WriteLine("error: the screen could not be drawn: " + e.Message);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        static void Execute(UiThread ui, string line)
+        {
+            var space = line.IndexOf(' ');
+            var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            try
+            {
+                switch (command)
+                {
+                    case "screen":
+                        break;
+                    case "wait":
+                        var seconds = double.Parse(rest, CultureInfo.InvariantCulture);
+                        Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                        break;
+                    case "tap":
+                        ui.Invoke(() => Tap(rest));
+                        break;
+                    case "type":
+                        ui.Invoke(() => TypeInto(rest));
+                        break;
+                    case "answer":
+                        ui.Invoke(() => Dialogs.Answer(rest));
+                        break;
+                    case "back":
+                        ui.Invoke(Back);
+                        break;
+                    default:
+                        Console.WriteLine(Help);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
             }
         }
 

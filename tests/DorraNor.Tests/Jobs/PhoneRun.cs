@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Bid72Server;
+using DorraNor.Helpers;
+using Microsoft.AspNetCore.Builder;
+using Phone;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DorraNor.Tests.Jobs
+{
+    /// <summary>
+    /// The app on the phone stand-in, with a fresh data folder, against an in-process backend
+    /// stand-in that the environment setting points at. Commands are those of the phone's stdin.
+    /// </summary>
+    public sealed class PhoneRun : IAsyncDisposable
+    {
+        readonly WebApplication _server;
+        UiThread _ui;
+
+        public ServerState Backend { get; }
+
+        public string Screen { get; private set; }
+
+        PhoneRun(WebApplication server, ServerState backend)
+        {
+            _server = server;
+            Backend = backend;
+        }
+
+        public static async Task<PhoneRun> StartAsync()
+        {
+            var backend = new ServerState();
+            var run = new PhoneRun(await BackendServer.StartAsync(backend), backend);
+            run.NewDevice();
+            return run;
+        }
+
+        /// <summary>A new data folder pointed at the backend, then the app started on it.</summary>
+        public void NewDevice()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "dorranor-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("DORRANOR_DATA", folder);
+            Xamarin.Essentials.Preferences.Set(Constants.Preferences.SelectedEnvironmentKey, _server.Urls.First() + "/");
+            Restart();
+        }
+
+        /// <summary>Starts the app again on the same device, as after closing it.</summary>
+        public void Restart()
+        {
+            _ui = Program.Start();
+            Screen = Program.Run(_ui, "screen");
+        }
+
+        /// <summary>Runs the typed commands in order; Screen is what the last one printed.</summary>
+        public string Do(params string[] commands)
+        {
+            foreach (var command in commands)
+                Screen = Program.Run(_ui, command);
+            return Screen;
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await _server.StopAsync();
+        }
+    }
+}
