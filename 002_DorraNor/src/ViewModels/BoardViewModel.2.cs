@@ -577,17 +577,17 @@ namespace DorraNor.ViewModels
                 _partnerId = ActiveBoardDto.GetOppositePlayerId(App.CurrentPlayer.PlayerId);
                 FulfillActualCallsCollections(ActiveBoardDto);
 
-                // Works out the next seat to call. With no calls yet it is the dealer; otherwise
-                // it is derived from the number of calls made and the dealer.
+                // The seat of the last call, or the dealer before any call. The robots' North and
+                // South calls follow at once, so as in the boards list the West player acts after
+                // South or as dealer, and the East player after North or as dealer. A player who
+                // is neither never gets the turn.
                 var position = _actualCalls.Any() ? BiddingHelper.GetCallPositionByNumber(_actualCalls.Count, ActiveBoardDto.Dealer) : ActiveBoardDto.Dealer;
 
-                // The West player acts when North or West is next, and the East player acts when
-                // South or East is next. A player who is neither never gets the turn.
-                if (App.CurrentPlayer.PlayerId == ActiveBoardDto.WestPlayerId && (position == PositionType.North || position == PositionType.West))
+                if (App.CurrentPlayer.PlayerId == ActiveBoardDto.WestPlayerId && (position == PositionType.South || position == PositionType.West))
                 {
                     MyTurn = true;
                 }
-                else if (App.CurrentPlayer.PlayerId == ActiveBoardDto.EastPlayerId && (position == PositionType.South || position == PositionType.East))
+                else if (App.CurrentPlayer.PlayerId == ActiveBoardDto.EastPlayerId && (position == PositionType.North || position == PositionType.East))
                 {
                     MyTurn = true;
                 }

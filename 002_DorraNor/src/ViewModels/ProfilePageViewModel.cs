@@ -304,7 +304,7 @@ namespace DorraNor.ViewModels
                 // OnNavigatedTo on Back navigation.
                 return new DelegateCommand(async () =>
                 {
-                    await _navigationService.NavigateAsync("ClubSelectionPage");
+                    await _navigationService.NavigateAsync("ClubSelectionPage", useModalNavigation: true);
                 });
             }
         }

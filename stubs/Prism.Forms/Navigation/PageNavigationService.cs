@@ -411,8 +411,8 @@ namespace Prism.Navigation
             bool canPop = navigationPage != null && navigationPage.Navigation.NavigationStack.Count > 1;
             var modalRoot = GetModalRoot(application, page);
 
-            // Asked for modal, the modal holding the page closes; a page that was pushed instead is popped.
-            bool popModal = useModalNavigation == true ? modalRoot != null || !canPop : !canPop;
+            // Asked for modal, the modal holding the page closes, and there must be one.
+            bool popModal = useModalNavigation == true || !canPop;
             if (popModal)
             {
                 if (modalRoot == null)
