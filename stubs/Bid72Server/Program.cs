@@ -43,6 +43,10 @@ namespace Bid72Server
             state.Hub = app.Services.GetRequiredService<Microsoft.AspNetCore.SignalR.IHubContext<ChatHub>>();
             app.MapHub<ChatHub>("/hubs/chat");
             AccountRoutes.Map(app);
+            BoardCreatorRoutes.Map(app);
+            BoardRoutes.Map(app);
+            ChatRoutes.Map(app);
+            PartnerRoutes.Map(app);
             return app;
         }
     }

@@ -65,5 +65,8 @@ namespace Bid72Server
         public int? ClubId { get; set; }
         public DifficultyLevel GuruLevel { get; set; }
         public bool NewsLetterAccepted { get; set; }
+
+        /// <summary>Topics the player has bought and switched on; boards "from topics" are dealt from them.</summary>
+        public List<int> EnabledTopicIds { get; } = new List<int>();
     }
 }
