@@ -81,6 +81,6 @@ namespace Bid72Server
 
         public static object Refused(string code) => new { Result = false, ResultMessage = code };
 
-        static bool IsEmail(string text) => !string.IsNullOrWhiteSpace(text) && MailAddress.TryCreate(text.Trim(), out var address) && address.Host.Contains('.');
+        public static bool IsEmail(string text) => !string.IsNullOrWhiteSpace(text) && MailAddress.TryCreate(text.Trim(), out var address) && address.Host.Contains('.');
     }
 }

@@ -1,9 +1,11 @@
 // Stand-in for the app's backend (HTTP API, SignalR hub, file share download): a plain in-memory
 // ASP.NET Core server on this machine. Run it with `dotnet run --project stubs/Bid72Server [url]`
-// (default http://127.0.0.1:5000); tests start it in-process with BackendServer.StartAsync.
+// (default http://127.0.0.1:5000; `--version-action Name` after it sets what api/version answers);
+// tests start it in-process with BackendServer.StartAsync.
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Belnolin.Core.Shared.ApiResponses;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -18,7 +20,13 @@ namespace Bid72Server
 
         public static async Task Main(string[] args)
         {
-            var app = Build(args.FirstOrDefault() ?? DefaultUrl, new ServerState());
+            // [url] [--version-action Ok|UpdateWarning|ForceUpdate]
+            var state = new ServerState();
+            var at = Array.IndexOf(args, "--version-action");
+            if (at >= 0 && at + 1 < args.Length)
+                state.VersionAction = Enum.Parse<VersionAction>(args[at + 1], true);
+            var url = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : DefaultUrl;
+            var app = Build(url, state);
             await app.RunAsync();
         }
 
@@ -43,6 +51,11 @@ namespace Bid72Server
             state.Hub = app.Services.GetRequiredService<Microsoft.AspNetCore.SignalR.IHubContext<ChatHub>>();
             app.MapHub<ChatHub>("/hubs/chat");
             AccountRoutes.Map(app);
+            PlayerRoutes.Map(app);
+            VersionRoutes.Map(app);
+            StoreRoutes.Map(app);
+            TopicRoutes.Map(app);
+            DocumentRoutes.Map(app);
             return app;
         }
     }

@@ -27,6 +27,7 @@ namespace Bid72Server
         public ServerState()
         {
             Seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            AddSeedPlayers();
         }
 
         public int NextId() => Interlocked.Increment(ref _lastId);
@@ -48,7 +49,7 @@ namespace Bid72Server
     }
 
     /// <summary>A registered player with the account data only the server keeps.</summary>
-    public class Player
+    public partial class Player
     {
         public int Id { get; set; }
         public string FirstName { get; set; }
