@@ -85,7 +85,7 @@ namespace Bid72Server
         /// topics that still has one.
         /// </summary>
         static Func<Player, Player, Deal> UnplayedDeal(ServerState state, bool fromTopics) => (player, partner) => fromTopics
-            ? player.EnabledTopicIds.OrderBy(t => t).Select(t => state.NextDeal(t, player.Id, partner.Id)).FirstOrDefault(d => d != null)
+            ? player.Topics.Where(t => t.Value).Select(t => t.Key).OrderBy(t => t).Select(t => state.NextDeal(t, player.Id, partner.Id)).FirstOrDefault(d => d != null)
             : state.NextDeal(null, player.Id, partner.Id);
 
         public static NewBoardResponse NewBoardOf(ServerState state, Board board)

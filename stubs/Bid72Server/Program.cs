@@ -1,9 +1,11 @@
 // Stand-in for the app's backend (HTTP API, SignalR hub, file share download): a plain in-memory
 // ASP.NET Core server on this machine. Run it with `dotnet run --project stubs/Bid72Server [url]`
-// (default http://127.0.0.1:5000); tests start it in-process with BackendServer.StartAsync.
+// (default http://localhost:5000; `--version-action Name` after it sets what api/version answers);
+// tests start it in-process with BackendServer.StartAsync.
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Belnolin.Core.Shared.ApiResponses;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -14,11 +16,17 @@ namespace Bid72Server
 {
     public static class BackendServer
     {
-        public const string DefaultUrl = "http://127.0.0.1:5000";
+        public const string DefaultUrl = "http://localhost:5000";
 
         public static async Task Main(string[] args)
         {
-            var app = Build(args.FirstOrDefault() ?? DefaultUrl, new ServerState());
+            // [url] [--version-action Ok|UpdateWarning|ForceUpdate]
+            var state = new ServerState();
+            var at = Array.IndexOf(args, "--version-action");
+            if (at >= 0 && at + 1 < args.Length)
+                state.VersionAction = Enum.Parse<VersionAction>(args[at + 1], true);
+            var url = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : DefaultUrl;
+            var app = Build(url, state);
             await app.RunAsync();
         }
 
@@ -47,6 +55,11 @@ namespace Bid72Server
             BoardRoutes.Map(app);
             ChatRoutes.Map(app);
             PartnerRoutes.Map(app);
+            PlayerRoutes.Map(app);
+            VersionRoutes.Map(app);
+            StoreRoutes.Map(app);
+            TopicRoutes.Map(app);
+            DocumentRoutes.Map(app);
             return app;
         }
     }

@@ -27,6 +27,7 @@ namespace Bid72Server
         public ServerState()
         {
             Seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            AddSeedPlayers();
         }
 
         public int NextId() => Interlocked.Increment(ref _lastId);
@@ -48,7 +49,7 @@ namespace Bid72Server
     }
 
     /// <summary>A registered player with the account data only the server keeps.</summary>
-    public class Player
+    public partial class Player
     {
         public int Id { get; set; }
         public string FirstName { get; set; }
@@ -66,7 +67,5 @@ namespace Bid72Server
         public DifficultyLevel GuruLevel { get; set; }
         public bool NewsLetterAccepted { get; set; }
 
-        /// <summary>Topics the player has bought and switched on; boards "from topics" are dealt from them.</summary>
-        public List<int> EnabledTopicIds { get; } = new List<int>();
     }
 }
