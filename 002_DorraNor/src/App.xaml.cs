@@ -99,6 +99,7 @@ namespace DorraNor
             containerRegistry.RegisterForNavigation<StartPage>();
             containerRegistry.RegisterForNavigation<IntroductionPage>();
             containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<RegisterPage>();
             containerRegistry.RegisterForNavigation<ResetPasswordPage>();
             containerRegistry.RegisterForNavigation<AppVersionPage, AppVersionViewModel>();
             containerRegistry.RegisterForNavigation<BoardsPage>();
@@ -114,13 +115,16 @@ namespace DorraNor
             containerRegistry.RegisterForNavigation<BidWithProPage, BidWithProViewModel>();
             containerRegistry.RegisterForNavigation<PartnershipsPage, PartnershipsViewModel>();
             containerRegistry.RegisterForNavigation<SettingsPage>();
+            containerRegistry.RegisterForNavigation<LanguagePage>();
             containerRegistry.RegisterForNavigation<ProfilePage>();
             containerRegistry.RegisterForNavigation<ClubSelectionPage>();
             containerRegistry.RegisterForNavigation<ContactUsPage>();
             containerRegistry.RegisterForNavigation<TermsPage>();
             containerRegistry.RegisterForNavigation<PdfPage>();
             containerRegistry.RegisterForNavigation<MailboxPage>();
+            containerRegistry.RegisterForNavigation<MailboxFilterPage>();
             containerRegistry.RegisterForNavigation<SubscriptionPage>();
+            containerRegistry.RegisterForNavigation<ProductsPage>();
         }
     }
 }
