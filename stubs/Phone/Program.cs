@@ -55,6 +55,7 @@ namespace Phone
         {
             if (_ui == null)
             {
+                NetworkActivity.Watch();
                 _ui = new UiThread();
                 UiThread.Current = _ui;
                 _ui.Invoke(() =>

@@ -67,7 +67,8 @@ namespace Phone
         public void Invoke(Action action) => Invoke<object>(() => { action(); return null; });
 
         /// <summary>
-        /// Waits until the UI thread has had no work for quietMs milliseconds, or capMs have passed.
+        /// Waits until the UI thread has had no work for quietMs milliseconds and no request is
+        /// under way, or capMs have passed.
         /// </summary>
         public void WaitUntilIdle(int quietMs = 200, int capMs = 5000)
         {
@@ -77,7 +78,7 @@ namespace Phone
                 lock (_lock)
                 {
                     var now = _clock.ElapsedMilliseconds;
-                    if (_queue.Count == 0 && !_busy && now - _lastActivityMs >= quietMs)
+                    if (_queue.Count == 0 && !_busy && now - _lastActivityMs >= quietMs && NetworkActivity.InFlight == 0)
                         return;
                     if (now - start >= capMs)
                         return;

@@ -63,6 +63,19 @@ namespace DorraNor.Tests.Jobs
             return Screen;
         }
 
+        /// <summary>A player the backend knows, with the password "secret1".</summary>
+        public Player SignUp(string nickName)
+        {
+            var player = new Player { Id = Backend.NextId(), FirstName = nickName, LastName = "Tester", NickName = nickName, Email = nickName + "@example.org", Password = "secret1" };
+            lock (Backend)
+                Backend.Players.Add(player);
+            return player;
+        }
+
+        /// <summary>From IntroductionPage through LoginPage; ends on MainPage.</summary>
+        public string LogIn(Player player) =>
+            Do("tap Log in", "type Email " + player.NickName, "type Password " + player.Password, "tap Sign in");
+
         public async ValueTask DisposeAsync()
         {
             await _server.StopAsync();

@@ -14,5 +14,16 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("[Register]", phone.Screen);
             Assert.DoesNotContain("error", phone.Screen);
         }
+
+        [Fact]
+        public async Task LoginReachesMainPageTabs()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+
+            phone.LogIn(phone.SignUp("anna"));
+
+            Assert.True(phone.Screen.Contains("pages: MainPage{"), phone.Screen);
+            Assert.Contains("tab [Settings]", phone.Screen);
+        }
     }
 }
