@@ -24,6 +24,8 @@ namespace Phone
 
         public static OpenDialog Top => Open.LastOrDefault();
 
+        public static int Count => Open.Count;
+
         public static void Subscribe()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, args) =>

@@ -48,8 +48,8 @@ namespace Phone
         static UiThread _ui;
 
         /// <summary>
-        /// Sets up the phone (once a process) and starts a new App on it; its work runs on the
-        /// returned UI thread.
+        /// Sets up the phone (once a process) and starts a new App on it, as after closing the last
+        /// one with its dialogs; its work runs on the returned UI thread.
         /// </summary>
         public static UiThread Start()
         {
@@ -67,6 +67,10 @@ namespace Phone
             }
             _ui.Invoke(() =>
             {
+                while (Dialogs.Cancel()) { }
+                App.ResetAppSettings();
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAsync(false);
                 var app = new App();
                 PlatformEnabled.Watch(app);
             });
@@ -85,9 +89,9 @@ namespace Phone
             try
             {
                 Execute(ui, line);
-                ui.WaitUntilIdle();
+                ui.WaitUntilIdle(WaitsForUser);
                 ui.Invoke(PlatformEnabled.MarkAll);
-                ui.WaitUntilIdle();
+                ui.WaitUntilIdle(WaitsForUser);
                 output.Write(ui.Invoke(Screen.Render));
             }
             catch (Exception e)
@@ -100,6 +104,9 @@ namespace Phone
             }
             return output.ToString();
         }
+
+        /// <summary>An alert, action sheet or popup is open, so the app's work waits for a touch.</summary>
+        static bool WaitsForUser() => Dialogs.Count > 0 || PopupNavigation.Instance.PopupStack.Count > 0;
 
         static void Execute(UiThread ui, string line)
         {

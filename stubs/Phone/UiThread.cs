@@ -67,10 +67,10 @@ namespace Phone
         public void Invoke(Action action) => Invoke<object>(() => { action(); return null; });
 
         /// <summary>
-        /// Waits until the UI thread has had no work for quietMs milliseconds and no request is
-        /// under way, or capMs have passed.
+        /// Waits until the UI thread has had no work for quietMs milliseconds, no request is under
+        /// way and the app's async work has ended or waits for the user, or capMs have passed.
         /// </summary>
-        public void WaitUntilIdle(int quietMs = 200, int capMs = 5000)
+        public void WaitUntilIdle(Func<bool> waitsForUser, int quietMs = 200, int capMs = 5000)
         {
             var start = _clock.ElapsedMilliseconds;
             while (true)
@@ -78,7 +78,7 @@ namespace Phone
                 lock (_lock)
                 {
                     var now = _clock.ElapsedMilliseconds;
-                    if (_queue.Count == 0 && !_busy && now - _lastActivityMs >= quietMs && NetworkActivity.InFlight == 0)
+                    if (_queue.Count == 0 && !_busy && now - _lastActivityMs >= quietMs && NetworkActivity.InFlight == 0 && (_operations == 0 || waitsForUser()))
                         return;
                     if (now - start >= capMs)
                         return;
@@ -86,6 +86,13 @@ namespace Phone
                 Thread.Sleep(20);
             }
         }
+
+        int _operations;
+
+        /// <summary>The app's async void work (commands, navigation handlers) under way.</summary>
+        internal void OperationStarted() => Interlocked.Increment(ref _operations);
+
+        internal void OperationCompleted() => Interlocked.Decrement(ref _operations);
 
         void Run()
         {
@@ -135,5 +142,9 @@ namespace Phone
         public override void Send(SendOrPostCallback d, object state) => _ui.Invoke(() => d(state));
 
         public override SynchronizationContext CreateCopy() => this;
+
+        public override void OperationStarted() => _ui.OperationStarted();
+
+        public override void OperationCompleted() => _ui.OperationCompleted();
     }
 }

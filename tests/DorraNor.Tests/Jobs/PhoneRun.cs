@@ -63,6 +63,14 @@ namespace DorraNor.Tests.Jobs
             return Screen;
         }
 
+        /// <summary>Shows the screen again until it holds the text (work may still arrive), at most 30 s.</summary>
+        public string WaitFor(string text)
+        {
+            for (var i = 0; i < 60 && !Screen.Contains(text); i++)
+                Do("wait 0.5");
+            return Screen;
+        }
+
         /// <summary>A player the backend knows, with the password "secret1".</summary>
         public Player SignUp(string nickName)
         {
@@ -73,8 +81,11 @@ namespace DorraNor.Tests.Jobs
         }
 
         /// <summary>From IntroductionPage through LoginPage; ends on MainPage.</summary>
-        public string LogIn(Player player) =>
+        public string LogIn(Player player)
+        {
             Do("tap Log in", "type Email " + player.NickName, "type Password " + player.Password, "tap Sign in");
+            return WaitFor("pages: MainPage{");
+        }
 
         public async ValueTask DisposeAsync()
         {
