@@ -223,6 +223,8 @@ namespace Phone
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
+            // Xamarin.Forms reports bindings that find no property, and the like, as warnings.
+            Xamarin.Forms.Internals.Log.Listeners.Add(new Xamarin.Forms.Internals.DelegateLogListener((category, message) => Console.WriteLine($"warning: {category}: {message}")));
         }
     }
 }
