@@ -345,7 +345,14 @@ namespace Phone
                 for (var g = 0; g < templated.Count; g++)
                 {
                     var group = templated.GetGroup(g);
-                    items.Add(new ScreenItem { Kind = "group", Depth = depth, Line = "group " + Q(CellText(templated[g])) });
+                    if (templated[g] is ViewCell { View: not null } headerCell)
+                    {
+                        // A group header template is drawn like a row, its taps included.
+                        items.Add(new ScreenItem { Kind = "group", Depth = depth, Line = "group:" });
+                        Walk(headerCell.View, items, depth + 1, null);
+                    }
+                    else
+                        items.Add(new ScreenItem { Kind = "group", Depth = depth, Line = "group " + Q(CellText(templated[g])) });
                     for (var i = 0; i < group.Count; i++)
                         AddCell(list, items, depth + 1, group[i], g, i);
                 }
@@ -377,6 +384,21 @@ namespace Phone
                 AddRow(items, depth, header, viewCell.View, null, tap);
             else
                 AddRow(items, depth, header, null, CellText(cell), tap);
+            // The row's context actions (swipe or long press on a device), each tappable by its text.
+            foreach (var menuItem in cell.ContextActions)
+            {
+                var action = menuItem;
+                var item = new ScreenItem
+                {
+                    Element = action,
+                    Kind = "action",
+                    Depth = depth + 1,
+                    Line = $"action [{action.Text}]{(action.IsEnabled ? "" : " (disabled)")}",
+                    Tap = action.IsEnabled ? () => ((IMenuItemController)action).Activate() : null
+                };
+                item.Texts.Add(action.Text);
+                items.Add(item);
+            }
         }
 
         static void WalkCollectionView(CollectionView collection, List<ScreenItem> items, int depth)

@@ -203,7 +203,7 @@ namespace DorraNor.ViewModels
                     // opened.
                     if (response.MaxBoards.HasValue)
                     {
-                        await _dialogService.DisplayAlertAsync("Oops..", $"The maximum number of {response.MaxBoards} active boards with Guru {response.GuruName} been has exceeded.", "Ok");
+                        await _dialogService.DisplayAlertAsync("Oops..", $"The maximum number of {response.MaxBoards} active boards with Guru {response.GuruName} has been exceeded.", "Ok");
                         return;
                     }
                     
@@ -414,10 +414,14 @@ namespace DorraNor.ViewModels
                             _newPlayerEmail = PartnerName;
                             FirstNameExplanation = string.Format(LocalizationResourceManager.Instance["FirstNameExplanation"], PartnerName);
                             FirstName = await ConfirmationsHelper.ConfirmPartnerInvitationAsync(PartnerName);
+                            // A cancelled popup gives no name, and then no one is invited.
                             // Execute does not await the async body, so this method carries on
                             // while the invitation is still pending. CanExecute is not checked
                             // here.
-                            StartBiddingCommand.Execute(null);
+                            if (FirstName != null)
+                            {
+                                StartBiddingCommand.Execute(null);
+                            }
                         }
                     }
                     else

@@ -1,0 +1,254 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Bid72Server;
+using DorraNor.DAL.Repositories;
+using Phone;
+using Prism.Navigation;
+using Xunit;
+
+namespace DorraNor.Tests.Jobs
+{
+    /// <summary>The New board tab: E1-E5 and E9.</summary>
+    public class NewBoardJobsTests
+    {
+        [Fact]
+        public async Task EveryRowStopsAtTheSubscriptionCheckForANewPlayer()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            LogIn(phone, phone.SignUp("anna"), days: 0);
+
+            foreach (var row in new[] { "Random boards", "Topic boards", "Magazine contest", "Bid with a pro" })
+            {
+                phone.Do("tap New board", "tap " + row);
+                Shows(phone, "buttons: [Go to store] | [Cancel]");
+                phone.Do("answer Cancel");
+                Shows(phone, "--- NewBoardPage");
+            }
+
+            phone.Do("tap Bid with a pro", "answer Go to store");
+            Shows(phone, "--- SubscriptionPage");
+        }
+
+        [Fact]
+        public async Task PickingAPartnerOrAGuruCreatesABoardAndOpensIt()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            var bob = phone.SignUp("bob");
+            BoardWith(phone, anna, bob);
+            LogIn(phone, anna);
+
+            SelectPartner(phone);
+            Shows(phone, "label \"Partners\"");
+            Assert.Single(Regex.Matches(phone.Screen, "label \"bob\""));
+            Assert.Single(Regex.Matches(phone.Screen, "label \"GuruIvo\""));
+
+            phone.Do("tap bob");
+            Shows(phone, "*NavigationPage[BoardsPage \"Boards\" > BoardPage]*");
+            Shows(phone, "NavigationPage[NewBoardPage \"New board\"]");
+
+            SelectPartner(phone);
+            phone.Do("tap GuruIvo");
+            Shows(phone, "--- BoardPage");
+            Assert.Equal(new[] { "GuruIvo", "bob", "bob" }, PartnersOnBoards(phone, anna));
+        }
+
+        [Fact]
+        public async Task AGuruWithTheMostBoardsIsRefusedWithAnAlert()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            var stella = phone.Backend.FindPlayer(1);
+            for (var i = 0; i < Belnolin.Core.Shared.Infrastructure.Constants.MaximumGuruBoardsDefault; i++)
+                BoardWith(phone, anna, stella);
+            LogIn(phone, anna);
+
+            SelectPartner(phone);
+            phone.Do("tap GuruStella");
+
+            Shows(phone, "The maximum number of 5 active boards with Guru GuruStella has been exceeded.");
+            phone.Do("answer Ok");
+            Assert.Equal(5, PartnersOnBoards(phone, anna).Length);
+        }
+
+        [Fact]
+        public async Task SearchStartsABoardWithAKnownPlayerAndInvitesANewOne()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            phone.SignUp("carol");
+            LogIn(phone, anna);
+
+            SelectPartner(phone);
+            phone.Do("type Nickname or e-mail address of your partner carol", "tap Invite");
+            Shows(phone, "--- BoardPage");
+
+            SelectPartner(phone);
+            phone.Do("type Nickname or e-mail address of your partner nora@example.org", "tap Invite");
+            Shows(phone, "=== popup InvitePartnerConfirmationPopup");
+            Shows(phone, "nora@example.org does not play yet.");
+            phone.Do("type First name Nora", "tap Confirm");
+
+            Shows(phone, "--- BoardPage");
+            Assert.DoesNotContain("=== popup", phone.Screen);
+            var nora = phone.Backend.Players.Single(p => p.Email == "nora@example.org");
+            Assert.Equal("Nora", nora.FirstName);
+            Assert.Equal(new[] { "carol", nora.NickName }.OrderBy(n => n, StringComparer.Ordinal), PartnersOnBoards(phone, anna));
+        }
+
+        [Fact]
+        public async Task SearchRefusesOwnNameReportsUnknownNicknameAndCancelledInviteInvitesNoOne()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            LogIn(phone, anna);
+            SelectPartner(phone);
+
+            phone.Do("type Nickname or e-mail address of your partner anna@example.org", "tap Invite");
+            Shows(phone, "You cannot choose yourself (anna@example.org) as partner.");
+
+            phone.Do("type Nickname or e-mail address of your partner nobody", "tap Invite");
+            Shows(phone, "No player found with nickname nobody.");
+
+            phone.Do("type Nickname or e-mail address of your partner nora@example.org", "tap Invite", "tap Cancel");
+            Assert.DoesNotContain("=== popup", phone.Screen);
+            Shows(phone, "--- SelectPartnerPage");
+            Assert.DoesNotContain(phone.Backend.Players, p => p.Email == "nora@example.org");
+            Assert.Empty(PartnersOnBoards(phone, anna));
+        }
+
+        [Fact]
+        public async Task HashNumberHashAsksForThatDealWithThePickedPartner()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            var bob = phone.SignUp("bob");
+            BoardWith(phone, anna, bob);
+            BoardWith(phone, anna, bob);
+            LogIn(phone, anna);
+
+            SelectPartner(phone);
+            phone.Do("type Nickname or e-mail address of your partner #1#", "tap bob");
+            Shows(phone, "--- BoardPage");
+            lock (phone.Backend)
+                Assert.Equal(new[] { 1, 1, 2 }, phone.Backend.BoardsOf(anna).Select(b => b.Deal.Number).OrderBy(n => n));
+
+            SelectPartner(phone);
+            phone.Do("type Nickname or e-mail address of your partner #99#", "tap bob");
+            Shows(phone, "Invalid boardnumber or id specified");
+            phone.Do("answer Ok");
+        }
+
+        [Fact]
+        public async Task HidingAPartnerHidesTheirBoardsAndDropsThemFromTheList()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            var bob = phone.SignUp("bob");
+            var finished = BoardWith(phone, anna, bob, finished: true);
+            LogIn(phone, anna);
+            var cache = App.ContainerProvider.Resolve<IFinishedBoardRepository>();
+
+            SelectPartner(phone);
+            phone.Do("tap Hide");
+
+            Until(phone, screen => !screen.Contains("label \"bob\""));
+            Assert.DoesNotContain("label \"bob\"", phone.Screen);
+            Shows(phone, "label \"GuruIvo\"");
+            lock (phone.Backend)
+                Assert.Contains(bob.Id, phone.Backend.HiddenPartners[anna.Id]);
+            Assert.True(await cache.IsHiddenAsync(finished.Id));
+        }
+
+        [Fact]
+        public async Task GuruHelpOpensFromTheHeaderAndTheExplanationFromAGuruRow()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            LogIn(phone, phone.SignUp("anna"));
+            SelectPartner(phone);
+
+            TapNth(phone, "icon_info.png", 0);
+            Shows(phone, "--- GurusHelpPage");
+
+            phone.Do("back");
+            TapNth(phone, "icon_info.png", 2);
+            Shows(phone, "--- GuruExplanationPage");
+            Shows(phone, "title: Intermediate");
+        }
+
+        [Fact]
+        public async Task PartnershipsPageListsTheActivePartnerships()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            BoardWith(phone, anna, phone.SignUp("bob"));
+            BoardWith(phone, anna, phone.Backend.FindPlayer(3));
+            LogIn(phone, anna);
+
+            UiThread.Current.Post(async () => await App.ContainerProvider.Resolve<INavigationService>().NavigateAsync("PartnershipsPage"));
+            phone.Do("screen");
+
+            Shows(phone, "--- PartnershipsPage");
+            Shows(phone, "label \"bob Tester\"");
+            Shows(phone, "label \"Erik Expert\"");
+            Assert.Single(Regex.Matches(phone.Screen, "label \"belnolin guru\""));
+        }
+
+        /// <summary>SelectPartnerPage from the New board tab, once its partners and gurus are listed.</summary>
+        static void SelectPartner(PhoneRun phone)
+        {
+            phone.Do("tap New board", "tap Random boards");
+            Shows(phone, "label \"Gurus\"");
+        }
+
+        /// <summary>Asserts that the screen shows the text once the app's work is done.</summary>
+        static void Shows(PhoneRun phone, string text)
+        {
+            Until(phone, screen => screen.Contains(text));
+            Assert.True(phone.Screen.Contains(text), $"not shown: {text}\n{phone.Screen}");
+        }
+
+        /// <summary>Lets the app's work go on (on a busy machine past the phone's wait) until the screen is as wanted.</summary>
+        static void Until(PhoneRun phone, Func<string, bool> shown)
+        {
+            for (var i = 0; i < 20 && !shown(phone.Screen); i++)
+                phone.Do("wait 0.5");
+        }
+
+        /// <summary>Logs in through the app, with days granted in-process unless none are asked for.</summary>
+        static void LogIn(PhoneRun phone, Player player, int days = 30)
+        {
+            if (days > 0)
+                phone.Backend.GrantDays(player.Id, days);
+            phone.LogIn(player);
+            Until(phone, screen => screen.Contains("pages: MainPage{"));
+        }
+
+        /// <summary>A board of the two on the backend, on a deal neither has played; finished after all pass.</summary>
+        static Board BoardWith(PhoneRun phone, Player player, Player partner, bool finished = false)
+        {
+            lock (phone.Backend)
+            {
+                var board = phone.Backend.CreateBoard(player, partner, phone.Backend.NextDeal(null, player.Id, partner.Id));
+                while (finished && !board.IsFinished)
+                    board.Place(board.NextSeat == Belnolin.Core.Shared.Enum.PositionType.West ? board.WestId : board.EastId, "");
+                return board;
+            }
+        }
+
+        static string[] PartnersOnBoards(PhoneRun phone, Player player)
+        {
+            lock (phone.Backend)
+                return phone.Backend.BoardsOf(player).Select(b => phone.Backend.FindPlayer(b.PartnerOf(player.Id)).NickName).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+        }
+
+        /// <summary>Taps the n-th of the equal elements on the screen that the text names, as "tap" does the first.</summary>
+        static void TapNth(PhoneRun phone, string text, int n)
+        {
+            UiThread.Current.Invoke(() => Screen.TouchLayer().Where(i => i.Kind == "image" && i.Texts.Any(t => t != null && t.Contains(text))).ElementAt(n).Tap());
+            phone.Do("screen");
+        }
+    }
+}
