@@ -41,6 +41,9 @@ namespace DorraNor.Tests.Jobs
             LogIn(phone, anna);
 
             SelectPartner(phone);
+            // A device also sends Appearing, and the page loads its list a second time.
+            UiThread.Current.Invoke(() => Screen.Current(Screen.TopPage()).SendAppearing());
+            phone.Do("screen");
             Shows(phone, "label \"Partners\"");
             Assert.Single(Regex.Matches(phone.Screen, "label \"bob\""));
             Assert.Single(Regex.Matches(phone.Screen, "label \"GuruIvo\""));
