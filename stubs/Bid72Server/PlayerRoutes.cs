@@ -187,7 +187,10 @@ namespace Bid72Server
             model.TrialEndDate = player.LicenseExpires ?? default(DateTimeOffset);
             model.BidPoints = player.BidPoints;
             model.Language = player.Language;
-            model.RestoreSubscription = false;
+            // The app is asked to send the store's receipt while the player has no days left but
+            // began a subscription purchase (api/Purchase/Raw) that the server never saw paid.
+            model.RestoreSubscription = player.DaysLeft == 0
+                && state.RawPurchases.Any(r => r.PlayerId == player.Id && StoreRoutes.IsSubscription(state, r.ProductId));
             return model;
         }
 

@@ -1,6 +1,7 @@
 // Part of the backend stand-in: the store routes (product ids on sale per platform, recording
 // purchase attempts). Nothing here grants subscription days or bid points.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 using Belnolin.Core.Shared.ApiRequests;
 using Microsoft.AspNetCore.Builder;
@@ -26,6 +27,10 @@ namespace Bid72Server
                 return Results.Ok();
             });
         }
+
+        /// <summary>True when seed.json sells the product id as a subscription on some platform.</summary>
+        public static bool IsSubscription(ServerState state, string productId) =>
+            new[] { 1, 2 }.Any(platform => ProductIds(state, "subscriptions", platform).Contains(productId));
 
         /// <summary>The ids seed.json lists for the platform (1 Android, 2 others); none for another platform.</summary>
         static List<string> ProductIds(ServerState state, string kind, int platform) =>
