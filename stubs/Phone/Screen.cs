@@ -107,10 +107,12 @@ namespace Phone
                     {
                         Element = ti,
                         Kind = "toolbar",
-                        Line = $"toolbar [{ti.Text}]{(ti.IsEnabled ? "" : " (disabled)")}",
+                        Line = $"toolbar [{(string.IsNullOrEmpty(ti.Text) ? ti.IconImageSource?.ToString() : ti.Text)}]{(ti.IsEnabled ? "" : " (disabled)")}",
                         Tap = () => ((IMenuItemController)ti).Activate()
                     };
                     item.Texts.Add(ti.Text);
+                    // An item without text shows its icon, as an image button does.
+                    item.Texts.Add(ti.IconImageSource?.ToString());
                     item.Names.Add(ti.StyleId);
                     items.Add(item);
                 }

@@ -331,6 +331,7 @@ namespace DorraNor.ViewModels
                         App.CurrentPlayer.FirstName = FirstName.Value;
                         App.CurrentPlayer.LastName = LastName.Value;
                         App.CurrentPlayer.Club = Club.ToDto(Club);
+                        App.CurrentPlayer.ClubId = Club?.Id;
                         await _navigationService.GoBackAsync();
                     }
                     else

@@ -1,15 +1,22 @@
 using System;
+using System.IO;
 using Xamarin.Forms;
 
 namespace Xamarin_Support.Controls
 {
     /// <summary>
     /// Shows a PDF document. Without a platform renderer it shows one line naming the document,
-    /// "PDF: name"; the document itself is told by Uri and UriType.
+    /// "PDF: name", or "PDF not found: name" when the file is not there; the document itself is
+    /// told by Uri and UriType. A document shipped with the app is a file of the app's Content
+    /// folder.
     /// </summary>
     public class PDFViewer : ContentView
     {
         public const string TextPrefix = "PDF: ";
+
+        public const string NotFoundPrefix = "PDF not found: ";
+
+        public const string ContentFolder = "Content";
 
         public static readonly BindableProperty UriProperty =
             BindableProperty.Create(nameof(Uri), typeof(string), typeof(PDFViewer), null,
@@ -63,9 +70,23 @@ namespace Xamarin_Support.Controls
             var viewer = (PDFViewer)bindable;
             var name = DocumentName(viewer.Uri, viewer.UriType);
 
-            viewer.DocumentText = string.IsNullOrEmpty(name) ? string.Empty : TextPrefix + name;
+            viewer.DocumentText = string.IsNullOrEmpty(name) ? string.Empty : (Found(viewer.Uri, viewer.UriType) ? TextPrefix : NotFoundPrefix) + name;
             viewer._label.Text = viewer.DocumentText;
             viewer._label.IsVisible = !string.IsNullOrEmpty(name);
+        }
+
+        /// <summary>
+        /// Whether the document's file is there: a local name in the app's Content folder, a path
+        /// or file address on this device. Web addresses are taken as found.
+        /// </summary>
+        private static bool Found(string uri, UriType uriType)
+        {
+            if (uriType == UriType.HttpOrHttps)
+            {
+                return !System.Uri.TryCreate(uri, UriKind.Absolute, out var address) || !address.IsFile || File.Exists(address.LocalPath);
+            }
+
+            return File.Exists(Path.IsPathRooted(uri) ? uri : Path.Combine(AppContext.BaseDirectory, ContentFolder, uri));
         }
 
         /// <summary>
