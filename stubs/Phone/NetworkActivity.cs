@@ -1,40 +1,36 @@
 // The phone stand-in: counts the app's HTTP requests under way, so that "until idle" also waits
-// for answers that have not arrived yet (HttpClient reports each request's start and stop).
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
+// for answers that have not arrived yet. The runtime's HTTP events report each request's start and
+// stop, those of HttpClient and also the request that opens a WebSocket (the live-update hub),
+// which HttpClient's diagnostics do not see.
+using System.Diagnostics.Tracing;
 using System.Threading;
 
 namespace Phone
 {
-    public sealed class NetworkActivity : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public sealed class NetworkActivity : EventListener
     {
         static int _inFlight;
-        static IDisposable _subscription;
+        static NetworkActivity _listener;
 
         public static int InFlight => Volatile.Read(ref _inFlight);
 
         public static void Watch()
         {
-            _subscription ??= DiagnosticListener.AllListeners.Subscribe(new NetworkActivity());
+            _listener ??= new NetworkActivity();
         }
 
-        public void OnNext(DiagnosticListener listener)
+        protected override void OnEventSourceCreated(EventSource eventSource)
         {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this);
+            if (eventSource.Name == "System.Net.Http")
+                EnableEvents(eventSource, EventLevel.Informational);
         }
 
-        public void OnNext(KeyValuePair<string, object> e)
+        protected override void OnEventWritten(EventWrittenEventArgs e)
         {
-            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+            if (e.EventName == "RequestStart")
                 Interlocked.Increment(ref _inFlight);
-            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            else if (e.EventName == "RequestStop")
                 Interlocked.Decrement(ref _inFlight);
         }
-
-        public void OnCompleted() { }
-
-        public void OnError(Exception error) { }
     }
 }

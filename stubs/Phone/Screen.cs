@@ -69,6 +69,7 @@ namespace Phone
             if (top == null)
                 return new List<ScreenItem>();
             var items = PageItems(top);
+            items.AddRange(TitleView(Current(top)));
             items.AddRange(Collect(Current(top)));
             return items;
         }
@@ -140,6 +141,8 @@ namespace Phone
                 Line($"--- {current.GetType().Name}");
                 foreach (var item in PageItems(top))
                     Line("  " + item.Line);
+                foreach (var item in TitleView(current))
+                    Line(new string(' ', 2 + 2 * item.Depth) + item.Line);
                 foreach (var item in Collect(current))
                     Line(new string(' ', 2 + 2 * item.Depth) + item.Line);
             }
@@ -153,6 +156,10 @@ namespace Phone
             Line("================================================");
             return text.ToString();
         }
+
+        /// <summary>What the page puts in the navigation bar in place of its title.</summary>
+        static List<ScreenItem> TitleView(Page page) =>
+            NavigationPage.GetTitleView(page) is View titleView ? Collect(titleView) : new List<ScreenItem>();
 
         public static List<ScreenItem> Collect(Element root)
         {

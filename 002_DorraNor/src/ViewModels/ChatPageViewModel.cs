@@ -175,6 +175,9 @@ namespace DorraNor.ViewModels
                     {
                         AuctionModelItem = (BoardViewModel)parameters["Board"];
                         var friendName = AuctionModelItem.GetPartnerName(App.CurrentPlayer.PlayerId);
+                        // An empty partner name falls back to the localized "Unknown".
+                        if (string.IsNullOrEmpty(friendName))
+                            friendName = LocalizationResourceManager.Instance["Unknown"];
                         ChatTitle = AuctionModelItem.BoardTitle + " - " + friendName;
 
                         await GetAllChats(AuctionModelItem.BoardId).ContinueWith(taskGet =>
@@ -184,15 +187,6 @@ namespace DorraNor.ViewModels
 
                         // Opening the chat clears the board's new-chat flag.
                         AuctionModelItem.NewChat = false;
-                    }
-
-                    // A PartnerName parameter overrides the title built from the board. An empty
-                    // name falls back to the localized "Unknown".
-                    if (parameters["PartnerName"] != null)
-                    {
-                        ChatTitle = (string) parameters["PartnerName"];
-                        if (string.IsNullOrEmpty(ChatTitle))
-                            ChatTitle = LocalizationResourceManager.Instance["Unknown"];
                     }
                 }
             }

@@ -426,17 +426,21 @@ namespace Prism.Navigation
                     throw new InvalidOperationException("The modal page that holds this page is not the top one.");
                 }
 
-                PageUtilities.OnNavigatedFrom(modalRoot, Copy(parameters, NavigationMode.Back));
+                var modalBack = Copy(parameters, NavigationMode.Back);
+                PageUtilities.OnNavigatedFrom(modalRoot, modalBack);
                 var closed = await application.MainPage.Navigation.PopModalAsync(animated);
-                PageUtilities.OnNavigatedTo(PageUtilities.GetTopPage(application), Copy(parameters, NavigationMode.Back));
+                PageUtilities.OnNavigatedTo(PageUtilities.GetTopPage(application), modalBack);
                 PageUtilities.DestroyPage(closed);
                 return;
             }
 
             var top = navigationPage.CurrentPage;
-            PageUtilities.OnNavigatedFrom(top, Copy(parameters, NavigationMode.Back));
+            // The page left and the page returned to share the parameters, so what the page left
+            // adds in OnNavigatedFrom reaches the other one's OnNavigatedTo.
+            var back = Copy(parameters, NavigationMode.Back);
+            PageUtilities.OnNavigatedFrom(top, back);
             var popped = await navigationPage.PopAsync(animated);
-            PageUtilities.OnNavigatedTo(navigationPage.CurrentPage, Copy(parameters, NavigationMode.Back));
+            PageUtilities.OnNavigatedTo(navigationPage.CurrentPage, back);
             PageUtilities.DestroyPage(popped ?? top);
         }
 
