@@ -61,6 +61,9 @@ namespace Phone
             dialog.Answer(button);
         }
 
+        /// <summary>Forgets the open dialogs: the app started anew shows none of the old app's.</summary>
+        public static void Clear() => Open.Clear();
+
         /// <summary>Android's back button on a dialog: it closes as cancelled.</summary>
         public static bool Cancel()
         {

@@ -67,6 +67,7 @@ namespace Phone
             }
             _ui.Invoke(() =>
             {
+                Dialogs.Clear();
                 var app = new App();
                 PlatformEnabled.Watch(app);
             });
@@ -86,6 +87,8 @@ namespace Phone
             {
                 Execute(ui, line);
                 ui.WaitUntilIdle();
+                for (var round = 0; round < 5 && ui.Invoke(Appearances.Update); round++)
+                    ui.WaitUntilIdle();
                 ui.Invoke(PlatformEnabled.MarkAll);
                 ui.WaitUntilIdle();
                 output.Write(ui.Invoke(Screen.Render));

@@ -14,8 +14,8 @@ namespace DorraNor.Controls
             InitializeComponent();
 
             _bid72Service = (IBid72Service)App.ContainerProvider.Resolve(typeof(IBid72Service));
-            // The constructor cannot await, so the fetch is queued on the UI thread; the span's
-            // text is set there, and until it finishes the binding supplies the text.
+            // The constructor cannot await, so the fetch is queued on the UI thread; the fetched
+            // balance is shown where the page's view model has no BidPoints of its own.
             Device.BeginInvokeOnMainThread(async () => await RefreshBidPointsAsync());
         }
 
@@ -24,7 +24,7 @@ namespace DorraNor.Controls
             // The fetched player replaces App.CurrentPlayer for everyone who reads it, not only
             // this view.
             App.CurrentPlayer = await _bid72Service.GetPlayerInfo();
-            this.BidPoints.Text = App.CurrentPlayer.BidPoints.ToString();
+            this.BidPoints.SetBinding(Span.TextProperty, new Binding("BidPoints", BindingMode.OneWay) { FallbackValue = App.CurrentPlayer.BidPoints.ToString() });
         }
     }
 }

@@ -30,9 +30,8 @@ namespace DorraNor.Controls
                 var tap = new TapGestureRecognizer();
                 tap.Tapped += (s, e) =>
                 {
-                    group.IsExpanded = !group.IsExpanded;
-                    body.IsVisible = group.IsExpanded;
                     Run(BundlePressedCommand, group);
+                    body.IsVisible = group.IsExpanded;
                 };
                 header.GestureRecognizers.Add(tap);
                 Children.Add(header);

@@ -6,8 +6,8 @@ namespace DorraNor.Controls
 {
     /// <summary>
     /// The topics tree: a tappable header per level, its bundles (each a tappable header over its
-    /// topics) and its own topics. A topic row shows its title and price, a switch that turns it
-    /// on for topic boards and a buy button while it is not owned.
+    /// topics) and its own topics. A topic row shows its title and price, a switch (named by the
+    /// title) that turns it on for topic boards and a buy button while it is not owned.
     /// </summary>
     public class TopicsTreeView : CommandTreeView
     {
@@ -35,11 +35,7 @@ namespace DorraNor.Controls
                     {
                         var topics = new StackLayout { Spacing = 1, Padding = new Thickness(20, 0, 0, 0) };
                         topics.SetBinding(IsVisibleProperty, new Binding(nameof(Bundle.IsExpanded), source: bundle));
-                        body.Children.Add(Header(bundle.Title, () =>
-                        {
-                            bundle.IsExpanded = !bundle.IsExpanded;
-                            Run(BundlePressedCommand, bundle);
-                        }));
+                        body.Children.Add(Header(bundle.Title, () => Run(BundlePressedCommand, bundle)));
                         body.Children.Add(topics);
                         foreach (var topic in bundle.Topics)
                             topics.Children.Add(TopicRow(topic));
@@ -67,7 +63,7 @@ namespace DorraNor.Controls
             row.Children.Add(new Label { Text = topic.Title, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center });
             row.Children.Add(new Label { Text = $"{topic.Price} bp", VerticalOptions = LayoutOptions.Center });
 
-            var selection = new Switch();
+            var selection = new Switch { StyleId = topic.Title };
             selection.SetBinding(Switch.IsToggledProperty, nameof(Topic.IsSelected));
             selection.SetBinding(IsVisibleProperty, nameof(Topic.IsPurchased));
             selection.Toggled += (s, e) => Run(ToggleTopicSelectionCommand, topic);

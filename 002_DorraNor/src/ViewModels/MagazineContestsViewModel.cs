@@ -109,14 +109,13 @@ namespace DorraNor.ViewModels
             }
         }
 
-        public Command<Bundle> ShowHideTopicsCommand
+        public Command<GroupMagazineContest> BundlePressedCommand
         {
             get
             {
-                return new Command<Bundle>((bundle) =>
+                return new Command<GroupMagazineContest>((group) =>
                 {
-                    bundle.IsExpanded = !bundle.IsExpanded;
-                    bundle.TopicsVisible = !bundle.TopicsVisible;
+                    group.IsExpanded = !group.IsExpanded;
                 });
             }
         }

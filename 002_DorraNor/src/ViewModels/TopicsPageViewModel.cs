@@ -147,7 +147,7 @@ namespace DorraNor.ViewModels
             level.BundlesVisible = !level.BundlesVisible;
         });
 
-        public Command<Bundle> ShowHideTopicsCommand => new Command<Bundle>((bundle) =>
+        public Command<Bundle> BundlePressedCommand => new Command<Bundle>((bundle) =>
         {
             bundle.IsExpanded = !bundle.IsExpanded;
             bundle.TopicsVisible = !bundle.TopicsVisible;
