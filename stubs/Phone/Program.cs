@@ -90,6 +90,8 @@ namespace Phone
             {
                 Execute(ui, line);
                 ui.WaitUntilIdle(WaitsForUser);
+                for (var round = 0; round < 5 && ui.Invoke(Appearances.Update); round++)
+                    ui.WaitUntilIdle(WaitsForUser);
                 ui.Invoke(PlatformEnabled.MarkAll);
                 ui.WaitUntilIdle(WaitsForUser);
                 output.Write(ui.Invoke(Screen.Render));
