@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -115,6 +116,9 @@ namespace Phone
                     items.Add(item);
                 }
             }
+            // The title bar's own view (NavigationPage.TitleView) of the page shown.
+            if (NavigationPage.GetTitleView(current) is View titleView)
+                items.AddRange(Collect(titleView));
             return items;
         }
 
@@ -269,6 +273,17 @@ namespace Phone
                     item = new ScreenItem { Kind = "checkbox", Line = $"checkbox{NameOf(box)} {(box.IsChecked ? "[x]" : "[ ]")}" };
                     own = () => box.IsChecked = !box.IsChecked;
                     break;
+                case DatePicker date:
+                    var format = string.IsNullOrEmpty(date.Format) ? "d" : date.Format;
+                    var day = date.Date.ToString(format, CultureInfo.InvariantCulture);
+                    item = new ScreenItem
+                    {
+                        Kind = "datepicker",
+                        Line = $"datepicker{NameOf(date)}: {Q(day)}",
+                        Type = t => date.Date = DateTime.ParseExact(t, format, CultureInfo.InvariantCulture)
+                    };
+                    item.Texts.Add(day);
+                    break;
                 case Picker picker:
                     var shown = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "";
                     item = new ScreenItem
@@ -377,6 +392,14 @@ namespace Phone
                 AddRow(items, depth, header, viewCell.View, null, tap);
             else
                 AddRow(items, depth, header, null, CellText(cell), tap);
+            // The cell's context actions, which a long press or a swipe shows on the phone.
+            foreach (var action in cell.ContextActions.ToList())
+            {
+                var menu = action;
+                var item = new ScreenItem { Element = menu, Kind = "menu", Depth = depth + 1, Line = $"menu [{menu.Text}]", Tap = () => ((IMenuItemController)menu).Activate() };
+                item.Texts.Add(menu.Text);
+                items.Add(item);
+            }
         }
 
         static void WalkCollectionView(CollectionView collection, List<ScreenItem> items, int depth)

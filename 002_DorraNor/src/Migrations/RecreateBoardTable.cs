@@ -7,11 +7,6 @@ namespace DorraNor.Migrations
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Every row stored in Board is discarded here and nothing copies it into BoardTable,
-            // so deals saved before this step do not survive the upgrade.
-            migrationBuilder.DropTable(
-                name: "Board");
-
             // Columns must stay in step with the BuildTargetModel snapshot; string columns accept
             // null, while the int, bool and DateTimeOffset columns always need a value.
             migrationBuilder.CreateTable(
@@ -46,6 +41,16 @@ namespace DorraNor.Migrations
                     // The key keeps the name PK_Board even though the table is now BoardTable.
                     table.PrimaryKey("PK_Board", x => x.Id);
                 });
+
+            // The rows stored in Board move into BoardTable before Board goes, so deals saved
+            // before this step survive the upgrade. Which seat is the player's is not known here,
+            // so a board counts as observed when both seats have opened it.
+            migrationBuilder.Sql(
+                "INSERT INTO \"BoardTable\" (\"Id\", \"ActualCalls\", \"BoardId\", \"BoardNumber\", \"Dealer\", \"EastHand\", \"EastPlayerId\", \"EastPlayerName\", \"HasMessages\", \"HasUnreadMessage\", \"IsHidden\", \"IsObserved\", \"LastModified\", \"Notes\", \"PointScoredContract\", \"Points\", \"Stars\", \"TopicBoard\", \"WestHand\", \"WestPlayerId\", \"WestPlayerName\") "
+              + "SELECT \"Id\", \"ActualCalls\", \"BoardId\", \"BoardNumber\", \"Dealer\", \"EastHand\", \"EastPlayerId\", \"EastPlayerName\", \"HasMessages\", \"HasUnreadMessage\", \"IsHidden\", \"EastObservingStatus\" = 1 AND \"WestObservingStatus\" = 1, \"LastModified\", \"Notes\", \"PointScoredContract\", \"Points\", \"Stars\", \"TopicBoard\", \"WestHand\", \"WestPlayerId\", \"WestPlayerName\" FROM \"Board\";");
+
+            migrationBuilder.DropTable(
+                name: "Board");
         }
 
         protected override void Down(MigrationBuilder migrationBuilder)

@@ -619,10 +619,10 @@ namespace DorraNor.ViewModels
             _eventAggregator.GetEvent<NewBoardEvent>().Unsubscribe(_newBoardToken);
         }
 
-        public override void OnNavigatedTo(INavigationParameters parameters)
+        public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             // Only a back navigation, such as returning from the filter page, resets paging and
-            // picks up a returned filter.
+            // picks up a returned filter, which reloads the finished list.
             if (parameters.GetNavigationMode() != NavigationMode.Back)
             {
                 return;
@@ -635,6 +635,7 @@ namespace DorraNor.ViewModels
             }
 
             ActiveBoardsFilter = filter;
+            await RefreshFinishedBoardTabsAsync(false);
         }
 
         private async Task LoadFinishedBoards(bool loadMore = false)
@@ -674,6 +675,9 @@ namespace DorraNor.ViewModels
 
         private async Task<List<FinishedBoardPreviewViewModel>> GetFinishedBoardsAsync(bool forceDownload = false)
         {
+            // A full load of the finished list starts again from the first page.
+            _pageNumber = 0;
+
             try
             {
                 // The non-short-circuit "|" always awaits CountAsync, even when forceDownload is

@@ -557,11 +557,13 @@ namespace DorraNor.DAL.Repositories
             }
 
             // The date range applies only when both ends are given. If only one is set, no date
-            // filter is used. Both bounds are inclusive.
+            // filter is used. Both bounds are inclusive days: the date pickers give midnight, so
+            // the range ends where the day after toDate begins.
             if (fromDate != null && toDate != null)
             {
+                var dayAfter = toDate.Value.Date.AddDays(1);
                 query = query.Where(board => board.LastModified >= fromDate);
-                query = query.Where(board => board.LastModified <= toDate);
+                query = query.Where(board => board.LastModified < dayAfter);
             }
 
             // Counted before ordering and paging, so TotalCount covers every match, not just this

@@ -1,4 +1,5 @@
 // Stand-in for the Prism library, written for this project: IActiveAware for the tabs of a TabbedPage.
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Prism.Common;
 using Xamarin.Forms;
@@ -8,7 +9,9 @@ namespace Prism.Navigation.TabbedPages
     /// <summary>
     /// Watches a TabbedPage: when its CurrentPage changes, the tab left gets IsActive false and the
     /// tab shown gets IsActive true (the tab page, and the root page of a NavigationPage tab, each
-    /// with its own view model).
+    /// with its own view model). Within the tab shown, a NavigationPage push or pop makes the page
+    /// covered or taken away inactive and the page then shown active, as Prism's NavigationPage
+    /// behaviour does.
     /// </summary>
     internal static class TabActivation
     {
@@ -39,7 +42,29 @@ namespace Prism.Navigation.TabbedPages
                     Activate(page);
                 }
             };
+            foreach (var navigationPage in tabbedPage.Children.OfType<NavigationPage>())
+            {
+                var tab = navigationPage;
+                tab.PropertyChanging += (sender, args) =>
+                {
+                    if (args.PropertyName == NavigationPage.CurrentPageProperty.PropertyName && IsShown(tabbedPage, tab))
+                    {
+                        PageUtilities.InvokeViewAndViewModelAction<IActiveAware>(tab.CurrentPage, aware => aware.IsActive = false);
+                    }
+                };
+                tab.PropertyChanged += (sender, args) =>
+                {
+                    if (args.PropertyName == NavigationPage.CurrentPageProperty.PropertyName && IsShown(tabbedPage, tab))
+                    {
+                        PageUtilities.InvokeViewAndViewModelAction<IActiveAware>(tab.CurrentPage, aware => aware.IsActive = true);
+                    }
+                };
+            }
         }
+
+        /// <summary>Whether the tab is the one shown of a TabbedPage on screen.</summary>
+        static bool IsShown(TabbedPage tabbedPage, Page tab) =>
+            Watched.TryGetValue(tabbedPage, out var state) && state.Shown && ReferenceEquals(state.ActiveTab, tab);
 
         /// <summary>Makes the current tab the active one: called once the TabbedPage is on screen, then on each tab change.</summary>
         internal static void Activate(TabbedPage tabbedPage)

@@ -1,0 +1,226 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Bid72Server;
+using DorraNor.Controls;
+using DorraNor.Helpers;
+using DorraNor.ViewModels;
+using DorraNor.Views;
+using Phone;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DorraNor.Tests.Jobs
+{
+    /// <summary>
+    /// Boards tab (C1-C4): the lists, the finished boards cache with its search and filter, hiding
+    /// and opening boards. Boards are made and played over HTTP as the players, West making them.
+    /// </summary>
+    public class BoardsListJobsTests
+    {
+        [Fact]
+        public async Task ListsSplitByTurnOnActivationRefreshAndResume()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
+            phone.Backend.GrantDays(anna.Id, 30);
+            phone.LogIn(anna);
+            Assert.Contains("tab [New board] (current)", Until(phone, s => s.Contains("MainPage{")));
+
+            // Deals 1-4 have North, East, South and West dealing: robots pass, so 1 and 2 wait for
+            // East (bert), 3 and 4 for West (anna); deal 1 is then played out.
+            using var west = await As(anna);
+            using var east = await As(bert);
+            var ids = new int[4];
+            for (var i = 0; i < 4; i++)
+                ids[i] = await NewBoard(west, bert);
+            await Finish(west, east, ids[0]);
+
+            phone.Do("tap Boards");
+            Assert.Equal(new[] { 3, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
+            Assert.Equal(2, PhoneBadgeService.Badge);
+            Assert.Equal(ids.Where(id => TurnOf(phone, id, anna)).Select(id => DealOf(phone, id)), new[] { 3, 4 });
+            Assert.Equal(new[] { 2 }, ListedDeals(phone.Do("tap Partner's turn")));
+
+            // Bert bids on deal 2: a pull on the list moves it to anna's turn.
+            await Call(east, ids[1], "1C");
+            Pull(phone);
+            Assert.Empty(ListedDeals(phone.Screen));
+            Assert.Equal(new[] { 2, 3, 4 }, ListedDeals(phone.Do("tap My turn")).OrderBy(n => n));
+
+            // The board page agrees that it is anna's turn (deal 2 is on top: it changed last).
+            phone.Do("tap 2");
+            Until(phone, s => s.Contains("> BoardPage"));
+            var shown = OnUi(() => ((BoardPageViewModel)Shown().BindingContext).DisplayingBoard);
+            Assert.Equal((ids[1], true), (shown.BoardId, shown.MyTurn));
+            phone.Do("back");
+
+            // Anna bids on deal 3 elsewhere; on resume the lists load again.
+            await Call(west, ids[2], "1D");
+            OnUi(() => Application.Current.SendResume());
+            Assert.Equal(new[] { 2, 4 }, ListedDeals(phone.Do("screen")).OrderBy(n => n));
+        }
+
+        [Fact]
+        public async Task FinishedBoardsSearchFilterAndLoadMore()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var (anna, bert, carl) = (phone.SignUp("anna"), phone.SignUp("bert"), phone.SignUp("carl"));
+            phone.Backend.GrantDays(anna.Id, 30);
+            using var west = await As(anna);
+            using var east = await As(bert);
+            using var third = await As(carl);
+            var ids = new int[22];
+            for (var i = 0; i < 21; i++)
+                await Finish(west, east, ids[i] = await NewBoard(west, bert));
+            await Finish(west, third, ids[21] = await NewBoard(west, carl));
+            await third.PostAsJsonAsync($"api/board/{ids[21]}/chat/send", new { Text = "Was that a slam try?" });
+            await west.PostAsJsonAsync($"api/boards/{ids[4]}/updateNotes", new { Notes = "lead a spade" });
+            await west.PostAsync($"api/boards/finished/{ids[20]}/observe", null);
+
+            // Only finished boards: that tab, newest first, 20 rows until the list is scrolled down.
+            phone.LogIn(anna);
+            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            ScrollToEnd(phone);
+            Assert.Equal(new[] { 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
+            phone.Do("tap Settings", "tap Boards");
+            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => s.Contains("--- BoardsPage") && ListedDeals(s).Length != 22)));
+
+            Assert.Equal(new[] { 22 }, ListedDeals(phone.Do("type Partner name car")));
+            Assert.Equal(new[] { 22 }, Search(phone, "Chat text", "slam"));
+            Assert.Equal(new[] { 5 }, Search(phone, "Notes", "spade"));
+            Assert.Equal(new[] { 12 }, Search(phone, "Board number", "12"));
+
+            // A period in the past holds none; one up to today holds all. Unread first puts the
+            // board anna opened (deal 21) last.
+            var dates = Dates(OpenFilter(phone, "tap Within a period"));
+            Assert.Empty(ListedDeals(Apply(phone, $"type {dates[0]} 01/01/2025", $"type {dates[1]} 31/01/2025")));
+            OpenFilter(phone, $"type 31/01/2025 {DateTime.Today:dd/MM/yyyy}", "type Most recent first Unread first");
+            Apply(phone);
+            Assert.Equal(Enumerable.Range(2, 19).Reverse().Prepend(22), ListedDeals(phone.Screen));
+            ScrollToEnd(phone);
+            Assert.Equal(new[] { 1, 21 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
+        }
+
+        // ---- helpers: the backend over HTTP as a player, and the phone's list ----
+
+        static async Task<HttpClient> As(Player player)
+        {
+            var http = new HttpClient { BaseAddress = new Uri(Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, null)) };
+            var answer = await (await http.PostAsJsonAsync("api/account/login", new { Login = player.NickName, player.Password })).Content.ReadFromJsonAsync<JsonElement>();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", answer.GetProperty("token").GetString());
+            return http;
+        }
+
+        static async Task<int> NewBoard(HttpClient west, Player east)
+        {
+            var answer = await (await west.PostAsJsonAsync("api/board-creator/create", new { PartnerId = east.Id })).Content.ReadFromJsonAsync<JsonElement>();
+            return answer.GetProperty("newBoard").GetProperty("id").GetInt32();
+        }
+
+        /// <summary>A bid such as "1H", or "pass"; refused (and ignored) when it is not the player's turn.</summary>
+        static Task Call(HttpClient player, int boardId, string call) =>
+            player.PostAsJsonAsync($"api/boards/active/{boardId}/place-call",
+                call == "pass" ? (object)new { Action = "pass" } : new { CardValue = call.Substring(0, 1), CardSuit = call.Substring(1) });
+
+        /// <summary>One heart by whoever is on turn, then passes until the auction is over.</summary>
+        static async Task Finish(HttpClient west, HttpClient east, int boardId)
+        {
+            await Call(west, boardId, "1H");
+            await Call(east, boardId, "1H");
+            for (var i = 0; i < 3; i++)
+            {
+                await Call(west, boardId, "pass");
+                await Call(east, boardId, "pass");
+            }
+        }
+
+        static Bid72Server.Board BoardOf(PhoneRun phone, int id)
+        {
+            lock (phone.Backend)
+                return phone.Backend.Boards.Single(b => b.Id == id);
+        }
+
+        static int DealOf(PhoneRun phone, int id) => BoardOf(phone, id).Deal.Number;
+
+        static bool TurnOf(PhoneRun phone, int id, Player player)
+        {
+            lock (phone.Backend)
+                return BoardOf(phone, id).IsTurnOf(player.Id);
+        }
+
+        /// <summary>The deal numbers of the rows of the boards list shown, top first.</summary>
+        static int[] ListedDeals(string screen) =>
+            Regex.Matches(screen, @"item \d+:\r?\n\s+label ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+        /// <summary>Lets the phone run until the screen shows what is awaited (the machine may be slow).</summary>
+        static string Until(PhoneRun phone, Func<string, bool> shown)
+        {
+            for (var i = 0; i < 60 && !shown(phone.Screen); i++)
+                phone.Do("wait 0.5");
+            return phone.Screen;
+        }
+
+        /// <summary>Opens the filter page and runs the commands there.</summary>
+        static string OpenFilter(PhoneRun phone, params string[] commands)
+        {
+            phone.Do("tap tune");
+            Until(phone, s => s.Contains("--- FinishedBoardsFilterPage"));
+            return phone.Do(commands);
+        }
+
+        /// <summary>Runs the commands on the filter page, then done: back on the list once it has reloaded.</summary>
+        static string Apply(PhoneRun phone, params string[] commands)
+        {
+            phone.Do(commands);
+            phone.Do("tap done");
+            return Until(phone, s => s.Contains("--- BoardsPage"));
+        }
+
+        /// <summary>Picks what the search box looks at on the filter page, then searches.</summary>
+        static int[] Search(PhoneRun phone, string on, string text)
+        {
+            var placeholder = Regex.Match(phone.Screen, @"searchbar \((.+?)\)").Groups[1].Value;
+            OpenFilter(phone);
+            Apply(phone, $"type {placeholder} {on}");
+            return ListedDeals(phone.Do($"type {on} {text}"));
+        }
+
+        /// <summary>The dates the filter page's date pickers show.</summary>
+        static string[] Dates(string screen) => Regex.Matches(screen, @"datepicker: ""(.+?)""").Select(m => m.Groups[1].Value).ToArray();
+
+        /// <summary>Scrolls the boards list down to its last row, as a finger does.</summary>
+        static void ScrollToEnd(PhoneRun phone)
+        {
+            OnUi(() =>
+            {
+                var list = Find<CustomListView>(Shown());
+                var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                list.SendCellAppearing(rows[rows.Count - 1]);
+            });
+            phone.Do("screen");
+        }
+
+        static T OnUi<T>(Func<T> func) => UiThread.Current.Invoke(func);
+
+        static void OnUi(Action action) => UiThread.Current.Invoke(action);
+
+        /// <summary>The page on screen.</summary>
+        static Page Shown() => Screen.Current(Screen.TopPage());
+
+        static T Find<T>(Element element) where T : Element =>
+            element as T ?? ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(found => found != null);
+
+        /// <summary>Pulls the boards list down, as the phone's pull to refresh does.</summary>
+        static void Pull(PhoneRun phone)
+        {
+            OnUi(() => ((IListViewController)Find<CustomListView>(Shown())).SendRefreshing());
+            phone.Do("screen");
+        }
+    }
+}
