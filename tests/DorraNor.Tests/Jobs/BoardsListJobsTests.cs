@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -8,9 +9,15 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Bid72Server;
 using DorraNor.Controls;
+using DorraNor.DAL;
 using DorraNor.Helpers;
+using DorraNor.Services;
 using DorraNor.ViewModels;
 using DorraNor.Views;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Phone;
 using Xamarin.Forms;
 using Xunit;
@@ -26,7 +33,7 @@ namespace DorraNor.Tests.Jobs
         [Fact]
         public async Task ListsSplitByTurnOnActivationRefreshAndResume()
         {
-            await using var phone = await PhoneRun.StartAsync();
+            await using var phone = await NewPhone();
             var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
             phone.Backend.GrantDays(anna.Id, 30);
             phone.LogIn(anna);
@@ -43,8 +50,8 @@ namespace DorraNor.Tests.Jobs
 
             phone.Do("tap Boards");
             Assert.Equal(new[] { 3, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
+            Assert.Equal(new[] { 3, 4 }, ids.Where(id => TurnOf(phone, id, anna)).Select(id => DealOf(phone, id)));
             Assert.Equal(2, PhoneBadgeService.Badge);
-            Assert.Equal(ids.Where(id => TurnOf(phone, id, anna)).Select(id => DealOf(phone, id)), new[] { 3, 4 });
             Assert.Equal(new[] { 2 }, ListedDeals(phone.Do("tap Partner's turn")));
 
             // Bert bids on deal 2: a pull on the list moves it to anna's turn.
@@ -63,13 +70,13 @@ namespace DorraNor.Tests.Jobs
             // Anna bids on deal 3 elsewhere; on resume the lists load again.
             await Call(west, ids[2], "1D");
             OnUi(() => Application.Current.SendResume());
-            Assert.Equal(new[] { 2, 4 }, ListedDeals(phone.Do("screen")).OrderBy(n => n));
+            Assert.Equal(new[] { 2, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
         }
 
         [Fact]
         public async Task FinishedBoardsSearchFilterAndLoadMore()
         {
-            await using var phone = await PhoneRun.StartAsync();
+            await using var phone = await NewPhone();
             var (anna, bert, carl) = (phone.SignUp("anna"), phone.SignUp("bert"), phone.SignUp("carl"));
             phone.Backend.GrantDays(anna.Id, 30);
             using var west = await As(anna);
@@ -89,25 +96,128 @@ namespace DorraNor.Tests.Jobs
             ScrollToEnd(phone);
             Assert.Equal(new[] { 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
             phone.Do("tap Settings", "tap Boards");
-            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => s.Contains("--- BoardsPage") && ListedDeals(s).Length != 22)));
+            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => ListedDeals(s).Length == 20)));
 
-            Assert.Equal(new[] { 22 }, ListedDeals(phone.Do("type Partner name car")));
-            Assert.Equal(new[] { 22 }, Search(phone, "Chat text", "slam"));
-            Assert.Equal(new[] { 5 }, Search(phone, "Notes", "spade"));
-            Assert.Equal(new[] { 12 }, Search(phone, "Board number", "12"));
+            Assert.Equal(22, Found(phone, "Partner name", "car"));
+            Assert.Equal(22, Found(phone, "Chat text", "slam"));
+            Assert.Equal(5, Found(phone, "Notes", "spade"));
+            Assert.Equal(12, Found(phone, "Board number", "12"));
 
             // A period in the past holds none; one up to today holds all. Unread first puts the
             // board anna opened (deal 21) last.
             var dates = Dates(OpenFilter(phone, "tap Within a period"));
-            Assert.Empty(ListedDeals(Apply(phone, $"type {dates[0]} 01/01/2025", $"type {dates[1]} 31/01/2025")));
-            OpenFilter(phone, $"type 31/01/2025 {DateTime.Today:dd/MM/yyyy}", "type Most recent first Unread first");
-            Apply(phone);
-            Assert.Equal(Enumerable.Range(2, 19).Reverse().Prepend(22), ListedDeals(phone.Screen));
+            Apply(phone, $"type {dates[0]} 01/01/2025", $"type {dates[1]} 31/01/2025");
+            Assert.Empty(ListedDeals(Until(phone, s => ListedDeals(s).Length == 0)));
+            OpenFilter(phone, $"type 31/01/2025 {DateTime.Today:dd/MM/yyyy}");
+            Apply(phone, "type Most recent first Unread first");
+            Assert.Equal(Enumerable.Range(2, 19).Reverse().Prepend(22), ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
             ScrollToEnd(phone);
             Assert.Equal(new[] { 1, 21 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
         }
 
+        [Fact]
+        public async Task HideAndShowFinishedBoardsLocally()
+        {
+            await using var phone = await NewPhone();
+            var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
+            phone.Backend.GrantDays(anna.Id, 30);
+            using var west = await As(anna);
+            using var east = await As(bert);
+            for (var i = 0; i < 3; i++)
+                await Finish(west, east, await NewBoard(west, bert));
+            phone.LogIn(anna);
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+
+            // The top row's context action hides it; a forced download keeps it hidden.
+            Assert.Equal(new[] { 2, 1 }, ListedDeals(phone.Do("tap hide")));
+            Pull(phone);
+            Assert.Equal(new[] { 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+
+            // Listed with the hidden ones, it can be shown again.
+            OpenFilter(phone);
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Apply(phone, "tap Include hidden boards")));
+            phone.Do("tap show");
+            OpenFilter(phone);
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Apply(phone, "tap Include hidden boards")));
+
+            Assert.Empty(ListedDeals(phone.Do("tap Hide all")));
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(phone.Do("tap Show all")));
+        }
+
+        [Fact]
+        public async Task OpenBoardsAndMarkFinishedOneObserved()
+        {
+            await using var phone = await NewPhone();
+            var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
+            phone.Backend.GrantDays(anna.Id, 30);
+            using var west = await As(anna);
+            using var east = await As(bert);
+            var ids = new int[4];
+            for (var i = 0; i < 4; i++)
+                ids[i] = await NewBoard(west, bert);
+            await Finish(west, east, ids[0]);
+            phone.LogIn(anna);
+            Assert.Equal(new[] { 4, 3 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+
+            // The board page gets the list's boards and opens the one tapped.
+            phone.Do("tap 4");
+            Until(phone, s => s.Contains("> BoardPage"));
+            var board = OnUi(() => (BoardPageViewModel)Shown().BindingContext);
+            Assert.Equal(new[] { ids[3], ids[2] }, OnUi(() => board.Auctions.Select(a => a.BoardId).ToArray()));
+            Assert.Equal((ids[3], false), OnUi(() => (board.DisplayingBoard.BoardId, board.DisplayingBoard.FinishedAuction)));
+            phone.Do("back");
+
+            // The unopened finished board: opened, it is observed on the backend and in the cache
+            // (the tab's unread count goes).
+            Assert.Matches(OneUnread, phone.Do("tap Finished"));
+            phone.Do("tap bert");
+            Until(phone, s => s.Contains("> BoardPage"));
+            board = OnUi(() => (BoardPageViewModel)Shown().BindingContext);
+            Assert.Equal((ids[0], true), OnUi(() => (board.DisplayingBoard.BoardId, board.DisplayingBoard.FinishedAuction)));
+            lock (phone.Backend)
+                Assert.Contains(anna.Id, BoardOf(phone, ids[0]).Opened);
+            phone.Do("back");
+            Assert.DoesNotMatch(OneUnread, Until(phone, s => !Regex.IsMatch(s, OneUnread)));
+        }
+
+        [Fact]
+        public async Task UpgradedCacheKeepsItsBoards()
+        {
+            await using var phone = await NewPhone();
+            var anna = phone.SignUp("anna");
+            phone.LogIn(anna);
+            Until(phone, s => s.Contains("MainPage{"));
+
+            // The cache an older app left: the database at the first migration, holding a board
+            // the backend no longer lists.
+            SqliteConnection.ClearAllPools();
+            File.Delete(DependencyService.Get<IDatabasePath>().Path);
+            using (var context = new Bid72Context())
+            {
+                context.GetService<IMigrator>().Migrate("20190730111850_BoardCacheRestructure");
+                context.Database.ExecuteSqlRaw(
+                    "INSERT INTO Board (BoardId, BoardNumber, Dealer, EastHand, EastObservingStatus, EastPlayerId, EastPlayerName, HasMessages, HasUnreadMessage, IsHidden, LastModified, Points, Stars, TopicBoard, WestHand, WestObservingStatus, WestPlayerId, WestPlayerName, ActualCalls) "
+                  + "VALUES (4242, 7, 2, '432|432|432|5432', 1, 99, 'bert', 0, 0, 0, {0}, 10, 0, 0, 'AKQJ|AKQ|AKQ|AKQ', 1, {1}, 'anna', '|1H||||')",
+                    DateTime.UtcNow, anna.Id);
+            }
+
+            // Started again, the app migrates it to the latest and lists the board from the cache.
+            phone.Restart();
+            Until(phone, s => s.Contains("--- BoardsPage"));
+            Assert.Equal(new[] { 7 }, ListedDeals(phone.Do("tap Finished")));
+        }
+
         // ---- helpers: the backend over HTTP as a player, and the phone's list ----
+
+        /// <summary>The phone on a new device, the app's shared state as in a new process.</summary>
+        static Task<PhoneRun> NewPhone()
+        {
+            App.ResetAppSettings();
+            return PhoneRun.StartAsync();
+        }
+
+        /// <summary>The Finished tab counting one unread board.</summary>
+        const string OneUnread = @"label ""Finished""\r?\n\s+label ""1""";
 
         static async Task<HttpClient> As(Player player)
         {
@@ -182,13 +292,21 @@ namespace DorraNor.Tests.Jobs
             return Until(phone, s => s.Contains("--- BoardsPage"));
         }
 
-        /// <summary>Picks what the search box looks at on the filter page, then searches.</summary>
-        static int[] Search(PhoneRun phone, string on, string text)
+        /// <summary>
+        /// Picks what the search box looks at on the filter page (when it looks at something
+        /// else), then searches: the deal of the single row found.
+        /// </summary>
+        static int Found(PhoneRun phone, string on, string text)
         {
             var placeholder = Regex.Match(phone.Screen, @"searchbar \((.+?)\)").Groups[1].Value;
-            OpenFilter(phone);
-            Apply(phone, $"type {placeholder} {on}");
-            return ListedDeals(phone.Do($"type {on} {text}"));
+            if (placeholder != on)
+            {
+                OpenFilter(phone);
+                Apply(phone, $"type {placeholder} {on}");
+            }
+
+            phone.Do($"type {on} {text}");
+            return ListedDeals(Until(phone, s => ListedDeals(s).Length == 1)).Single();
         }
 
         /// <summary>The dates the filter page's date pickers show.</summary>

@@ -25,6 +25,8 @@ namespace Prism.Navigation.TabbedPages
 
         static readonly ConditionalWeakTable<TabbedPage, State> Watched = new ConditionalWeakTable<TabbedPage, State>();
 
+        static readonly ConditionalWeakTable<NavigationPage, TabbedPage> WatchedTabs = new ConditionalWeakTable<NavigationPage, TabbedPage>();
+
         /// <summary>Starts watching the TabbedPage's tab changes (once per page).</summary>
         internal static void Attach(TabbedPage tabbedPage)
         {
@@ -42,9 +44,20 @@ namespace Prism.Navigation.TabbedPages
                     Activate(page);
                 }
             };
+        }
+
+        /// <summary>Watches the NavigationPage tabs' pushes and pops (each tab once).</summary>
+        static void WatchNavigationPages(TabbedPage tabbedPage)
+        {
             foreach (var navigationPage in tabbedPage.Children.OfType<NavigationPage>())
             {
                 var tab = navigationPage;
+                if (WatchedTabs.TryGetValue(tab, out _))
+                {
+                    continue;
+                }
+
+                WatchedTabs.Add(tab, tabbedPage);
                 tab.PropertyChanging += (sender, args) =>
                 {
                     if (args.PropertyName == NavigationPage.CurrentPageProperty.PropertyName && IsShown(tabbedPage, tab))
@@ -72,6 +85,7 @@ namespace Prism.Navigation.TabbedPages
             Attach(tabbedPage);
             var state = Watched.GetValue(tabbedPage, _ => new State());
             state.Shown = true;
+            WatchNavigationPages(tabbedPage);
             var current = tabbedPage.CurrentPage;
             if (ReferenceEquals(state.ActiveTab, current))
             {
