@@ -50,6 +50,7 @@ namespace DorraNor.Tests.Jobs
 
             phone.Do("tap Boards");
             Assert.Equal(new[] { 3, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
+            Assert.Matches(@"label ""My turn""\r?\n\s+label ""2""", phone.Screen);
             Assert.Equal(new[] { 3, 4 }, ids.Where(id => TurnOf(phone, id, anna)).Select(id => DealOf(phone, id)));
             Assert.Equal(2, PhoneBadgeService.Badge);
             Assert.Equal(new[] { 2 }, ListedDeals(phone.Do("tap Partner's turn")));
@@ -140,8 +141,10 @@ namespace DorraNor.Tests.Jobs
             OpenFilter(phone);
             Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Apply(phone, "tap Include hidden boards")));
 
-            Assert.Empty(ListedDeals(phone.Do("tap Hide all")));
-            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(phone.Do("tap Show all")));
+            phone.Do("tap Hide all");
+            Assert.Empty(ListedDeals(Until(phone, s => ListedDeals(s).Length == 0)));
+            phone.Do("tap Show all");
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
         }
 
         [Fact]
