@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -118,6 +119,9 @@ namespace Phone
                     items.Add(item);
                 }
             }
+            // The title bar's own view (NavigationPage.TitleView) of the page shown.
+            if (NavigationPage.GetTitleView(current) is View titleView)
+                items.AddRange(Collect(titleView));
             return items;
         }
 
@@ -277,6 +281,17 @@ namespace Phone
                 case CheckBox box:
                     item = new ScreenItem { Kind = "checkbox", Line = $"checkbox{NameOf(box)} {(box.IsChecked ? "[x]" : "[ ]")}" };
                     own = () => box.IsChecked = !box.IsChecked;
+                    break;
+                case DatePicker date:
+                    var format = string.IsNullOrEmpty(date.Format) ? "d" : date.Format;
+                    var day = date.Date.ToString(format, CultureInfo.InvariantCulture);
+                    item = new ScreenItem
+                    {
+                        Kind = "datepicker",
+                        Line = $"datepicker{NameOf(date)}: {Q(day)}",
+                        Type = t => date.Date = DateTime.ParseExact(t, format, CultureInfo.InvariantCulture)
+                    };
+                    item.Texts.Add(day);
                     break;
                 case Picker picker:
                     var shown = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "";
