@@ -3,13 +3,16 @@
 // and the pros from seed.json. Boards of a topic are scored with stars, the others with points
 // (IsPointRewardSystem); both rank the board's final contract among those of the other pairs on
 // the deal. A refused call answers false (the app reads only whether the auction finished), a
-// refused undo answers Result false with the reason the app shows.
+// refused undo answers Result false with the reason the app shows. A finished topic board carries
+// the topic's statistics and its correct bidding (the auction most pairs bid on the deal); the
+// star ranking of a partner's players is under bid72/ranking.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using Belnolin.Core.Shared.ApiRequests;
 using Belnolin.Core.Shared.ApiResponses.CompactBoards;
 using Belnolin.Core.Shared.ApiResponses.CompactBoards.Base;
+using Belnolin.Core.Shared.ApiResponses.Topics;
 using Belnolin.Core.Shared.Enum;
 using Belnolin.Core.Shared.Models;
 using Microsoft.AspNetCore.Builder;
@@ -100,6 +103,10 @@ namespace Bid72Server
                         || deals.Any(d => !state.BoardsOf(player).Any(b => b.Deal == d)));
                 }));
 
+            // The star ranking of the players who played with the partner (the app asks it without "api/").
+            app.MapGet("/bid72/ranking", (int partnerId, HttpContext context, ServerState state) =>
+                state.Answer(context, player => Results.Ok(state.Ranking(player, partnerId))));
+
             app.MapGet("/api/boards/bidwithpro", (HttpContext context, ServerState state) =>
                 state.Answer(context, player =>
                 {
@@ -135,6 +142,7 @@ namespace Bid72Server
             BoardId = board.Id,
             BoardNumber = board.Deal.Number,
             TopicId = board.Deal.TopicId,
+            TopicTitle = state.FindTopic(board.Deal.TopicId)?.Title,
             ActualCalls = board.ActualCalls,
             Dealer = board.Deal.Dealer,
             Vulnerable = board.Deal.Vulnerable,
@@ -190,10 +198,30 @@ namespace Bid72Server
         {
             var byStars = board.Deal.TopicId != null;
             var stars = state.StarResults(board.Deal.Number);
+            var topic = state.FindTopic(board.Deal.TopicId);
+            var difficulty = topic == null ? null : state.DifficultyOf(topic);
+            var played = topic == null ? new List<Board>() : state.FinishedOnTopic(player, topic.Id);
             return new FinishedBoardResponse
             {
                 BoardId = board.Id,
                 TopicId = board.Deal.TopicId,
+                TopicTitle = topic?.Title,
+                TopicDifficulty = difficulty,
+                // The topic's statistics for the player: boards bid as most pairs bid them at the
+                // starter level, stars earned above it.
+                StarterStatistics = difficulty == DifficultyLevel.Starter
+                    ? new StarterTopicPlayerStatisticsResponse(topic.Title, played.Count, played.Count(b => b.ActualCalls == state.CorrectCalls(b.Deal)))
+                    : null,
+                NonStarterStatistics = difficulty > DifficultyLevel.Starter
+                    ? new NonStarterTopicPlayerStatisticsResponse
+                    {
+                        TopicTitle = topic.Title,
+                        PlayedTopicBoards = played.Count,
+                        AverageRating = played.Count == 0 ? 0 : played.Average(state.StarsOf),
+                        PlayerTotalReward = played.Sum(state.StarsOf),
+                    }
+                    : null,
+                RoboCalls = byStars ? state.CorrectCalls(board.Deal) : null,
                 ActualCalls = board.ActualCalls,
                 Dealer = board.Deal.Dealer,
                 BoardNumber = board.Deal.Number,

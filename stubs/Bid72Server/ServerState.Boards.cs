@@ -124,6 +124,50 @@ namespace Bid72Server
             return string.Join("|", worth.Select(g => string.Join(", ", g)));
         }
 
+        /// <summary>
+        /// The correct bidding of a topic deal: the auction the most pairs who finished the deal bid
+        /// (of equally frequent ones, the first finished), as the app reads RoboCalls; null before any.
+        /// </summary>
+        public string CorrectCalls(Deal deal) =>
+            Boards.Where(b => b.Deal == deal && b.IsFinished)
+                .GroupBy(b => b.ActualCalls)
+                .OrderByDescending(g => g.Count())
+                .Select(g => g.Key)
+                .FirstOrDefault();
+
+        /// <summary>The topic of seed.json with this id, or null.</summary>
+        public SeedTopic FindTopic(int? topicId) => Topics.FirstOrDefault(t => t.Id == topicId);
+
+        /// <summary>The difficulty of the topic's level, or of its bundle's level.</summary>
+        public DifficultyLevel? DifficultyOf(SeedTopic topic)
+        {
+            var topicOf = TopicOf(topic);
+            return topicOf.TopicLevelDifficulty ?? topicOf.BundleLevelDifficulty;
+        }
+
+        /// <summary>The player's finished boards on the topic.</summary>
+        public List<Board> FinishedOnTopic(Player player, int topicId) =>
+            BoardsOf(player).Where(b => b.IsFinished && b.Deal.TopicId == topicId).ToList();
+
+        /// <summary>
+        /// The star ranking of the players who finished topic boards with the partner: the stars
+        /// those boards earned, most first; the requesting player's line is "green".
+        /// </summary>
+        public object Ranking(Player player, int partnerId)
+        {
+            var lines = Boards.Where(b => b.IsFinished && b.Deal.TopicId != null && b.Seats(partnerId))
+                .GroupBy(b => b.PartnerOf(partnerId))
+                .Select(g => new { Player = FindPlayer(g.Key), Stars = g.Sum(StarsOf) })
+                .OrderByDescending(l => l.Stars)
+                .ThenBy(l => l.Player.NickName, StringComparer.OrdinalIgnoreCase)
+                .ToList();
+            return new
+            {
+                Rankings = lines.Select((l, i) => new { Position = i + 1, PlayerName = l.Player.NickName, l.Stars, Color = l.Player.Id == player.Id ? "green" : "" }).ToArray(),
+                TotalNumOfPlayers = lines.Count,
+            };
+        }
+
         /// <summary>The contracts worth 1, 2 and 3 stars.</summary>
         public string[] StarResults(int boardNumber)
         {

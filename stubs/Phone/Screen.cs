@@ -98,6 +98,9 @@ namespace Phone
                 }
             }
             var current = Current(top);
+            // The view the page puts in the navigation bar in place of its title.
+            if (NavigationPage.GetTitleView(current) is View titleView)
+                items.AddRange(Collect(titleView));
             foreach (var page in PageUtilities.GetCurrentChain(top).Where(p => p.ToolbarItems.Count > 0))
             {
                 foreach (var toolbarItem in page.ToolbarItems)
@@ -181,6 +184,8 @@ namespace Phone
                 return null;
             return () =>
             {
+                // As on a phone, a disabled view takes no touches.
+                if (!view.IsEnabled) throw new InvalidOperationException($"the {view.GetType().Name} is disabled");
                 foreach (var tap in taps)
                     tap.SendTapped(view);
             };
@@ -290,7 +295,7 @@ namespace Phone
                     item.Texts.Add(image.Source?.ToString());
                     break;
                 case View view when tappable:
-                    item = new ScreenItem { Kind = "tappable", Line = $"tappable {view.GetType().Name}{NameOf(view)} [tap]" };
+                    item = new ScreenItem { Kind = "tappable", Line = $"tappable {view.GetType().Name}{NameOf(view)} [tap]{(view.IsEnabled ? "" : " (disabled)")}" };
                     break;
             }
 

@@ -255,13 +255,13 @@ namespace DorraNor.Models
         private FormattedString CreateHyphensFormattedString()
         {
             var formattedString = new FormattedString();
-            // The (float) cast unboxes the resource, so SmallFontSize must be stored as a float. A
-            // double resource throws InvalidCastException.
+            // The (double) cast unboxes the resource, so SmallFontSize must be stored as an
+            // x:Double, as App.xaml holds it.
             var span = new Span
             {
                 Text = "──",
                 Style = (Style)Application.Current.Resources["CardSpanStyle"],
-                FontSize = (float)Application.Current.Resources["SmallFontSize"]
+                FontSize = (double)Application.Current.Resources["SmallFontSize"]
             };
             formattedString.Spans.Add(span);
             return formattedString;

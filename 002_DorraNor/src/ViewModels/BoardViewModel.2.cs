@@ -28,6 +28,7 @@ using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin_Support.Events;
+using AppPositionType = DorraNor.Enums.PositionType;
 using Card = DorraNor.Models.BoardModel.Card;
 using DTOs = DorraNor.DTOs;
 using PointContracts = DorraNor.Models.PointContracts;
@@ -541,7 +542,8 @@ namespace DorraNor.ViewModels
             IsBusy = true;
             var model = new SaveNotesModel()
             {
-                Notes = Notes
+                Notes = Notes,
+                BoardId = BoardId
             };
             await _bid72Service.UpdateNotes(model, BoardId);
             await _finishedBoardRepository.UpdateNotes(BoardId, Notes);
@@ -685,8 +687,8 @@ namespace DorraNor.ViewModels
         
         /// <summary>
         /// Lays the calls out in rows of BiddingRound. A new row begins before every call whose
-        /// PositionId equals PositionType.West, so row breaks follow West's calls whatever the
-        /// dealer. Each call's explanation comes from the robo call at the same index.
+        /// PositionId equals the app's PositionType.West (4), so row breaks follow West's calls
+        /// whatever the dealer. Each call's explanation comes from the robo call at the same index.
         /// </summary>
         private void InitializeBiddingItems(PositionType dealer, int boardNumber)
         {
@@ -721,7 +723,7 @@ namespace DorraNor.ViewModels
                         var explanation = !roundWithoutRobo.SequenceEqual(roundWithRobo) && !isCorrectPass ? "" : roboCall?.Explanation?.ConvertSuitToIcon();
                         playerBidding.SetCall(actualCall, explanation);
                         actualCallIndex++;
-                        if (actualCallIndex != 0 && actualCallIndex < numberOfRows && _actualCalls[actualCallIndex].PositionId == (int)PositionType.West)
+                        if (actualCallIndex != 0 && actualCallIndex < numberOfRows && _actualCalls[actualCallIndex].PositionId == (int)AppPositionType.West)
                         {
                             break;
                         }
@@ -741,13 +743,13 @@ namespace DorraNor.ViewModels
                     {
                         switch (_actualCalls[actualCallIndex - 1].PositionId)
                         {
-                            case (int)PositionType.West:
+                            case (int)AppPositionType.West:
                                 break;
-                            case (int)PositionType.North:
+                            case (int)AppPositionType.North:
                                 BiddingItems[biddingAreaItemIndex - 1].EastTurn = true;
                                 BiddingItems[biddingAreaItemIndex - 1].EastPlayerTurn = ImageSource.FromFile(MyTurn ? "myturn.png" : "partnerturn.png");
                                 break;
-                            case (int)PositionType.South:
+                            case (int)AppPositionType.South:
                                 BiddingItems.Add(biddingRound);
                                 BiddingItems[biddingAreaItemIndex].WestTurn = true;
                                 BiddingItems[biddingAreaItemIndex].WestPlayerTurn = ImageSource.FromFile(MyTurn ? "myturn.png" : "partnerturn.png");
@@ -773,11 +775,11 @@ namespace DorraNor.ViewModels
 
                 switch (dealerPositionId)
                 {
-                    case (int)PositionType.East:
+                    case (int)AppPositionType.East:
                         BiddingItems[biddingAreaItemIndex].EastTurn = true;
                         BiddingItems[biddingAreaItemIndex].EastPlayerTurn = ImageSource.FromFile(MyTurn ? "myturn.png" : "partnerturn.png");
                         break;
-                    case (int)PositionType.West:
+                    case (int)AppPositionType.West:
                         BiddingItems[biddingAreaItemIndex].WestTurn = true;
                         BiddingItems[biddingAreaItemIndex].WestPlayerTurn = ImageSource.FromFile(MyTurn ? "myturn.png" : "partnerturn.png");
                         break;
@@ -961,7 +963,7 @@ namespace DorraNor.ViewModels
                     var explanation = roboCall?.Explanation?.ConvertSuitToIcon() ?? "";
                     playerBidding.SetCall(actualRoboCall, explanation);
                     actualCallIndex++;
-                    if (actualCallIndex != 0 && actualCallIndex < roboCount && _actualRoboCalls[actualCallIndex].PositionId == (int)PositionType.West)
+                    if (actualCallIndex != 0 && actualCallIndex < roboCount && _actualRoboCalls[actualCallIndex].PositionId == (int)AppPositionType.West)
                     {
                         break;
                     }

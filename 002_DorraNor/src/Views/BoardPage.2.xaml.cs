@@ -89,6 +89,10 @@ namespace DorraNor.Views
             StickyCardsView.SetBinding(BindingContextProperty, new Binding("DisplayingBoard"));
             StickyCardsView.Children.Add(CreateHand("West"), 0, 0);
             StickyCardsView.Children.Add(CreateHand("East"), 1, 0);
+            // The results and the bidding box of the displayed board, below both hands.
+            var boardSection = CreateBoardSection();
+            StickyCardsView.Children.Add(boardSection, 0, 1);
+            Grid.SetColumnSpan(boardSection, 2);
 
             var busyIndicator = new Xamarin.Forms.ActivityIndicator();
             busyIndicator.SetBinding(Xamarin.Forms.ActivityIndicator.IsRunningProperty, new Binding("IsBusy"));

@@ -1,3 +1,4 @@
+using DorraNor.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -39,7 +40,7 @@ namespace DorraNor.Views
             showHideStarsButton.SetBinding(VisualElement.IsVisibleProperty, "StarsAreVisible");
             showHideStarsButton.SetBinding(Button.CommandProperty, "ShowHideStarsCommand");
 
-            var rankingButton = new Button();
+            var rankingButton = new Button { Text = LocalizationResourceManager.Instance["StarRanking"] };
             rankingButton.SetBinding(VisualElement.IsVisibleProperty, "StarsAreVisible");
             rankingButton.SetBinding(Button.CommandProperty, "ShowRankingCommand");
 
@@ -54,16 +55,30 @@ namespace DorraNor.Views
             var finalNoteLabel = new Label();
             finalNoteLabel.SetBinding(Label.TextProperty, "FinalNote");
 
+            // The bidding box: shown on the player's turn or when the bidding box button opens it.
             var bidOptionsLayout = new StackLayout();
-            bidOptionsLayout.Children.Add(CreateBidOption("OneChecked", "OneEnabled"));
-            bidOptionsLayout.Children.Add(CreateBidOption("TwoChecked", "TwoEnabled"));
-            bidOptionsLayout.Children.Add(CreateBidOption("ThreeChecked", "ThreeEnabled"));
-            bidOptionsLayout.Children.Add(CreateBidOption("FourChecked", "FourEnabled"));
-            bidOptionsLayout.Children.Add(CreateBidOption("FiveChecked", "FiveEnabled"));
+            bidOptionsLayout.SetBinding(VisualElement.IsVisibleProperty, "ShowBiddingboard");
+            bidOptionsLayout.Children.Add(CreateBidOption("1", "OneChecked", "OneEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("2", "TwoChecked", "TwoEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("3", "ThreeChecked", "ThreeEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("4", "FourChecked", "FourEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("5", "FiveChecked", "FiveEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("6", "SixChecked", "SixEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("7", "SevenChecked", "SevenEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("C", "ClubsChecked", "ClubsEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("D", "DiamondsChecked", "DiamondsEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("H", "HeartsChecked", "HeartsEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("S", "SpadesChecked", "SpadesEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("NT", "NoTrumpChecked", "NoTrumpEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("X", "DoubletChecked", "DoubletEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("XX", "ReDoubletChecked", "ReDoubletEnabled"));
+            bidOptionsLayout.Children.Add(CreateBidOption("Pass", "PassChecked", "PassEnabled"));
 
-            var sixCheckBox = new CheckBox();
-            sixCheckBox.SetBinding(CheckBox.IsCheckedProperty, "SixChecked");
-            bidOptionsLayout.Children.Add(sixCheckBox);
+            // Places the call composed in the box once it is complete.
+            var createCallButton = new Button { Text = LocalizationResourceManager.Instance["Confirm"] };
+            createCallButton.SetBinding(Button.CommandProperty, "CreateCallCommand");
+            createCallButton.SetBinding(VisualElement.IsEnabledProperty, "CreateCallEnabled");
+            bidOptionsLayout.Children.Add(createCallButton);
 
             return new StackLayout
             {
@@ -101,7 +116,7 @@ namespace DorraNor.Views
             };
         }
 
-        private static View CreateBidOption(string checkedPath, string enabledPath)
+        private static View CreateBidOption(string bidding, string checkedPath, string enabledPath)
         {
             // InputTransparent passes touches through to the Grid, so the tap recognizer runs
             // BidCommand instead of the box toggling itself; the box only mirrors the bound
@@ -109,12 +124,14 @@ namespace DorraNor.Views
             var checkBox = new CheckBox { InputTransparent = true };
             checkBox.SetBinding(CheckBox.IsCheckedProperty, checkedPath);
 
-            var tapGesture = new TapGestureRecognizer();
+            // The call travels as the command parameter ("1" to "7", "C", "D", "H", "S", "NT", "X",
+            // "XX", "Pass"), as BidCommand reads it.
+            var tapGesture = new TapGestureRecognizer { CommandParameter = bidding };
             // The command is resolved from the inherited BindingContext, the same object that
             // supplies the checked and enabled paths.
             tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, "BidCommand");
 
-            var option = new Grid { Children = { checkBox } };
+            var option = new Grid { StyleId = "Bid" + bidding, Children = { checkBox, new Label { Text = bidding } } };
             option.GestureRecognizers.Add(tapGesture);
             // A disabled Grid does not fire its gesture recognizers, so the enabled flag also
             // blocks BidCommand, not just the look.

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
+using Xamarin_Support.Events;
 
 namespace DorraNor.Views
 {
@@ -31,6 +32,7 @@ namespace DorraNor.Views
             // content on first display; OnSizeAllocated then replaces it from the actual size.
             AdaptPage();
             eventAggregator.GetEvent<BoardNavigatedEvent>().Subscribe(HandleBoardNavigatedEventAsync);
+            eventAggregator.GetEvent<ShowSlideEvent>().Subscribe(HandleShowSlideEvent);
             _toolTipManager = DependencyService.Get<IToolTipManager>();
 
             NavigationPage.SetBackButtonTitle(this, string.Empty);
@@ -52,6 +54,25 @@ namespace DorraNor.Views
                 CancelNavigationProgressAnimation();
                 await PopUpNavigationProgressAnimationAsync();
             });
+        }
+
+        /// <summary>
+        /// Opens the slide with the ranking or the explanation the view models have just set; the
+        /// payload names the page the slide is meant for.
+        /// </summary>
+        private void HandleShowSlideEvent(string page)
+        {
+            if (page != nameof(BoardPage))
+            {
+                return;
+            }
+
+            Device.BeginInvokeOnMainThread(() => SlidePanel.IsVisible = true);
+        }
+
+        private void OnSlideCloseClicked(object sender, EventArgs e)
+        {
+            SlidePanel.IsVisible = false;
         }
 
         private void CancelNavigationProgressAnimation()
