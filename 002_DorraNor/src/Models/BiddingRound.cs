@@ -255,6 +255,8 @@ namespace DorraNor.Models
         private FormattedString CreateHyphensFormattedString()
         {
             var formattedString = new FormattedString();
+            // The (double) cast unboxes the resource, so SmallFontSize must be stored as an
+            // x:Double, as App.xaml holds it.
             var span = new Span
             {
                 Text = "──",
