@@ -99,10 +99,6 @@ namespace Phone
                     }
                 }
             }
-            var current = Current(top);
-            // The view the page puts in the navigation bar in place of its title.
-            if (NavigationPage.GetTitleView(current) is View titleView)
-                items.AddRange(Collect(titleView));
             foreach (var page in PageUtilities.GetCurrentChain(top).Where(p => p.ToolbarItems.Count > 0))
             {
                 foreach (var toolbarItem in page.ToolbarItems)
@@ -122,9 +118,6 @@ namespace Phone
                     items.Add(item);
                 }
             }
-            // The title bar's own view (NavigationPage.TitleView) of the page shown.
-            if (NavigationPage.GetTitleView(current) is View titleView)
-                items.AddRange(Collect(titleView));
             return items;
         }
 
