@@ -40,16 +40,14 @@ namespace DorraNor.Tests.Jobs
             BoardWith(phone, anna, bob);
             LogIn(phone, anna);
 
+            // The page loads its list when navigated to and again when it appears.
             SelectPartner(phone);
-            // A device also sends Appearing, and the page loads its list a second time.
-            UiThread.Current.Invoke(() => Screen.Current(Screen.TopPage()).SendAppearing());
-            phone.Do("screen");
             Shows(phone, "label \"Partners\"");
             Assert.Single(Regex.Matches(phone.Screen, "label \"bob\""));
             Assert.Single(Regex.Matches(phone.Screen, "label \"GuruIvo\""));
 
             phone.Do("tap bob");
-            Shows(phone, "*NavigationPage[BoardsPage \"Boards\" > BoardPage]*");
+            Shows(phone, "*NavigationPage[BoardsPage \"Boards\" > BoardPage \"Board ");
             Shows(phone, "NavigationPage[NewBoardPage \"New board\"]");
 
             SelectPartner(phone);
@@ -172,11 +170,11 @@ namespace DorraNor.Tests.Jobs
             LogIn(phone, phone.SignUp("anna"));
             SelectPartner(phone);
 
-            TapNth(phone, "icon_info.png", 0);
+            phone.TapNth("icon_info.png", 0);
             Shows(phone, "--- GurusHelpPage");
 
             phone.Do("back");
-            TapNth(phone, "icon_info.png", 2);
+            phone.TapNth("icon_info.png", 2);
             Shows(phone, "--- GuruExplanationPage");
             Shows(phone, "title: Intermediate");
         }
@@ -245,13 +243,6 @@ namespace DorraNor.Tests.Jobs
         {
             lock (phone.Backend)
                 return phone.Backend.BoardsOf(player).Select(b => phone.Backend.FindPlayer(b.PartnerOf(player.Id)).NickName).OrderBy(n => n, StringComparer.Ordinal).ToArray();
-        }
-
-        /// <summary>Taps the n-th of the equal elements on the screen that the text names, as "tap" does the first.</summary>
-        static void TapNth(PhoneRun phone, string text, int n)
-        {
-            UiThread.Current.Invoke(() => Screen.TouchLayer().Where(i => i.Kind == "image" && i.Texts.Any(t => t != null && t.Contains(text))).ElementAt(n).Tap());
-            phone.Do("screen");
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Bid72Server;
 using DorraNor.Helpers;
@@ -71,6 +72,13 @@ namespace DorraNor.Tests.Jobs
             return Screen;
         }
 
+        /// <summary>Taps the n-th of the equal images on the screen that the text names, as "tap" does the first.</summary>
+        public string TapNth(string text, int n)
+        {
+            _ui.Invoke(() => Phone.Screen.TouchLayer().Where(i => i.Kind == "image" && i.Texts.Any(t => t != null && t.Contains(text))).ElementAt(n).Tap());
+            return Do("screen");
+        }
+
         /// <summary>A player the backend knows, with the password "secret1".</summary>
         public Player SignUp(string nickName)
         {
@@ -87,9 +95,13 @@ namespace DorraNor.Tests.Jobs
             return WaitFor("pages: MainPage{");
         }
 
+        /// <summary>Stops the backend at once, without waiting for the app's hub connection to close.</summary>
         public async ValueTask DisposeAsync()
         {
-            await _server.StopAsync();
+            using var now = new CancellationTokenSource();
+            now.Cancel();
+            await _server.StopAsync(now.Token);
+            await _server.DisposeAsync();
         }
     }
 }

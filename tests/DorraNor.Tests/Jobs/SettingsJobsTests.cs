@@ -177,7 +177,8 @@ namespace DorraNor.Tests.Jobs
             phone.Do("back", "back");
             phone.LogIn(player);
             Until(phone, "tab [Settings]");
-            phone.Do("tap New board", "tap Random boards", "tap icon_info.png");
+            phone.Do("tap New board", "tap Random boards");
+            phone.TapNth("icon_info.png", 1);
 
             Assert.Contains("GuruExplanationPage \"Starter\"", phone.Screen);
             Assert.Contains("label \"PDF: Guru_cc_starter_corr_uk.pdf\"", phone.Screen);
