@@ -91,14 +91,6 @@ namespace DorraNor.ViewModels
             }
         }
 
-        public override void OnNavigatedTo(INavigationParameters parameters)
-        {
-            // Back from an entry the tab stays active, so the menu is rebuilt here: a new
-            // language shows in every title, a saved profile in the subtitles.
-            if (parameters.GetNavigationMode() == NavigationMode.Back)
-                OnActiveTabChanged(this, EventArgs.Empty);
-        }
-
         public override void Destroy()
         {
             // This undoes the constructor's subscription, so a destroyed view model stops reacting
