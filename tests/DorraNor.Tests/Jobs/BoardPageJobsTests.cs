@@ -33,7 +33,7 @@ namespace DorraNor.Tests.Jobs
             var benHttp = await LogInOverHttpAsync(ben);
             await CallAsync(benHttp, first, "1H");
             await CallAsync(benHttp, second, "1C");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
 
             Open(phone, "ben", "My turn");
 
@@ -63,7 +63,7 @@ namespace DorraNor.Tests.Jobs
             var benHttp = await LogInOverHttpAsync(ben);
             await CallAsync(benHttp, board, "1H");
             var toBen = await ListenAsync(benHttp);
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "My turn");
             phone.Do("tap Bid1");
 
@@ -92,7 +92,7 @@ namespace DorraNor.Tests.Jobs
             var (anna, ben) = Players(phone);
             var board = NewBoard(phone, anna, ben);
             await CallAsync(await LogInOverHttpAsync(ben), board, "1H");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "My turn");
             phone.Do("tap Bid1", "tap BidS", "tap Confirm");
             lock (phone.Backend)
@@ -113,7 +113,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             NewBoard(phone, anna, ben);
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Partner's turn");
 
             phone.Do("tap Undo");
@@ -129,7 +129,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             var board = await FinishedBoardAsync(phone, anna, ben, "1H");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Finished");
 
             phone.Do("tap Notes", "type Notes Lead the ace", "tap Save");
@@ -147,7 +147,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             await FinishedBoardAsync(phone, anna, ben, "2S");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Finished");
             Assert.Contains("label \"Final contract\"", phone.Screen);
             Assert.Contains("\"2♠\"", phone.Screen);
@@ -170,7 +170,7 @@ namespace DorraNor.Tests.Jobs
                 deal = phone.Backend.NextDeal(1, anna.Id, ben.Id);
             await PlayAsync(NewBoard(phone, carl, dora, deal), (dora, "1NT"), (carl, "Pass"));
             await PlayAsync(NewBoard(phone, anna, ben, deal), (ben, "1D"), (anna, "Pass"));
-            LogIn(phone, anna);
+            phone.LogIn(anna);
 
             Open(phone, "ben", "Finished");
 
@@ -191,7 +191,7 @@ namespace DorraNor.Tests.Jobs
             lock (phone.Backend)
                 deal = phone.Backend.NextDeal(4, anna.Id, ben.Id);
             await PlayAsync(NewBoard(phone, anna, ben, deal), (ben, "1D"), (anna, "Pass"));
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Finished");
             Assert.True(Page().DisplayingBoard.HasThreeStars);
             Assert.Contains("label \"Overcalls\"", phone.Screen);
@@ -210,7 +210,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             var board = await FinishedBoardAsync(phone, anna, ben, "1H");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Finished");
 
             phone.Do("tap Hide");
@@ -227,7 +227,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             NewBoard(phone, anna, ben);
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Partner's turn");
             phone.Do("tap New game with partner");
             Assert.Contains("=== popup NewBoardConfirmPopup", phone.Screen);
@@ -251,7 +251,7 @@ namespace DorraNor.Tests.Jobs
             phone.Backend.GrantDays(anna.Id, 30);
             var guru = phone.Backend.Players.First(p => p.NickName == "GuruStella");
             NewBoard(phone, anna, guru);
-            LogIn(phone, anna);
+            phone.LogIn(anna);
 
             Open(phone, "GuruStella", "Partner's turn");
             phone.Do("tap New game with partner");
@@ -273,7 +273,7 @@ namespace DorraNor.Tests.Jobs
             lock (phone.Backend)
                 deal = phone.Backend.NextDeal(1, anna.Id, ben.Id);
             NewBoard(phone, anna, ben, deal);
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "Partner's turn");
             phone.Do("tap New game with partner", "tap Start");
             Assert.Contains("Buy topic One of a suit", phone.Screen);
@@ -294,7 +294,7 @@ namespace DorraNor.Tests.Jobs
             var ben = phone.SignUp("ben");
             var board = NewBoard(phone, anna, ben);
             await CallAsync(await LogInOverHttpAsync(ben), board, "1H");
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             Open(phone, "ben", "My turn");
             phone.Do("tap BidPass");
 
@@ -372,30 +372,13 @@ namespace DorraNor.Tests.Jobs
         }
 
         /// <summary>Logs in through LoginPage and waits until the tabs are up.</summary>
-        static void LogIn(PhoneRun phone, Player player)
-        {
-            // The phone's alerts and popups outlive an app: close those an earlier run left open.
-            UiThread.Current.Invoke(() => { while (Dialogs.Cancel()) { } });
-            while (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
-                phone.Do("back");
-            phone.LogIn(player);
-            WaitFor(phone, "pages: MainPage{");
-        }
-
         /// <summary>Opens the partner's first board on the tab of the boards list once it is listed.</summary>
         static void Open(PhoneRun phone, string partner, string tab)
         {
             phone.Do("tap " + tab);
-            WaitFor(phone, $"label \"{partner}\"");
+            phone.WaitFor($"label \"{partner}\"");
             phone.Do("tap " + partner);
-            WaitFor(phone, "--- BoardPage");
-        }
-
-        /// <summary>Lets the app work until the screen shows the text (at most half a minute).</summary>
-        static void WaitFor(PhoneRun phone, string text)
-        {
-            for (var i = 0; i < 30 && !phone.Screen.Contains(text); i++)
-                phone.Do("wait 1");
+            phone.WaitFor("--- BoardPage");
         }
 
         /// <summary>The board page's view model, as the page on screen binds it.</summary>

@@ -37,7 +37,7 @@ namespace DorraNor.Tests.Jobs
             var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
             phone.Backend.GrantDays(anna.Id, 30);
             phone.LogIn(anna);
-            Assert.Contains("tab [New board] (current)", Until(phone, s => s.Contains("MainPage{")));
+            Assert.Contains("tab [New board] (current)", phone.WaitFor(s => s.Contains("MainPage{")));
 
             // Deals 1-4 have North, East, South and West dealing: robots pass, so 1 and 2 wait for
             // East (bert), 3 and 4 for West (anna); deal 1 is then played out.
@@ -49,7 +49,7 @@ namespace DorraNor.Tests.Jobs
             await Finish(west, east, ids[0]);
 
             phone.Do("tap Boards");
-            Assert.Equal(new[] { 3, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
+            Assert.Equal(new[] { 3, 4 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 2)).OrderBy(n => n));
             Assert.Matches(@"label ""My turn""\r?\n\s+label ""2""", phone.Screen);
             Assert.Equal(new[] { 3, 4 }, ids.Where(id => TurnOf(phone, id, anna)).Select(id => DealOf(phone, id)));
             Assert.Equal(2, PhoneBadgeService.Badge);
@@ -63,7 +63,7 @@ namespace DorraNor.Tests.Jobs
 
             // The board page agrees that it is anna's turn (deal 2 is on top: it changed last).
             phone.Do("tap 2");
-            Until(phone, s => s.Contains("> BoardPage"));
+            phone.WaitFor(s => s.Contains("> BoardPage"));
             var shown = OnUi(() => ((BoardPageViewModel)Shown().BindingContext).DisplayingBoard);
             Assert.Equal((ids[1], true), (shown.BoardId, shown.MyTurn));
             phone.Do("back");
@@ -71,7 +71,7 @@ namespace DorraNor.Tests.Jobs
             // Anna bids on deal 3 elsewhere; on resume the lists load again.
             await Call(west, ids[2], "1D");
             OnUi(() => Application.Current.SendResume());
-            Assert.Equal(new[] { 2, 4 }, ListedDeals(Until(phone, s => ListedDeals(s).Length == 2)).OrderBy(n => n));
+            Assert.Equal(new[] { 2, 4 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 2)).OrderBy(n => n));
         }
 
         [Fact]
@@ -93,11 +93,11 @@ namespace DorraNor.Tests.Jobs
 
             // Only finished boards: that tab, newest first, 20 rows until the list is scrolled down.
             phone.LogIn(anna);
-            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
             ScrollToEnd(phone);
-            Assert.Equal(new[] { 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
+            Assert.Equal(new[] { 2, 1 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 20)).Skip(20));
             phone.Do("tap Settings", "tap Boards");
-            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(Until(phone, s => ListedDeals(s).Length == 20)));
+            Assert.Equal(Enumerable.Range(3, 20).Reverse(), ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 20)));
 
             Assert.Equal(22, Found(phone, "Partner name", "car"));
             Assert.Equal(22, Found(phone, "Chat text", "slam"));
@@ -108,12 +108,12 @@ namespace DorraNor.Tests.Jobs
             // board anna opened (deal 21) last.
             var dates = Dates(OpenFilter(phone, "tap Within a period"));
             Apply(phone, $"type {dates[0]} 01/01/2025", $"type {dates[1]} 31/01/2025");
-            Assert.Empty(ListedDeals(Until(phone, s => ListedDeals(s).Length == 0)));
+            Assert.Empty(ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 0)));
             OpenFilter(phone, $"type 31/01/2025 {DateTime.Today:dd/MM/yyyy}");
             Apply(phone, "type Most recent first Unread first");
-            Assert.Equal(Enumerable.Range(2, 19).Reverse().Prepend(22), ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(Enumerable.Range(2, 19).Reverse().Prepend(22), ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
             ScrollToEnd(phone);
-            Assert.Equal(new[] { 1, 21 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 20)).Skip(20));
+            Assert.Equal(new[] { 1, 21 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 20)).Skip(20));
         }
 
         [Fact]
@@ -127,12 +127,12 @@ namespace DorraNor.Tests.Jobs
             for (var i = 0; i < 3; i++)
                 await Finish(west, east, await NewBoard(west, bert));
             phone.LogIn(anna);
-            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
 
             // The top row's context action hides it; a forced download keeps it hidden.
             Assert.Equal(new[] { 2, 1 }, ListedDeals(phone.Do("tap hide")));
             Pull(phone);
-            Assert.Equal(new[] { 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(new[] { 2, 1 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
 
             // Listed with the hidden ones, it can be shown again.
             OpenFilter(phone);
@@ -142,9 +142,9 @@ namespace DorraNor.Tests.Jobs
             Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Apply(phone, "tap Include hidden boards")));
 
             phone.Do("tap Hide all");
-            Assert.Empty(ListedDeals(Until(phone, s => ListedDeals(s).Length == 0)));
+            Assert.Empty(ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 0)));
             phone.Do("tap Show all");
-            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
         }
 
         [Fact]
@@ -160,11 +160,11 @@ namespace DorraNor.Tests.Jobs
                 ids[i] = await NewBoard(west, bert);
             await Finish(west, east, ids[0]);
             phone.LogIn(anna);
-            Assert.Equal(new[] { 4, 3 }, ListedDeals(Until(phone, s => ListedDeals(s).Length > 0)));
+            Assert.Equal(new[] { 4, 3 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
 
             // The board page gets the list's boards and opens the one tapped.
             phone.Do("tap 4");
-            Until(phone, s => s.Contains("> BoardPage"));
+            phone.WaitFor(s => s.Contains("> BoardPage"));
             var board = OnUi(() => (BoardPageViewModel)Shown().BindingContext);
             Assert.Equal(new[] { ids[3], ids[2] }, OnUi(() => board.Auctions.Select(a => a.BoardId).ToArray()));
             Assert.Equal((ids[3], false), OnUi(() => (board.DisplayingBoard.BoardId, board.DisplayingBoard.FinishedAuction)));
@@ -174,13 +174,13 @@ namespace DorraNor.Tests.Jobs
             // (the tab's unread count goes).
             Assert.Matches(OneUnread, phone.Do("tap Finished"));
             phone.Do("tap bert");
-            Until(phone, s => s.Contains("> BoardPage"));
+            phone.WaitFor(s => s.Contains("> BoardPage"));
             board = OnUi(() => (BoardPageViewModel)Shown().BindingContext);
             Assert.Equal((ids[0], true), OnUi(() => (board.DisplayingBoard.BoardId, board.DisplayingBoard.FinishedAuction)));
             lock (phone.Backend)
                 Assert.Contains(anna.Id, BoardOf(phone, ids[0]).Opened);
             phone.Do("back");
-            Assert.DoesNotMatch(OneUnread, Until(phone, s => !Regex.IsMatch(s, OneUnread)));
+            Assert.DoesNotMatch(OneUnread, phone.WaitFor(s => !Regex.IsMatch(s, OneUnread)));
         }
 
         [Fact]
@@ -189,7 +189,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await NewPhone();
             var anna = phone.SignUp("anna");
             phone.LogIn(anna);
-            Until(phone, s => s.Contains("MainPage{"));
+            phone.WaitFor(s => s.Contains("MainPage{"));
 
             // The cache an older app left: the database at the first migration, holding a board
             // the backend no longer lists.
@@ -206,7 +206,7 @@ namespace DorraNor.Tests.Jobs
 
             // Started again, the app migrates it to the latest and lists the board from the cache.
             phone.Restart();
-            Until(phone, s => s.Contains("--- BoardsPage"));
+            phone.WaitFor(s => s.Contains("--- BoardsPage"));
             Assert.Equal(new[] { 7 }, ListedDeals(phone.Do("tap Finished")));
         }
 
@@ -271,19 +271,11 @@ namespace DorraNor.Tests.Jobs
         static int[] ListedDeals(string screen) =>
             Regex.Matches(screen, @"item \d+:\r?\n\s+label ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
-        /// <summary>Lets the phone run until the screen shows what is awaited (the machine may be slow).</summary>
-        static string Until(PhoneRun phone, Func<string, bool> shown)
-        {
-            for (var i = 0; i < 60 && !shown(phone.Screen); i++)
-                phone.Do("wait 0.5");
-            return phone.Screen;
-        }
-
         /// <summary>Opens the filter page and runs the commands there.</summary>
         static string OpenFilter(PhoneRun phone, params string[] commands)
         {
             phone.Do("tap tune");
-            Until(phone, s => s.Contains("--- FinishedBoardsFilterPage"));
+            phone.WaitFor(s => s.Contains("--- FinishedBoardsFilterPage"));
             return phone.Do(commands);
         }
 
@@ -292,7 +284,7 @@ namespace DorraNor.Tests.Jobs
         {
             phone.Do(commands);
             phone.Do("tap done");
-            return Until(phone, s => s.Contains("--- BoardsPage"));
+            return phone.WaitFor(s => s.Contains("--- BoardsPage"));
         }
 
         /// <summary>
@@ -309,7 +301,7 @@ namespace DorraNor.Tests.Jobs
             }
 
             phone.Do($"type {on} {text}");
-            return ListedDeals(Until(phone, s => ListedDeals(s).Length == 1)).Single();
+            return ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 1)).Single();
         }
 
         /// <summary>The dates the filter page's date pickers show.</summary>

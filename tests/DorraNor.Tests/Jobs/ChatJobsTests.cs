@@ -38,10 +38,10 @@ namespace DorraNor.Tests.Jobs
             var boardId = await CreateBoardAsync(partner.Http, anna);
             await partner.PostAsync($"api/board/{boardId}/chat/send", new { Text = "Hi anna" });
 
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             phone.Do("tap My turn");
             phone.Do("tap bert");
-            WaitFor(phone, "icon_chat");
+            phone.WaitFor("icon_chat");
             var chat = phone.Do("tap icon_chat");
             Show(chat);
 
@@ -78,21 +78,21 @@ namespace DorraNor.Tests.Jobs
             using var annaOverHttp = await LogInOverHttpAsync(anna);
             var boardId = await CreateBoardAsync(annaOverHttp, bert);
 
-            LogIn(phone, anna);
+            phone.LogIn(anna);
             phone.Do("tap Partner's turn");
             phone.Do("tap bert");
-            WaitFor(phone, "icon_chat");
+            phone.WaitFor("icon_chat");
 
             await partner.PostAsync($"api/boards/active/{boardId}/place-call", new { CardValue = "1", CardSuit = "C", Action = "" });
             await partner.TellAsync(anna, WebSocketMessageType.Bid, boardId);
-            var board = WaitFor(phone, "\"1♣\"");
+            var board = phone.WaitFor("\"1♣\"");
             Show(board);
             Assert.Contains("label \"1♣\"", board);
 
             phone.Do("tap icon_chat");
             await partner.PostAsync($"api/board/{boardId}/chat/send", new { Text = "Your turn" });
             await partner.TellAsync(anna, WebSocketMessageType.Chat, boardId);
-            var chat = WaitFor(phone, "\"Your turn\"");
+            var chat = phone.WaitFor("\"Your turn\"");
             Show(chat);
             Assert.Contains("label \"Your turn\"", chat);
 
@@ -105,20 +105,6 @@ namespace DorraNor.Tests.Jobs
             Assert.Matches("\"My turn\"\\s+label \"1\"", list);
         }
 
-        void LogIn(PhoneRun phone, Player player)
-        {
-            phone.LogIn(player);
-            // Logging in connects the hub off the UI thread; the phone may print before it is done.
-            WaitFor(phone, "pages: MainPage{");
-        }
-
-        /// <summary>Lets live updates arrive until the screen shows the text (or ten seconds pass).</summary>
-        static string WaitFor(PhoneRun phone, string text)
-        {
-            for (var i = 0; i < 20 && !phone.Screen.Contains(text); i++)
-                phone.Do("wait 0.5");
-            return phone.Screen;
-        }
 
         void Show(string screen) => _out.WriteLine(screen);
 

@@ -155,7 +155,7 @@ namespace DorraNor.Tests.Jobs
             SelectPartner(phone);
             phone.Do("tap Hide");
 
-            Until(phone, screen => !screen.Contains("label \"bob\""));
+            phone.WaitFor(screen => !screen.Contains("label \"bob\""));
             Assert.DoesNotContain("label \"bob\"", phone.Screen);
             Shows(phone, "label \"GuruIvo\"");
             lock (phone.Backend)
@@ -207,15 +207,8 @@ namespace DorraNor.Tests.Jobs
         /// <summary>Asserts that the screen shows the text once the app's work is done.</summary>
         static void Shows(PhoneRun phone, string text)
         {
-            Until(phone, screen => screen.Contains(text));
+            phone.WaitFor(screen => screen.Contains(text));
             Assert.True(phone.Screen.Contains(text), $"not shown: {text}\n{phone.Screen}");
-        }
-
-        /// <summary>Lets the app's work go on (on a busy machine past the phone's wait) until the screen is as wanted.</summary>
-        static void Until(PhoneRun phone, Func<string, bool> shown)
-        {
-            for (var i = 0; i < 20 && !shown(phone.Screen); i++)
-                phone.Do("wait 0.5");
         }
 
         /// <summary>Logs in through the app, with days granted in-process unless none are asked for.</summary>
@@ -224,7 +217,6 @@ namespace DorraNor.Tests.Jobs
             if (days > 0)
                 phone.Backend.GrantDays(player.Id, days);
             phone.LogIn(player);
-            Until(phone, screen => screen.Contains("pages: MainPage{"));
         }
 
         /// <summary>A board of the two on the backend, on a deal neither has played; finished after all pass.</summary>

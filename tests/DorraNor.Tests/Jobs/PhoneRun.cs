@@ -65,9 +65,12 @@ namespace DorraNor.Tests.Jobs
         }
 
         /// <summary>Shows the screen again until it holds the text (work may still arrive), at most 30 s.</summary>
-        public string WaitFor(string text)
+        public string WaitFor(string text) => WaitFor(screen => screen.Contains(text));
+
+        /// <summary>Shows the screen again until it is as wanted, at most 30 s.</summary>
+        public string WaitFor(Func<string, bool> shown)
         {
-            for (var i = 0; i < 60 && !Screen.Contains(text); i++)
+            for (var i = 0; i < 60 && !shown(Screen); i++)
                 Do("wait 0.5");
             return Screen;
         }

@@ -41,25 +41,13 @@ namespace DorraNor.Tests.Jobs
             }
         }
 
-        /// <summary>Logs in and waits for MainPage, which a busy machine may show after the phone's idle cap.</summary>
-        static void LogIn(PhoneRun phone, Bid72Server.Player player)
-        {
-            phone.LogIn(player);
-            WaitForMainPage(phone);
-        }
-
-        static void WaitForMainPage(PhoneRun phone)
-        {
-            for (var tries = 0; tries < 30 && !phone.Screen.Contains("pages: MainPage{"); tries++)
-                phone.Do("wait 1");
-        }
 
         [Fact]
         public async Task SubscriptionPurchaseIsRefusedByStoreAndVerification()
         {
             await using var phone = await PhoneRun.StartAsync();
             var player = phone.SignUp("sven");
-            LogIn(phone, player);
+            phone.LogIn(player);
 
             phone.Do("tap Settings", "tap Subscription", "tap Year", "tap Month");
             Assert.True(phone.Screen.Contains("SubscriptionPage \"Subscription\""), phone.Screen);
@@ -87,7 +75,7 @@ namespace DorraNor.Tests.Jobs
         {
             await using var phone = await PhoneRun.StartAsync();
             var player = phone.SignUp("rita");
-            LogIn(phone, player);
+            phone.LogIn(player);
             InAppBillingStandIn.GrantPurchasesForTests(ItemType.Subscription, "subscription.year");
 
             phone.Do("tap Settings", "tap Subscription", "tap Restore purchases");
@@ -103,7 +91,7 @@ namespace DorraNor.Tests.Jobs
         public async Task ProductsNeedSubscriptionFirst()
         {
             await using var phone = await PhoneRun.StartAsync();
-            LogIn(phone, phone.SignUp("pim"));
+            phone.LogIn(phone.SignUp("pim"));
 
             phone.Do("tap Settings", "tap BidPoints");
             Assert.True(phone.Screen.Contains("item 1:"), phone.Screen);
@@ -121,7 +109,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var player = phone.SignUp("bea");
             phone.Backend.GrantDays(player.Id, 30);
-            LogIn(phone, player);
+            phone.LogIn(player);
             InAppBillingStandIn.GrantPurchasesForTests(ItemType.InAppPurchase, "bidpoints.500");
 
             phone.Do("tap Settings", "tap BidPoints", "tap 500");
@@ -138,7 +126,7 @@ namespace DorraNor.Tests.Jobs
         public async Task ExpiredSubscriptionPromptsBeforeNewBoard()
         {
             await using var phone = await PhoneRun.StartAsync();
-            LogIn(phone, phone.SignUp("nora"));
+            phone.LogIn(phone.SignUp("nora"));
 
             phone.Do("tap New board", "tap Random boards");
             Assert.True(phone.Screen.Contains("You need an active subscription"), phone.Screen);
@@ -155,12 +143,12 @@ namespace DorraNor.Tests.Jobs
         {
             await using var phone = await PhoneRun.StartAsync();
             var player = phone.SignUp("olga");
-            LogIn(phone, player);
+            phone.LogIn(player);
             lock (phone.Backend)
                 phone.Backend.RawPurchases.Add(new RawPurchaseModel { PlayerId = player.Id, ProductId = "subscription.month", Platform = 1 });
 
             phone.Restart();
-            WaitForMainPage(phone);
+            phone.WaitFor("pages: MainPage{");
 
             Assert.Contains("Subscription receipt request", _log.ToString());
             Assert.True(phone.Screen.Contains("pages: MainPage{"), phone.Screen);

@@ -21,17 +21,9 @@ namespace DorraNor.Tests.Jobs
             var player = phone.SignUp(nickName);
             before?.Invoke(phone, player);
             phone.LogIn(player);
-            Until(phone, "tab [Settings]");
+            phone.WaitFor("tab [Settings]");
             phone.Do("tap Settings");
             return (phone, player);
-        }
-
-        /// <summary>Lets the phone wait (at most a minute) until the screen shows the text.</summary>
-        static string Until(PhoneRun phone, string text)
-        {
-            for (var i = 0; i < 60 && !phone.Screen.Contains(text); i++)
-                phone.Do("wait 1");
-            return phone.Screen;
         }
 
         /// <summary>The view model of the page on screen.</summary>
@@ -147,7 +139,7 @@ namespace DorraNor.Tests.Jobs
             Assert.Equal("nl", player.Language);
 
             phone.Restart();
-            Assert.Contains("tab [Instellingen]", Until(phone, "tab ["));
+            Assert.Contains("tab [Instellingen]", phone.WaitFor("tab ["));
             Assert.Equal("nl", player.Language);
         }
 
@@ -176,7 +168,7 @@ namespace DorraNor.Tests.Jobs
 
             phone.Do("back", "back");
             phone.LogIn(player);
-            Until(phone, "tab [Settings]");
+            phone.WaitFor("tab [Settings]");
             phone.Do("tap New board", "tap Random boards");
             phone.TapNth("icon_info.png", 1);
 
