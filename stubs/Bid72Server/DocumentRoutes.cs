@@ -1,7 +1,8 @@
 // Part of the backend stand-in: the mailbox routes (the player's documents page by page with
 // filters, content types, forwarding, marking read), the connection string of the file share,
 // and the file share itself: the GET/HEAD requests the Azure file share SDK sends to download a
-// document (under /files on this server).
+// document (under /files on this server, or at its root: for a host name rather than an IP
+// address the SDK drops the endpoint's path).
 using System;
 using System.Linq;
 using System.Text;
@@ -76,7 +77,7 @@ namespace Bid72Server
 
             // A download with the Azure file share SDK: HEAD for the file's properties (length, ETag),
             // then GET with x-ms-range for each part it reads.
-            app.MapMethods("/files/{share}/{folder}/{fileName}", new[] { "GET", "HEAD" }, (string share, string folder, string fileName, HttpContext context, ServerState state) =>
+            Delegate download = (string share, string folder, string fileName, HttpContext context, ServerState state) =>
             {
                 ServerState.PlayerDocument document;
                 lock (state)
@@ -112,7 +113,9 @@ namespace Bid72Server
                     return Results.Empty;
                 }
                 return Results.Bytes(bytes[(int)first..(int)(last + 1)], "application/pdf");
-            });
+            };
+            app.MapMethods("/files/{share}/{folder}/{fileName}", new[] { "GET", "HEAD" }, download);
+            app.MapMethods("/{share}/{folder}/{fileName}", new[] { "GET", "HEAD" }, download);
         }
     }
 }

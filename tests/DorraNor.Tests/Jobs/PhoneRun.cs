@@ -15,7 +15,8 @@ namespace DorraNor.Tests.Jobs
 {
     /// <summary>
     /// The app on the phone stand-in, with a fresh data folder, against an in-process backend
-    /// stand-in that the environment setting points at. Commands are those of the phone's stdin.
+    /// stand-in that the environment setting points at by the host name localhost, as the README's
+    /// start does. Commands are those of the phone's stdin.
     /// </summary>
     public sealed class PhoneRun : IAsyncDisposable
     {
@@ -45,7 +46,7 @@ namespace DorraNor.Tests.Jobs
         {
             var folder = Path.Combine(Path.GetTempPath(), "dorranor-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("DORRANOR_DATA", folder);
-            Xamarin.Essentials.Preferences.Set(Constants.Preferences.SelectedEnvironmentKey, _server.Urls.First() + "/");
+            Xamarin.Essentials.Preferences.Set(Constants.Preferences.SelectedEnvironmentKey, _server.Urls.First().Replace("127.0.0.1", "localhost") + "/");
             Restart();
         }
 

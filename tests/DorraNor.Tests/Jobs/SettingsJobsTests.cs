@@ -154,7 +154,7 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("Launcher: https://www.company.example/frequently-asked-questions/", phone.Do("tap frequently-asked"));
             Assert.DoesNotContain("backendUrlLabel", phone.Screen);
 
-            Assert.Contains("label #backendUrlLabel \"http://127.0.0.1:", phone.Do("tap icon_fittobid.png"));
+            Assert.Contains("label #backendUrlLabel \"http://localhost:", phone.Do("tap icon_fittobid.png"));
         }
 
         [Fact]
