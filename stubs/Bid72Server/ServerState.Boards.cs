@@ -1,6 +1,7 @@
 // Stand-in backend: the deals, the boards and the game on them, in memory. Deals are dealt at
-// random and numbered in sequence (1, 2, ...); dealer and vulnerability follow the number as in
-// bridge. A board is one pair's auction on a deal: the two players sit West (the player who made
+// random and numbered in sequence (1, 2, ...), but for a contest round's deals, which take the
+// round's board numbers; dealer and vulnerability follow the number as in bridge. A board is one
+// pair's auction on a deal: the two players sit West (the player who made
 // the board) and East (the partner), the seats 001's BiddingHelper.IsPlayer names; North and South
 // are robots that pass as soon as it is their turn. A finished board is ranked against the other
 // pairs who finished the same deal: the more pairs reached its final contract, the better.
@@ -66,13 +67,13 @@ namespace Bid72Server
         /// </summary>
         public Deal NextDeal(int? topicId, params int[] playerIds)
         {
-            var deals = Deals.Values.Where(d => d.TopicId == topicId).OrderBy(d => d.Number).ToList();
+            var deals = Deals.Values.Where(d => d.TopicId == topicId && d.EventRoundId == null).OrderBy(d => d.Number).ToList();
             var unplayed = deals.FirstOrDefault(d => !Boards.Any(b => b.Deal == d && playerIds.Any(b.Seats)));
             if (unplayed != null)
                 return unplayed;
             if (topicId != null && deals.Count >= DealsPerTopic)
                 return null;
-            var deal = new Deal { Number = Deals.Count + 1, TopicId = topicId, Hands = Deal.Shuffle() };
+            var deal = new Deal { Number = Deals.Values.Count(d => d.EventRoundId == null) + 1, TopicId = topicId, Hands = Deal.Shuffle() };
             Deals.Add(deal.Number, deal);
             return deal;
         }
@@ -191,6 +192,9 @@ namespace Bid72Server
 
         public int Number { get; set; }
         public int? TopicId { get; set; }
+
+        /// <summary>The contest round the deal belongs to: its boards are dealt only to pairs who buy the round.</summary>
+        public int? EventRoundId { get; set; }
 
         /// <summary>Indexed by (int)PositionType - 1: West, North, East, South.</summary>
         public string[] Hands { get; set; }

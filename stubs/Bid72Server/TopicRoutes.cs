@@ -141,6 +141,14 @@ namespace Bid72Server
                     if (bought == null || bought.Dealt)
                         return Results.Ok(new DealboardNumbersResponse { message = bought == null ? "This contest round was not bought." : "The boards of this contest round were already dealt." });
                     bought.Dealt = true;
+                    // The round's deals by number, the same for every pair that buys it; the buyer sits West.
+                    var partner = state.FindPlayer(bought.PartnerId);
+                    for (var number = (int)bought.FirstBoard; number <= bought.LastBoard; number++)
+                    {
+                        if (!state.Deals.TryGetValue(number, out var deal))
+                            state.Deals.Add(number, deal = new Deal { Number = number, EventRoundId = bought.EventRoundId, Hands = Deal.Shuffle() });
+                        state.CreateBoard(player, partner, deal);
+                    }
                     return Results.Ok(new DealboardNumbersResponse());
                 }
             });

@@ -268,7 +268,7 @@ namespace DorraNor.Tests.Jobs
         }
 
         /// <summary>The deal numbers of the rows of the boards list shown, top first.</summary>
-        static int[] ListedDeals(string screen) =>
+        internal static int[] ListedDeals(string screen) =>
             Regex.Matches(screen, @"item \d+:\r?\n\s+label ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
         /// <summary>Opens the filter page and runs the commands there.</summary>

@@ -73,7 +73,7 @@ namespace DorraNor.Tests.Jobs
         {
             var (phone, anna) = await OnNewBoardTab(30, 100);
             await using var _ = phone;
-            phone.SignUp("bert");
+            var bert = phone.SignUp("bert");
 
             phone.Do("tap Magazine contest", "tap Spring Bidding Contest", "tap Buy", "type Nickname bert", "tap Invite");
             Assert.Contains("=== popup ConfirmPurchaseTopicPopup", phone.Screen);
@@ -84,6 +84,21 @@ namespace DorraNor.Tests.Jobs
             Assert.True(phone.Backend.ContestPurchases.Single(p => p.PlayerId == anna.Id && p.EventRoundId == 101).Dealt);
             Assert.Equal(70, anna.BidPoints);
             Assert.False(UiThread.Current.Invoke(() => ((SelectPartnerPageViewModel)PageUtilities.GetOnScreenPage().BindingContext).IsBusy));
+
+            // The round's boards 9001-9006, on both players' Boards tab.
+            var round = Enumerable.Range(9001, 6);
+            phone.Do("answer OK", "tap Boards");
+            Assert.Equal(round, ListedOnBothTurns(phone));
+            phone.NewDevice();
+            phone.LogIn(bert);
+            phone.Do("tap Boards");
+            Assert.Equal(round, ListedOnBothTurns(phone));
+        }
+
+        static int[] ListedOnBothTurns(PhoneRun phone)
+        {
+            var mine = BoardsListJobsTests.ListedDeals(phone.WaitFor(s => BoardsListJobsTests.ListedDeals(s).Length > 0));
+            return mine.Concat(BoardsListJobsTests.ListedDeals(phone.Do("tap Partner's turn"))).OrderBy(n => n).ToArray();
         }
 
         [Fact]
