@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 namespace DorraNor.Models
 {
     /// <summary>
-    /// Menu entry kinds, valued from 0 (Profile) to 5 (Feedback).
+    /// Menu entry kinds, valued from 0 (Profile) to 6 (Partnerships).
     /// </summary>
     public enum MenuType
     {
@@ -15,5 +15,6 @@ namespace DorraNor.Models
         Language,
         Mailbox,
         Feedback,
+        Partnerships,
     }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 using Belnolin.Core.Shared.Models;
 using DorraNor.Interfaces;
 using Newtonsoft.Json;
 using Prism.Mvvm;
 using Prism.Navigation;
+using Xamarin.Forms;
 
 namespace DorraNor.ViewModels
 {
@@ -35,6 +37,13 @@ namespace DorraNor.ViewModels
             Console.WriteLine(" -- CONSTRUCTOR PARTNERSHIP -- ");
             
         }
+
+        /// <summary>Hides the partnership with the row's partner and takes the row out of the list.</summary>
+        public ICommand BlockCommand => new Command<PartnershipModel>(async (PartnershipModel partner) =>
+        {
+            await _bid72Service.DisablePartnershipVisibilityAsync(partner.PlayerId);
+            Partners.Remove(partner);
+        });
 
         
         

@@ -58,6 +58,7 @@ namespace DorraNor.ViewModels
                     new SettingsItem{ Id = MenuType.Subscription, Title = LocalizationResourceManager.Instance["MenuSubscription"], ChevronVisible = true},
                     new SettingsItem{ Id = MenuType.Bidpoints, Title = LocalizationResourceManager.Instance["BidPointsTitle"], ChevronVisible = true},
                     new SettingsItem{ Id = MenuType.Mailbox, Title = LocalizationResourceManager.Instance["MailboxTitle"], ChevronVisible = true},
+                    new SettingsItem{ Id = MenuType.Partnerships, Title = LocalizationResourceManager.Instance["Partners"], ChevronVisible = true},
                     new SettingsItem{ Id = MenuType.Feedback, Title = LocalizationResourceManager.Instance["FeedBackContact"]}
                 };
 
@@ -124,6 +125,9 @@ namespace DorraNor.ViewModels
                     break;
                 case MenuType.Language:
                     await _navigationService.NavigateAsync("LanguagePage", animated: true);
+                    break;
+                case MenuType.Partnerships:
+                    await _navigationService.NavigateAsync("PartnershipsPage", animated: true);
                     break;
             }
         });

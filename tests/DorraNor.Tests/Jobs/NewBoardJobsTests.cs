@@ -4,8 +4,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Bid72Server;
 using DorraNor.DAL.Repositories;
-using Phone;
-using Prism.Navigation;
 using Xunit;
 
 namespace DorraNor.Tests.Jobs
@@ -180,7 +178,7 @@ namespace DorraNor.Tests.Jobs
         }
 
         [Fact]
-        public async Task PartnershipsPageListsTheActivePartnerships()
+        public async Task PartnershipsPageFromSettingsListsAndBlocksThePartners()
         {
             await using var phone = await PhoneRun.StartAsync();
             var anna = phone.SignUp("anna");
@@ -188,13 +186,18 @@ namespace DorraNor.Tests.Jobs
             BoardWith(phone, anna, phone.Backend.FindPlayer(3));
             LogIn(phone, anna);
 
-            UiThread.Current.Post(async () => await App.ContainerProvider.Resolve<INavigationService>().NavigateAsync("PartnershipsPage"));
-            phone.Do("screen");
+            phone.Do("tap Settings", "tap Partners");
 
             Shows(phone, "--- PartnershipsPage");
             Shows(phone, "label \"bob Tester\"");
             Shows(phone, "label \"Erik Expert\"");
             Assert.Single(Regex.Matches(phone.Screen, "label \"belnolin guru\""));
+
+            phone.Do("tap Block");
+            Assert.DoesNotContain("bob Tester", phone.Screen);
+            Assert.Contains("label \"Erik Expert\"", phone.Screen);
+            lock (phone.Backend)
+                Assert.Equal(new[] { 3 }, phone.Backend.PartnersOf(anna).Select(p => p.Id));
         }
 
         /// <summary>SelectPartnerPage from the New board tab, once its partners and gurus are listed.</summary>
