@@ -1,6 +1,6 @@
 // Stand-in for the PanCardView (CardsView) library: CardsView, a view that shows one item of its
 // ItemsSource at a time, the one at SelectedIndex, built from ItemTemplate. SelectedIndex and
-// SelectedItem bind two-way and are kept in step; a host swipes it with CardsViewExtensions.Swipe.
+// SelectedItem bind two-way and are kept in step.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;

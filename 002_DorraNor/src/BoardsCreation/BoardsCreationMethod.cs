@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using DorraNor.Interfaces;
 using Prism.Services;
@@ -15,7 +14,7 @@ namespace DorraNor.BoardsCreation
         private readonly ITopicService _topicService;
         private readonly IPageDialogService _dialogService;
         private IBoardsCreationStrategy _strategy;
-        private int? _partnerId;
+        private int _partnerId;
         private int _boardsCount;
 
         public BoardsCreationMethod(IBid72Service bid72Service, ITopicService topicService, IPageDialogService dialogService)
@@ -27,19 +26,14 @@ namespace DorraNor.BoardsCreation
 
         public void SetBoardsCreationStrategy(IBoardsCreationStrategy strategy)
         {
-            _strategy = strategy ?? throw new ArgumentNullException(nameof(strategy));
+            _strategy = strategy;
         }
 
         /// <summary>
-        /// The partner to play the new boards with and how many boards to create (at least one).
+        /// The partner to play the new boards with and how many boards to create.
         /// </summary>
         public void SetCreationParameters(int partnerId, int boardsCount)
         {
-            if (boardsCount < 1)
-            {
-                throw new ArgumentOutOfRangeException(nameof(boardsCount), boardsCount, "At least one board must be created");
-            }
-
             _partnerId = partnerId;
             _boardsCount = boardsCount;
         }
@@ -50,17 +44,7 @@ namespace DorraNor.BoardsCreation
         /// </summary>
         public Task<BoardsCreationResult> СreateBoardsAsync()
         {
-            if (_strategy == null)
-            {
-                throw new InvalidOperationException("SetBoardsCreationStrategy must be called before the boards are created");
-            }
-
-            if (!_partnerId.HasValue)
-            {
-                throw new InvalidOperationException("SetCreationParameters must be called before the boards are created");
-            }
-
-            return _strategy.CreateBoardsAsync(_partnerId.Value, _boardsCount, _bid72Service, _topicService, _dialogService);
+            return _strategy.CreateBoardsAsync(_partnerId, _boardsCount, _bid72Service, _topicService, _dialogService);
         }
     }
 }

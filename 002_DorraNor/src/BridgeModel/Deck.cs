@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using Belnolin.Core.Shared.Enum;
 
@@ -14,9 +12,7 @@ namespace BridgeModel
     /// spades, so the groups line up with the indexes of GetStringArray. Each group lists its ranks
     /// from high to low as A, K, Q, J, 10, 9 ... 2; a void suit is an empty group. Example:
     /// "A52|KQ10|J9843|76" holds clubs A 5 2, diamonds K Q 10, hearts J 9 8 4 3, spades 7 6.
-    /// When reading, one trailing '|' is allowed (the call strings end every item with one), "T"
-    /// is read as 10, letters may be lower case and spaces are ignored. A null or empty string is
-    /// an empty hand.
+    /// A null or empty string is an empty hand.
     /// </summary>
     public class Deck
     {
@@ -24,7 +20,7 @@ namespace BridgeModel
         private const char Separator = '|';
 
         /// <summary>
-        /// Ranks held per suit, indexed by (int)Suit. Kept sorted from high to low.
+        /// Ranks held per suit, indexed by (int)Suit, in the order of the pipe string.
         /// </summary>
         private readonly List<CardValue>[] _cards =
         {
@@ -56,18 +52,20 @@ namespace BridgeModel
         }
 
         /// <summary>
-        /// Replaces the hand with the cards of the pipe string. Throws FormatException for a string
-        /// without exactly four groups, an unknown rank character or a card listed twice; the hand
-        /// is left unchanged in that case.
+        /// Replaces the hand with the cards of the pipe string.
         /// </summary>
         public void FromPipeString(string pipeString)
         {
-            var parsed = Parse(pipeString);
+            var groups = (pipeString ?? "").Split(Separator);
 
             for (var suit = 0; suit < SuitCount; suit++)
             {
                 _cards[suit].Clear();
-                _cards[suit].AddRange(parsed[suit].OrderByDescending(value => value));
+                // "10" is the only rank written with two characters: its "1" stands for the ten.
+                foreach (var character in suit < groups.Length ? groups[suit].Replace("10", "1") : "")
+                {
+                    _cards[suit].Add(FromRankCharacter(character));
+                }
             }
 
             _computed = false;
@@ -113,75 +111,7 @@ namespace BridgeModel
 
         public override string ToString() => DeckString;
 
-        private static List<CardValue>[] Parse(string pipeString)
-        {
-            var result = new[]
-            {
-                new List<CardValue>(), new List<CardValue>(), new List<CardValue>(), new List<CardValue>()
-            };
-
-            if (string.IsNullOrWhiteSpace(pipeString))
-            {
-                return result;
-            }
-
-            var groups = pipeString.Split(Separator);
-
-            // "A52|KQ10|J9843|76|" has the same trailing '|' as the call strings.
-            if (groups.Length == SuitCount + 1 && string.IsNullOrWhiteSpace(groups[SuitCount]))
-            {
-                groups = groups.Take(SuitCount).ToArray();
-            }
-
-            if (groups.Length != SuitCount)
-            {
-                throw new FormatException($"A hand needs {SuitCount} suit groups separated by '{Separator}': \"{pipeString}\"");
-            }
-
-            for (var suit = 0; suit < SuitCount; suit++)
-            {
-                var group = groups[suit];
-                var index = 0;
-                while (index < group.Length)
-                {
-                    var character = char.ToUpperInvariant(group[index]);
-                    index++;
-
-                    if (char.IsWhiteSpace(character))
-                    {
-                        continue;
-                    }
-
-                    CardValue value;
-                    if (character == '1')
-                    {
-                        // "10" is the only rank written with two characters.
-                        if (index >= group.Length || group[index] != '0')
-                        {
-                            throw new FormatException($"Invalid rank \"1\" in {(Suit)suit} of hand \"{pipeString}\"");
-                        }
-
-                        index++;
-                        value = CardValue.Ten;
-                    }
-                    else
-                    {
-                        value = FromRankCharacter(character, pipeString, (Suit)suit);
-                    }
-
-                    if (result[suit].Contains(value))
-                    {
-                        throw new FormatException($"{ToRankString(value)} of {(Suit)suit} appears twice in hand \"{pipeString}\"");
-                    }
-
-                    result[suit].Add(value);
-                }
-            }
-
-            return result;
-        }
-
-        private static CardValue FromRankCharacter(char character, string pipeString, Suit suit)
+        private static CardValue FromRankCharacter(char character)
         {
             switch (character)
             {
@@ -193,16 +123,11 @@ namespace BridgeModel
                     return CardValue.Queen;
                 case 'J':
                     return CardValue.Jack;
-                case 'T':
+                case '1':
                     return CardValue.Ten;
                 default:
                     // '2' to '9' map onto Two to Nine, whose numeric values equal the digit.
-                    if (character >= '2' && character <= '9')
-                    {
-                        return (CardValue)(character - '0');
-                    }
-
-                    throw new FormatException($"Invalid rank \"{character}\" in {suit} of hand \"{pipeString}\"");
+                    return (CardValue)(character - '0');
             }
         }
 

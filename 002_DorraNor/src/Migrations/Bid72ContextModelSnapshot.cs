@@ -47,8 +47,6 @@ namespace DorraNor.Migrations
 
                     b.Property<bool>("IsObserved");
 
-                    // DateTimeOffset keeps the UTC offset; providers without a native type store
-                    // it in a converted form.
                     b.Property<global::System.DateTime?>("LastModified");
 
                     b.Property<string>("Notes");

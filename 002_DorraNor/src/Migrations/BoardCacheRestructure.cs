@@ -15,7 +15,7 @@ namespace DorraNor.Migrations
             migrationBuilder.Sql("DROP TABLE IF EXISTS \"Boards\";");
 
             // The designer model for this migration lists the same columns, so a change here needs
-            // the matching change there. Only the text columns accept null.
+            // the matching change there. Only the text columns and LastModified accept null.
             migrationBuilder.CreateTable(
                 name: "Board",
                 columns: table => new

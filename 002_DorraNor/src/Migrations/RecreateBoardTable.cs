@@ -7,8 +7,8 @@ namespace DorraNor.Migrations
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Columns must stay in step with the BuildTargetModel snapshot; string columns accept
-            // null, while the int, bool and DateTimeOffset columns always need a value.
+            // Columns must stay in step with the BuildTargetModel snapshot; string columns and
+            // LastModified accept null, while the int and bool columns always need a value.
             migrationBuilder.CreateTable(
                 name: "BoardTable",
                 columns: table => new

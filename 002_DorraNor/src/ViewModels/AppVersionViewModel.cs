@@ -53,8 +53,8 @@ namespace DorraNor.ViewModels
                 }
                 else
                 {
-                    // Every action other than Allow is reported as a version that can no longer be
-                    // used.
+                    // Every action other than UpdateWarning is reported as a version that can no
+                    // longer be used.
                     MessageText = $"Your current version ({CrossDeviceInfo.Current.AppVersion}) of the app is not usable anymore. Please update your app.";
                 }
             }

@@ -48,8 +48,6 @@ namespace Xamarin_Support.Behaviors
             set => SetValue(EventArgsConverterProperty, value);
         }
 
-        public View AssociatedObject => _associatedObject;
-
         protected override void OnAttachedTo(View bindable)
         {
             base.OnAttachedTo(bindable);

@@ -26,11 +26,6 @@ namespace Xamarin_Support.Controls
             BindableProperty.Create(nameof(UriType), typeof(UriType), typeof(PDFViewer), UriType.File,
                 propertyChanged: OnDocumentChanged);
 
-        private static readonly BindablePropertyKey DocumentTextPropertyKey =
-            BindableProperty.CreateReadOnly(nameof(DocumentText), typeof(string), typeof(PDFViewer), string.Empty);
-
-        public static readonly BindableProperty DocumentTextProperty = DocumentTextPropertyKey.BindableProperty;
-
         private readonly Label _label;
 
         public PDFViewer()
@@ -56,22 +51,12 @@ namespace Xamarin_Support.Controls
             set => SetValue(UriTypeProperty, value);
         }
 
-        /// <summary>
-        /// "PDF: " and the document's file name, or empty when no document is set.
-        /// </summary>
-        public string DocumentText
-        {
-            get => (string)GetValue(DocumentTextProperty);
-            private set => SetValue(DocumentTextPropertyKey, value);
-        }
-
         private static void OnDocumentChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var viewer = (PDFViewer)bindable;
             var name = DocumentName(viewer.Uri, viewer.UriType);
 
-            viewer.DocumentText = string.IsNullOrEmpty(name) ? string.Empty : (Found(viewer.Uri, viewer.UriType) ? TextPrefix : NotFoundPrefix) + name;
-            viewer._label.Text = viewer.DocumentText;
+            viewer._label.Text = string.IsNullOrEmpty(name) ? string.Empty : (Found(viewer.Uri, viewer.UriType) ? TextPrefix : NotFoundPrefix) + name;
             viewer._label.IsVisible = !string.IsNullOrEmpty(name);
         }
 

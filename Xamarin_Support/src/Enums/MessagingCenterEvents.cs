@@ -9,12 +9,10 @@ namespace Xamarin_Support.Enums
         /// A board left the lists; the argument is its board id.
         /// </summary>
         RemoveBoard,
-        OnBoardArchived,
 
         /// <summary>
         /// The new-board popup was confirmed; the argument is a CreateBoardsDto.
         /// </summary>
-        CreateNewBoardConfirmSuccess,
         OnCreateBoardsSendEvent
     }
 }

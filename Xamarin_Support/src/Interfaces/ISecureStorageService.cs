@@ -20,10 +20,5 @@ namespace Xamarin_Support.Interfaces
         Task<Credentials> GetCredentialsAsync();
 
         Task SetAppCenterGuidAsync(Guid appCenterGuid);
-
-        /// <summary>
-        /// The install id stored by SetAppCenterGuidAsync, or null when none was stored.
-        /// </summary>
-        Task<Guid?> GetAppCenterGuidAsync();
     }
 }

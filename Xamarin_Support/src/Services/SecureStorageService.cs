@@ -31,11 +31,6 @@ namespace Xamarin_Support.Services
             return SetAsync(AppCenterGuidKey, appCenterGuid.ToString());
         }
 
-        public async Task<Guid?> GetAppCenterGuidAsync()
-        {
-            return Guid.TryParse(await SecureStorage.GetAsync(AppCenterGuidKey), out var guid) ? guid : (Guid?)null;
-        }
-
         /// <summary>
         /// A null value removes the key.
         /// </summary>

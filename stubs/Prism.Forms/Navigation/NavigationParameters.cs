@@ -2,9 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Text;
 
 namespace Prism.Navigation
 {
@@ -25,8 +23,6 @@ namespace Prism.Navigation
 
         int Count { get; }
 
-        IEnumerable<string> Keys { get; }
-
         /// <summary>The first value stored under the key, or null when there is none.</summary>
         object this[string key] { get; }
 
@@ -35,38 +31,15 @@ namespace Prism.Navigation
         bool TryGetValue<T>(string key, out T value);
     }
 
-    /// <summary>Keys and values handed from one page to another; keys compare without case, as in a query string.</summary>
+    /// <summary>Keys and values handed from one page to another; keys compare without case.</summary>
     public class NavigationParameters : INavigationParameters
     {
         readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
-
-        public NavigationParameters()
-        {
-        }
-
-        /// <summary>Reads a query such as "?a=1&amp;b=two" (the leading '?' is optional); values stay strings.</summary>
-        public NavigationParameters(string query)
-        {
-            if (string.IsNullOrEmpty(query))
-            {
-                return;
-            }
-
-            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                int equals = pair.IndexOf('=');
-                string key = equals < 0 ? pair : pair.Substring(0, equals);
-                string value = equals < 0 ? string.Empty : pair.Substring(equals + 1);
-                Add(Uri.UnescapeDataString(key.Replace('+', ' ')), Uri.UnescapeDataString(value.Replace('+', ' ')));
-            }
-        }
 
         /// <summary>Set by the navigation service on the copy each page receives.</summary>
         internal NavigationMode? Mode { get; set; }
 
         public int Count => _entries.Count;
-
-        public IEnumerable<string> Keys => _entries.Select(e => e.Key).ToList();
 
         public object this[string key]
         {
@@ -105,7 +78,7 @@ namespace Prism.Navigation
             return TryGetValue(key, out T value) ? value : default(T);
         }
 
-        /// <summary>True when the key is present and its value is (or converts to) a T.</summary>
+        /// <summary>True when the key is present and its value is a T.</summary>
         public bool TryGetValue<T>(string key, out T value)
         {
             foreach (var entry in _entries)
@@ -129,68 +102,13 @@ namespace Prism.Navigation
                 return true;
             }
 
-            if (raw == null)
-            {
-                // null is a valid value for reference and nullable types only.
-                return !typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null;
-            }
-
-            // Values read from a query string are strings: convert them to simple types.
-            var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            try
-            {
-                if (target.IsEnum)
-                {
-                    value = (T)Enum.Parse(target, raw.ToString(), true);
-                    return true;
-                }
-
-                if (raw is IConvertible && typeof(IConvertible).IsAssignableFrom(target))
-                {
-                    value = (T)Convert.ChangeType(raw, target, CultureInfo.InvariantCulture);
-                    return true;
-                }
-            }
-            catch (FormatException)
-            {
-            }
-            catch (InvalidCastException)
-            {
-            }
-            catch (OverflowException)
-            {
-            }
-
-            return false;
+            // null is a valid value for reference and nullable types only.
+            return raw == null && (!typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null);
         }
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        /// <summary>The parameters as a query string, "?key=value&amp;key2=value2" (empty when there are none).</summary>
-        public override string ToString()
-        {
-            if (_entries.Count == 0)
-            {
-                return string.Empty;
-            }
-
-            var text = new StringBuilder("?");
-            for (int i = 0; i < _entries.Count; i++)
-            {
-                if (i > 0)
-                {
-                    text.Append('&');
-                }
-
-                text.Append(Uri.EscapeDataString(_entries[i].Key));
-                text.Append('=');
-                text.Append(Uri.EscapeDataString(Convert.ToString(_entries[i].Value, CultureInfo.InvariantCulture) ?? string.Empty));
-            }
-
-            return text.ToString();
-        }
     }
 
     public static class NavigationParametersExtensions

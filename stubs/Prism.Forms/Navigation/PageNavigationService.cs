@@ -472,31 +472,19 @@ namespace Prism.Navigation
             public NavigationParameters Parameters { get; }
         }
 
-        /// <summary>A page name with the parameters of its query string.</summary>
+        /// <summary>A page name of a navigation URI.</summary>
         sealed class Segment
         {
-            Segment(string name, string query)
+            Segment(string name)
             {
                 Name = name;
-                Query = query;
             }
 
             public string Name { get; }
 
-            public string Query { get; }
+            public NavigationParameters ParametersFor(INavigationParameters parameters) => Copy(parameters, NavigationMode.New);
 
-            public NavigationParameters ParametersFor(INavigationParameters parameters)
-            {
-                var result = Copy(parameters, NavigationMode.New);
-                foreach (var entry in new NavigationParameters(Query))
-                {
-                    result.Add(entry.Key, entry.Value);
-                }
-
-                return result;
-            }
-
-            /// <summary>Splits "/A/B?x=1" into segments; counts the leading "../" parts.</summary>
+            /// <summary>Splits "/A/B" into segments; counts the leading "../" parts.</summary>
             public static List<Segment> Parse(string uri, out bool absolute, out int pops)
             {
                 if (string.IsNullOrWhiteSpace(uri))
@@ -521,10 +509,7 @@ namespace Prism.Navigation
                         continue;
                     }
 
-                    int question = part.IndexOf('?');
-                    segments.Add(question < 0
-                        ? new Segment(part, string.Empty)
-                        : new Segment(part.Substring(0, question), part.Substring(question + 1)));
+                    segments.Add(new Segment(part));
                 }
 
                 return segments;

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Bid72Server;
 using DorraNor.DAL.Repositories;
-using DorraNor.Helpers;
 using DorraNor.ViewModels;
 using Microsoft.AspNetCore.SignalR.Client;
 using Phone;
@@ -30,9 +27,9 @@ namespace DorraNor.Tests.Jobs
             var (anna, ben) = Players(phone);
             var first = NewBoard(phone, anna, ben);
             var second = NewBoard(phone, anna, ben);
-            var benHttp = await LogInOverHttpAsync(ben);
-            await CallAsync(benHttp, first, "1H");
-            await CallAsync(benHttp, second, "1C");
+            var benHttp = await PhoneRun.LogInOverHttpAsync(ben);
+            await PhoneRun.CallAsync(benHttp, first.Id, "1H");
+            await PhoneRun.CallAsync(benHttp, second.Id, "1C");
             phone.LogIn(anna);
 
             Open(phone, "ben", "My turn");
@@ -60,8 +57,8 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             var board = NewBoard(phone, anna, ben);
-            var benHttp = await LogInOverHttpAsync(ben);
-            await CallAsync(benHttp, board, "1H");
+            var benHttp = await PhoneRun.LogInOverHttpAsync(ben);
+            await PhoneRun.CallAsync(benHttp, board.Id, "1H");
             var toBen = await ListenAsync(benHttp);
             phone.LogIn(anna);
             Open(phone, "ben", "My turn");
@@ -91,7 +88,7 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await PhoneRun.StartAsync();
             var (anna, ben) = Players(phone);
             var board = NewBoard(phone, anna, ben);
-            await CallAsync(await LogInOverHttpAsync(ben), board, "1H");
+            await PhoneRun.CallAsync(await PhoneRun.LogInOverHttpAsync(ben), board.Id, "1H");
             phone.LogIn(anna);
             Open(phone, "ben", "My turn");
             phone.Do("tap Bid1", "tap BidS", "tap Confirm");
@@ -293,7 +290,7 @@ namespace DorraNor.Tests.Jobs
             var anna = phone.SignUp("anna");
             var ben = phone.SignUp("ben");
             var board = NewBoard(phone, anna, ben);
-            await CallAsync(await LogInOverHttpAsync(ben), board, "1H");
+            await PhoneRun.CallAsync(await PhoneRun.LogInOverHttpAsync(ben), board.Id, "1H");
             phone.LogIn(anna);
             Open(phone, "ben", "My turn");
             phone.Do("tap BidPass");
@@ -333,24 +330,7 @@ namespace DorraNor.Tests.Jobs
         static async Task PlayAsync(Board board, params (Player player, string call)[] calls)
         {
             foreach (var (player, call) in calls)
-                await CallAsync(await LogInOverHttpAsync(player), board, call);
-        }
-
-        static async Task<HttpClient> LogInOverHttpAsync(Player player)
-        {
-            var http = new HttpClient { BaseAddress = new Uri(Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, "")) };
-            var login = await http.PostAsJsonAsync("api/account/login", new { Login = player.NickName, player.Password });
-            var token = (await login.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetString();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return http;
-        }
-
-        /// <summary>A call as the bidding box sends it: "1H", "2NT", "Pass", "X", "XX".</summary>
-        static async Task CallAsync(HttpClient http, Board board, string call)
-        {
-            var other = call == "Pass" || call.StartsWith("X");
-            var body = new { CardValue = other ? "" : call.Substring(0, 1), CardSuit = other ? "" : call.Substring(1), Action = other ? call : "" };
-            (await http.PostAsJsonAsync($"api/boards/active/{board.Id}/place-call", body)).EnsureSuccessStatusCode();
+                await PhoneRun.CallAsync(await PhoneRun.LogInOverHttpAsync(player), board.Id, call);
         }
 
         /// <summary>The live updates the player receives from now on (their JSON text).</summary>

@@ -2,15 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Bid72Server;
 using DorraNor.Controls;
 using DorraNor.DAL;
-using DorraNor.Helpers;
 using DorraNor.Services;
 using DorraNor.ViewModels;
 using DorraNor.Views;
@@ -41,11 +38,11 @@ namespace DorraNor.Tests.Jobs
 
             // Deals 1-4 have North, East, South and West dealing: robots pass, so 1 and 2 wait for
             // East (bert), 3 and 4 for West (anna); deal 1 is then played out.
-            using var west = await As(anna);
-            using var east = await As(bert);
+            using var west = await PhoneRun.LogInOverHttpAsync(anna);
+            using var east = await PhoneRun.LogInOverHttpAsync(bert);
             var ids = new int[4];
             for (var i = 0; i < 4; i++)
-                ids[i] = await NewBoard(west, bert);
+                ids[i] = await PhoneRun.CreateBoardAsync(west, bert);
             await Finish(west, east, ids[0]);
 
             phone.Do("tap Boards");
@@ -56,7 +53,7 @@ namespace DorraNor.Tests.Jobs
             Assert.Equal(new[] { 2 }, ListedDeals(phone.Do("tap Partner's turn")));
 
             // Bert bids on deal 2: a pull on the list moves it to anna's turn.
-            await Call(east, ids[1], "1C");
+            await PhoneRun.CallAsync(east, ids[1], "1C");
             Pull(phone);
             Assert.Empty(ListedDeals(phone.Screen));
             Assert.Equal(new[] { 2, 3, 4 }, ListedDeals(phone.Do("tap My turn")).OrderBy(n => n));
@@ -69,7 +66,7 @@ namespace DorraNor.Tests.Jobs
             phone.Do("back");
 
             // Anna bids on deal 3 elsewhere; on resume the lists load again.
-            await Call(west, ids[2], "1D");
+            await PhoneRun.CallAsync(west, ids[2], "1D");
             OnUi(() => Application.Current.SendResume());
             Assert.Equal(new[] { 2, 4 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length == 2)).OrderBy(n => n));
         }
@@ -80,13 +77,13 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await NewPhone();
             var (anna, bert, carl) = (phone.SignUp("anna"), phone.SignUp("bert"), phone.SignUp("carl"));
             phone.Backend.GrantDays(anna.Id, 30);
-            using var west = await As(anna);
-            using var east = await As(bert);
-            using var third = await As(carl);
+            using var west = await PhoneRun.LogInOverHttpAsync(anna);
+            using var east = await PhoneRun.LogInOverHttpAsync(bert);
+            using var third = await PhoneRun.LogInOverHttpAsync(carl);
             var ids = new int[22];
             for (var i = 0; i < 21; i++)
-                await Finish(west, east, ids[i] = await NewBoard(west, bert));
-            await Finish(west, third, ids[21] = await NewBoard(west, carl));
+                await Finish(west, east, ids[i] = await PhoneRun.CreateBoardAsync(west, bert));
+            await Finish(west, third, ids[21] = await PhoneRun.CreateBoardAsync(west, carl));
             await third.PostAsJsonAsync($"api/board/{ids[21]}/chat/send", new { Text = "Was that a slam try?" });
             await west.PostAsJsonAsync($"api/boards/{ids[4]}/updateNotes", new { Notes = "lead a spade" });
             await west.PostAsync($"api/boards/finished/{ids[20]}/observe", null);
@@ -122,10 +119,10 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await NewPhone();
             var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
             phone.Backend.GrantDays(anna.Id, 30);
-            using var west = await As(anna);
-            using var east = await As(bert);
+            using var west = await PhoneRun.LogInOverHttpAsync(anna);
+            using var east = await PhoneRun.LogInOverHttpAsync(bert);
             for (var i = 0; i < 3; i++)
-                await Finish(west, east, await NewBoard(west, bert));
+                await Finish(west, east, await PhoneRun.CreateBoardAsync(west, bert));
             phone.LogIn(anna);
             Assert.Equal(new[] { 3, 2, 1 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
 
@@ -153,11 +150,11 @@ namespace DorraNor.Tests.Jobs
             await using var phone = await NewPhone();
             var (anna, bert) = (phone.SignUp("anna"), phone.SignUp("bert"));
             phone.Backend.GrantDays(anna.Id, 30);
-            using var west = await As(anna);
-            using var east = await As(bert);
+            using var west = await PhoneRun.LogInOverHttpAsync(anna);
+            using var east = await PhoneRun.LogInOverHttpAsync(bert);
             var ids = new int[4];
             for (var i = 0; i < 4; i++)
-                ids[i] = await NewBoard(west, bert);
+                ids[i] = await PhoneRun.CreateBoardAsync(west, bert);
             await Finish(west, east, ids[0]);
             phone.LogIn(anna);
             Assert.Equal(new[] { 4, 3 }, ListedDeals(phone.WaitFor(s => ListedDeals(s).Length > 0)));
@@ -200,8 +197,8 @@ namespace DorraNor.Tests.Jobs
                 context.GetService<IMigrator>().Migrate("20190730111850_BoardCacheRestructure");
                 context.Database.ExecuteSqlRaw(
                     "INSERT INTO Board (BoardId, BoardNumber, Dealer, EastHand, EastObservingStatus, EastPlayerId, EastPlayerName, HasMessages, HasUnreadMessage, IsHidden, LastModified, Points, Stars, TopicBoard, WestHand, WestObservingStatus, WestPlayerId, WestPlayerName, ActualCalls) "
-                  + "VALUES (4242, 7, 2, '432|432|432|5432', 1, 99, 'bert', 0, 0, 0, {0}, 10, 0, 0, 'AKQJ|AKQ|AKQ|AKQ', 1, {1}, 'anna', '|1H||||')",
-                    DateTime.UtcNow, anna.Id);
+                  + "VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11}, {12}, {13}, {14}, {15}, {16}, {17}, {18})",
+                    4242, 7, 2, "432|432|432|5432", 1, 99, "bert", 0, 0, 0, DateTime.UtcNow, 10, 0, 0, "AKQJ|AKQ|AKQ|AKQ", 1, anna.Id, "anna", "|1H||||");
             }
 
             // Started again, the app migrates it to the latest and lists the board from the cache.
@@ -222,34 +219,15 @@ namespace DorraNor.Tests.Jobs
         /// <summary>The Finished tab counting one unread board.</summary>
         const string OneUnread = @"label ""Finished""\r?\n\s+label ""1""";
 
-        static async Task<HttpClient> As(Player player)
-        {
-            var http = new HttpClient { BaseAddress = new Uri(Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, null)) };
-            var answer = await (await http.PostAsJsonAsync("api/account/login", new { Login = player.NickName, player.Password })).Content.ReadFromJsonAsync<JsonElement>();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", answer.GetProperty("token").GetString());
-            return http;
-        }
-
-        static async Task<int> NewBoard(HttpClient west, Player east)
-        {
-            var answer = await (await west.PostAsJsonAsync("api/board-creator/create", new { PartnerId = east.Id })).Content.ReadFromJsonAsync<JsonElement>();
-            return answer.GetProperty("newBoard").GetProperty("id").GetInt32();
-        }
-
-        /// <summary>A bid such as "1H", or "pass"; refused (and ignored) when it is not the player's turn.</summary>
-        static Task Call(HttpClient player, int boardId, string call) =>
-            player.PostAsJsonAsync($"api/boards/active/{boardId}/place-call",
-                call == "pass" ? (object)new { Action = "pass" } : new { CardValue = call.Substring(0, 1), CardSuit = call.Substring(1) });
-
         /// <summary>One heart by whoever is on turn, then passes until the auction is over.</summary>
         static async Task Finish(HttpClient west, HttpClient east, int boardId)
         {
-            await Call(west, boardId, "1H");
-            await Call(east, boardId, "1H");
+            await PhoneRun.CallAsync(west, boardId, "1H");
+            await PhoneRun.CallAsync(east, boardId, "1H");
             for (var i = 0; i < 3; i++)
             {
-                await Call(west, boardId, "pass");
-                await Call(east, boardId, "pass");
+                await PhoneRun.CallAsync(west, boardId, "Pass");
+                await PhoneRun.CallAsync(east, boardId, "Pass");
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -35,7 +34,7 @@ namespace DorraNor.Tests.Jobs
             var anna = phone.SignUp("anna");
             var bert = phone.SignUp("bert");
             await using var partner = await Partner.ConnectAsync(bert);
-            var boardId = await CreateBoardAsync(partner.Http, anna);
+            var boardId = await PhoneRun.CreateBoardAsync(partner.Http, anna);
             await partner.PostAsync($"api/board/{boardId}/chat/send", new { Text = "Hi anna" });
 
             phone.LogIn(anna);
@@ -75,15 +74,15 @@ namespace DorraNor.Tests.Jobs
             var bert = phone.SignUp("bert");
             await using var partner = await Partner.ConnectAsync(bert);
             // anna makes the board, so she sits West and bert (East) calls first on deal 1.
-            using var annaOverHttp = await LogInOverHttpAsync(anna);
-            var boardId = await CreateBoardAsync(annaOverHttp, bert);
+            using var annaOverHttp = await PhoneRun.LogInOverHttpAsync(anna);
+            var boardId = await PhoneRun.CreateBoardAsync(annaOverHttp, bert);
 
             phone.LogIn(anna);
             phone.Do("tap Partner's turn");
             phone.Do("tap bert");
             phone.WaitFor("icon_chat");
 
-            await partner.PostAsync($"api/boards/active/{boardId}/place-call", new { CardValue = "1", CardSuit = "C", Action = "" });
+            await PhoneRun.CallAsync(partner.Http, boardId, "1C");
             await partner.TellAsync(anna, WebSocketMessageType.Bid, boardId);
             var board = phone.WaitFor("\"1♣\"");
             Show(board);
@@ -110,22 +109,6 @@ namespace DorraNor.Tests.Jobs
 
         static string BackendUrl => Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, "");
 
-        /// <summary>An HTTP client that carries the player's login token.</summary>
-        static async Task<HttpClient> LogInOverHttpAsync(Player player)
-        {
-            var http = new HttpClient { BaseAddress = new Uri(BackendUrl) };
-            var login = await (await http.PostAsJsonAsync("api/account/login", new { Login = player.NickName, player.Password })).Content.ReadFromJsonAsync<JsonElement>();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", login.GetProperty("token").GetString());
-            return http;
-        }
-
-        /// <summary>A board of the player behind the client (West) with the other player (East).</summary>
-        static async Task<int> CreateBoardAsync(HttpClient asPlayer, Player other)
-        {
-            var created = await (await asPlayer.PostAsJsonAsync("api/board-creator/create", new { PartnerId = other.Id, IsFromTopics = false })).Content.ReadFromJsonAsync<JsonElement>();
-            return created.GetProperty("newBoard").GetProperty("id").GetInt32();
-        }
-
         /// <summary>The other player: logged in over HTTP and connected to the hub with that token.</summary>
         sealed class Partner : IAsyncDisposable
         {
@@ -145,7 +128,7 @@ namespace DorraNor.Tests.Jobs
 
             public static async Task<Partner> ConnectAsync(Player player)
             {
-                var partner = new Partner(await LogInOverHttpAsync(player));
+                var partner = new Partner(await PhoneRun.LogInOverHttpAsync(player));
                 await partner._hub.StartAsync();
                 return partner;
             }

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Bid72Server;
@@ -97,6 +101,33 @@ namespace DorraNor.Tests.Jobs
         {
             Do("tap Log in", "type Email " + player.NickName, "type Password " + player.Password, "tap Sign in");
             return WaitFor("pages: MainPage{");
+        }
+
+        /// <summary>An HTTP client on the backend that carries the player's login token, as on the player's own phone.</summary>
+        public static async Task<HttpClient> LogInOverHttpAsync(Player player)
+        {
+            var http = new HttpClient { BaseAddress = new Uri(Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, "")) };
+            var login = await (await http.PostAsJsonAsync("api/account/login", new { Login = player.NickName, player.Password })).Content.ReadFromJsonAsync<JsonElement>();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", login.GetProperty("token").GetString());
+            return http;
+        }
+
+        /// <summary>A board of the player behind the client (West) with the other player (East); its id.</summary>
+        public static async Task<int> CreateBoardAsync(HttpClient asPlayer, Player other)
+        {
+            var created = await (await asPlayer.PostAsJsonAsync("api/board-creator/create", new { PartnerId = other.Id })).Content.ReadFromJsonAsync<JsonElement>();
+            return created.GetProperty("newBoard").GetProperty("id").GetInt32();
+        }
+
+        /// <summary>
+        /// A call as the bidding box sends it: "1H", "2NT", "Pass", "X", "XX"; the backend refuses
+        /// (and ignores) it when it is not the player's turn.
+        /// </summary>
+        public static async Task CallAsync(HttpClient asPlayer, int boardId, string call)
+        {
+            var other = call == "Pass" || call.StartsWith("X");
+            var body = new { CardValue = other ? "" : call.Substring(0, 1), CardSuit = other ? "" : call.Substring(1), Action = other ? call : "" };
+            (await asPlayer.PostAsJsonAsync($"api/boards/active/{boardId}/place-call", body)).EnsureSuccessStatusCode();
         }
 
         /// <summary>Stops the backend at once, without waiting for the app's hub connection to close.</summary>

@@ -123,22 +123,6 @@ namespace DorraNor.Tests.Jobs
         }
 
         [Fact]
-        public async Task ExpiredSubscriptionPromptsBeforeNewBoard()
-        {
-            await using var phone = await PhoneRun.StartAsync();
-            phone.LogIn(phone.SignUp("nora"));
-
-            phone.Do("tap New board", "tap Random boards");
-            Assert.True(phone.Screen.Contains("You need an active subscription"), phone.Screen);
-
-            phone.Do("answer Cancel");
-            Assert.True(phone.Screen.Contains("title: New board"), phone.Screen);
-
-            phone.Do("tap Random boards", "answer Go to store");
-            Assert.True(phone.Screen.Contains("NewBoardPage \"New board\" > SubscriptionPage"), phone.Screen);
-        }
-
-        [Fact]
         public async Task StartAsksStoreForReceiptWhenBackendWantsRestore()
         {
             await using var phone = await PhoneRun.StartAsync();

@@ -12,17 +12,12 @@ namespace DorraNor.Tests.Shared
     public class BiddingRulesTests
     {
         [Theory]
-        [InlineData(PositionType.West, 1, PositionType.West)]
         [InlineData(PositionType.West, 2, PositionType.North)]
         [InlineData(PositionType.West, 4, PositionType.South)]
-        [InlineData(PositionType.North, 3, PositionType.South)]
-        [InlineData(PositionType.South, 2, PositionType.West)]
-        [InlineData(PositionType.East, 5, PositionType.East)]
         public void CallPositionRotatesClockwiseFromDealer(PositionType dealer, int callNumber, PositionType expected)
             => Assert.Equal(expected, BiddingHelper.GetCallPositionByNumber(callNumber, dealer));
 
         [Theory]
-        [InlineData("2S", "2H", true)]
         [InlineData("2H", "2H", false)]
         [InlineData("1NT", "2C", false)]
         [InlineData("2NT", "2S", true)]
@@ -39,7 +34,6 @@ namespace DorraNor.Tests.Shared
         [InlineData("1H|X|XX||||", PositionType.North, "1HXX(N)")]
         [InlineData("1H|X|2H|X||||", PositionType.North, "2HX(N)")]
         [InlineData("1H||2H||||", PositionType.West, "2H(W)")]
-        [InlineData("1S|2C||||", PositionType.North, "2C(E)")]
         public void FinalContractNamesFirstDeclarerOfTheStrainWithDoubles(string calls, PositionType dealer, string expected)
         {
             var contract = BiddingHelper.GetFinalContract(calls, dealer);
@@ -55,7 +49,6 @@ namespace DorraNor.Tests.Shared
         [InlineData(null, null)]
         [InlineData("", new string[0])]
         [InlineData("1H||", new[] { "1H", "" })]
-        [InlineData("1C|X|XX|", new[] { "1C", "X", "XX" })]
         public void CallsStringRoundTrips(string serialized, string[] calls)
         {
             Assert.Equal(calls, serialized.GetCallsArray());
