@@ -18,13 +18,10 @@ namespace Bid72Server
         public static void Map(WebApplication app)
         {
             app.MapGet("/api/documents", (int page, DateTimeOffset? from, DateTimeOffset? to, bool? unreadOnly, int? contentTypeId, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                // "to" is the last day listed: a date without a time takes in the whole day.
-                var until = to == null ? DateTimeOffset.MaxValue : to.Value.TimeOfDay == TimeSpan.Zero ? to.Value.AddDays(1) : to.Value.AddTicks(1);
-                lock (state)
+                state.Answer(context, player =>
+                {
+                    // "to" is the last day listed: a date without a time takes in the whole day.
+                    var until = to == null ? DateTimeOffset.MaxValue : to.Value.TimeOfDay == TimeSpan.Zero ? to.Value.AddDays(1) : to.Value.AddTicks(1);
                     return Results.Ok(state.DocumentsOf(player)
                         .Where(d => (from == null || d.Created >= from) && d.Created < until)
                         .Where(d => unreadOnly != true || !d.Read)
@@ -33,47 +30,36 @@ namespace Bid72Server
                         .Skip(Math.Max(page, 0) * PageSize).Take(PageSize)
                         .Select(state.DtoOf)
                         .ToList());
-            });
+                }));
 
             app.MapGet("/api/documents/content-types", (ServerState state) => Results.Ok(state.ContentTypes));
 
             app.MapPost("/api/documents/{documentId:int}/forward", (int documentId, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     if (!state.DocumentsOf(player).Any(d => d.Id == documentId))
                         return Results.Ok(AccountRoutes.Refused("unknowndocument"));
                     state.SentMails.Add(new ServerState.SentMail(player.Email, documentId, DateTimeOffset.UtcNow));
                     return Results.Ok(new { Result = true, ResultMessage = (string)null });
-                }
-            });
+                }));
 
             app.MapPost("/api/documents/{documentId:int}/read", (int documentId, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     var document = state.DocumentsOf(player).FirstOrDefault(d => d.Id == documentId);
                     if (document == null)
                         return Results.Ok(false);
                     document.Read = true;
                     return Results.Ok(true);
-                }
-            });
+                }));
 
             // The share is this server itself, at the address the app reached it by.
             app.MapGet("/api/documents/connection-string", (HttpContext context, ServerState state) =>
-            {
-                if (state.PlayerOf(context) == null)
-                    return Results.Unauthorized();
-                var key = Convert.ToBase64String(Encoding.ASCII.GetBytes("stand-in file share key"));
-                return Results.Ok($"DefaultEndpointsProtocol=http;AccountName=standin;AccountKey={key};FileEndpoint=http://{context.Request.Host}/files");
-            });
+                state.Answer(context, _ =>
+                {
+                    var key = Convert.ToBase64String(Encoding.ASCII.GetBytes("stand-in file share key"));
+                    return Results.Ok($"DefaultEndpointsProtocol=http;AccountName=standin;AccountKey={key};FileEndpoint=http://{context.Request.Host}/files");
+                }));
 
             // A download with the Azure file share SDK: HEAD for the file's properties (length, ETag),
             // then GET with x-ms-range for each part it reads.

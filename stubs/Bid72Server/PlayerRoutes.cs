@@ -19,20 +19,10 @@ namespace Bid72Server
         public static void Map(WebApplication app)
         {
             app.MapGet("/api/players/me", (HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
-                    return Results.Ok(OwnModel(state, player));
-            });
+                state.Answer(context, player => Results.Ok(OwnModel(state, player))));
 
             app.MapPost("/api/players/me/update", (ProfileModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     var nickName = model.NickName?.Trim();
                     var email = model.Email?.Trim() ?? player.Email;
@@ -54,76 +44,48 @@ namespace Bid72Server
                     player.ClubId = club?.Id;
                     player.ClubName = club?.Name;
                     return Results.Ok(new { Result = true, ResultMessage = (string)null });
-                }
-            });
+                }));
 
             app.MapPost("/api/players/me/erase", (HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
-                    return Results.Ok(state.Players.Remove(player));
-            });
+                state.Answer(context, player => Results.Ok(state.Players.Remove(player))));
 
             app.MapPost("/api/players/me/language/{language}", (string language, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                if (string.IsNullOrWhiteSpace(language))
-                    return Results.Ok(false);
-                lock (state)
+                state.Answer(context, player =>
+                {
+                    if (string.IsNullOrWhiteSpace(language))
+                        return Results.Ok(false);
                     player.Language = language.Trim().ToLowerInvariant();
-                return Results.Ok(true);
-            });
+                    return Results.Ok(true);
+                }));
 
             app.MapPost("/api/players/me/subscription/restored", (HttpContext context, ServerState state) =>
-            {
-                // The server knows no store receipts: only days it already holds count as restored.
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
+                {
+                    // The server knows no store receipts: only days it already holds count as restored.
                     return Results.Ok(player.DaysLeft > 0);
-            });
+                }));
 
             app.MapGet("/api/players/gurus", (HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
-                    return Results.Ok(new PlayerResponse(state.Players
-                        .Where(p => p.IsGuru && p != player)
-                        .OrderBy(p => p.GuruLevel)
-                        .Select(p => PartnerModel(state, p))));
-            });
+                state.Answer(context, player => Results.Ok(new PlayerResponse(state.Players
+                    .Where(p => p.IsGuru && p != player)
+                    .OrderBy(p => p.GuruLevel)
+                    .Select(p => PartnerModel(state, p))))));
 
             app.MapGet("/api/players/{playerId:int}/is-guru", (int playerId, ServerState state) =>
                 Results.Ok(state.FindPlayer(playerId)?.IsGuru ?? false));
 
             app.MapGet("/api/players/search-nickname-or-email/{name}", (string name, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     // No body when nobody (else) has that nickname or e-mail: the app reads null.
                     var found = state.Players.FirstOrDefault(p =>
                         string.Equals(p.NickName, name.Trim(), StringComparison.OrdinalIgnoreCase) ||
                         string.Equals(p.Email, name.Trim(), StringComparison.OrdinalIgnoreCase));
                     return found == null || found == player ? Results.Ok() : Results.Ok(PartnerModel(state, found));
-                }
-            });
+                }));
 
             app.MapPost("/api/players/invite", (InviteModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     // No body (null for the app) when the address is not usable.
                     var email = model.Email?.Trim();
@@ -144,39 +106,27 @@ namespace Bid72Server
                         state.Players.Add(invited);
                     }
                     return Results.Ok(PartnerModel(state, invited));
-                }
-            });
+                }));
 
             app.MapGet("/api/mailboxer/check/{email}", (string email) => Results.Ok(AccountRoutes.IsEmail(email)));
 
             app.MapGet("/api/clubs", (ServerState state) => Results.Ok(state.Clubs));
 
             app.MapPost("/api/push/subscribe", (PushDevice device, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                if (string.IsNullOrEmpty(device.PushToken))
-                    return Results.Ok(AccountRoutes.Refused("invaliddevice"));
-                lock (state)
+                state.Answer(context, player =>
                 {
+                    if (string.IsNullOrEmpty(device.PushToken))
+                        return Results.Ok(AccountRoutes.Refused("invaliddevice"));
                     foreach (var other in state.Players)
                         other.PushDevices.RemoveAll(d => d.InstallId == device.InstallId);
                     player.PushDevices.Add(device);
-                }
-                return Results.Ok(new { Result = true, ResultMessage = (string)null });
-            });
+                    return Results.Ok(new { Result = true, ResultMessage = (string)null });
+                }));
 
             app.MapPost("/api/push/unsubscribe", (PushDevice device, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
-                    return Results.Ok(player.PushDevices.RemoveAll(d => d.InstallId == device.InstallId) > 0
-                        ? new { Result = true, ResultMessage = (string)null }
-                        : AccountRoutes.Refused("unknowndevice"));
-            });
+                state.Answer(context, player => Results.Ok(player.PushDevices.RemoveAll(d => d.InstallId == device.InstallId) > 0
+                    ? new { Result = true, ResultMessage = (string)null }
+                    : AccountRoutes.Refused("unknowndevice"))));
         }
 
         /// <summary>The player's own record: subscription days, bid points, language, club.</summary>

@@ -18,14 +18,11 @@ namespace Bid72Server
             app.MapGet("/api/Products", (int platform, ServerState state) => Results.Ok(ProductIds(state, "products", platform)));
 
             app.MapPost("/api/Purchase/Raw", (RawPurchaseModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
+                {
                     state.RawPurchases.Add(new RawPurchaseModel { PlayerId = player.Id, ProductId = model.ProductId, Platform = model.Platform });
-                return Results.Ok();
-            });
+                    return Results.Ok();
+                }));
         }
 
         /// <summary>True when seed.json sells the product id as a subscription on some platform.</summary>

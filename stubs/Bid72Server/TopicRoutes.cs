@@ -25,63 +25,38 @@ namespace Bid72Server
             });
 
             app.MapGet("/api/topics/purchased", (HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
-                    return Results.Ok(new PurchasedTopicsResponse(player.Topics
-                        .Select(t => new PurchasedTopic { TopicId = t.Key, IsEnabled = t.Value })));
-            });
+                state.Answer(context, player => Results.Ok(new PurchasedTopicsResponse(player.Topics
+                    .Select(t => new PurchasedTopic { TopicId = t.Key, IsEnabled = t.Value })))));
 
             app.MapPost("/api/topics/purchase", (PurchaseTopicModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     var topic = state.Topics.FirstOrDefault(t => t.Id == model.TopicId);
                     if (topic == null)
                         return Results.Ok(AccountRoutes.Refused("unknowntopic"));
                     return Results.Ok(Buy(player, new[] { topic }));
-                }
-            });
+                }));
 
             app.MapPost("/api/topics/purchase-bundle", (PurchaseBundleModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     if (!state.Bundles.Any(b => b.Id == model.BundleId))
                         return Results.Ok(AccountRoutes.Refused("unknownbundle"));
                     // The topics of the bundle the player does not own yet, at their prices added up.
                     return Results.Ok(Buy(player, state.Topics.Where(t => t.BundleId == model.BundleId && !player.Topics.ContainsKey(t.Id)).ToArray()));
-                }
-            });
+                }));
 
             app.MapPost("/api/topics/toggle-availability", (TogglePlayerTopicAvailabilityModel model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     if (!player.Topics.ContainsKey(model.TopicId))
                         return Results.Ok(AccountRoutes.Refused("notpurchased"));
                     player.Topics[model.TopicId] = model.IsEnabled;
                     return Results.Ok(new { Result = true, ResultMessage = (string)null });
-                }
-            });
+                }));
 
             app.MapGet("/api/topics/magazinecontests", (HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     // Every contest round, with what this player did with it.
                     var contests = state.SeedList<MagazineContest>("magazineContests");
@@ -93,15 +68,10 @@ namespace Bid72Server
                         contest.boardsdealt = bought?.Dealt == true ? contest.numboards : 0;
                     }
                     return Results.Ok(contests);
-                }
-            });
+                }));
 
             app.MapPost("/api/topics/buycontest", (BuyMagazineContest model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     var contest = state.SeedList<MagazineContest>("magazineContests").FirstOrDefault(c => c.eventroundid == model.eventroundid);
                     var partner = state.FindPlayer(model.player2id);
@@ -126,15 +96,10 @@ namespace Bid72Server
                         LastBoard = model.lastboardnumber,
                     });
                     return Results.Ok(model);
-                }
-            });
+                }));
 
             app.MapPost("/api/topics/dealboardnumbers", (BuyMagazineContest model, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
                 {
                     var bought = state.ContestPurchases.FirstOrDefault(p => p.PlayerId == player.Id && p.EventRoundId == model.eventroundid
                         && p.PartnerId == model.player2id && p.FirstBoard == model.firstboardnumber && p.LastBoard == model.lastboardnumber);
@@ -150,18 +115,14 @@ namespace Bid72Server
                         state.CreateBoard(player, partner, deal);
                     }
                     return Results.Ok(new DealboardNumbersResponse());
-                }
-            });
+                }));
 
             app.MapPost("/api/topics/bidpoints", (PlayerBidPoint model, HttpContext context, ServerState state) =>
-            {
-                // The balance is the server's: purchases already charged it, so the number sent is not taken.
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
+                {
+                    // The balance is the server's: purchases already charged it, so the number sent is not taken.
                     return Results.Ok(new PlayerBidPoint { PlayerId = player.Id, BidPoints = player.BidPoints });
-            });
+                }));
         }
 
         /// <summary>Buys the topics with bid points, all or none; the bought topics start switched off.</summary>

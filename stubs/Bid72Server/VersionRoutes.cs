@@ -17,14 +17,11 @@ namespace Bid72Server
                 Results.Ok(new AppVersionResponse { VersionAction = state.VersionAction }));
 
             app.MapPost("/api/version/UpdateVersion", ([FromBody] Guid installId, HttpContext context, ServerState state) =>
-            {
-                var player = state.PlayerOf(context);
-                if (player == null)
-                    return Results.Unauthorized();
-                lock (state)
+                state.Answer(context, player =>
+                {
                     player.InstallIds.Add(installId);
-                return Results.Ok();
-            });
+                    return Results.Ok();
+                }));
 
             // No welcome image: an empty answer, which the app reads as null and goes on to MainPage.
             app.MapGet("/api/version/GetImageUrl", () => Results.Ok());

@@ -6,7 +6,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Bid72Server;
-using DorraNor.Helpers;
 using DorraNor.Models;
 using Microsoft.AspNetCore.SignalR.Client;
 using Xunit;
@@ -107,8 +106,6 @@ namespace DorraNor.Tests.Jobs
 
         void Show(string screen) => _out.WriteLine(screen);
 
-        static string BackendUrl => Xamarin.Essentials.Preferences.Get(Constants.Preferences.SelectedEnvironmentKey, "");
-
         /// <summary>The other player: logged in over HTTP and connected to the hub with that token.</summary>
         sealed class Partner : IAsyncDisposable
         {
@@ -121,7 +118,7 @@ namespace DorraNor.Tests.Jobs
             {
                 Http = http;
                 _hub = new HubConnectionBuilder()
-                    .WithUrl(BackendUrl + "hubs/chat", options => options.AccessTokenProvider = () => Task.FromResult(http.DefaultRequestHeaders.Authorization.Parameter))
+                    .WithUrl(new Uri(http.BaseAddress, "hubs/chat"), options => options.AccessTokenProvider = () => Task.FromResult(http.DefaultRequestHeaders.Authorization.Parameter))
                     .Build();
                 _hub.On<JsonElement>("ReceiveMessage", message => _received.Add(message));
             }
