@@ -13,9 +13,10 @@ namespace Belnolin.Core.Shared.Extensions
         public static string FromDate(this DateTime date) =>
             date.ToString("dd'/'MM'/'yyyy");
         /// <summary>
-        /// Throws FormatException when the text is not exactly dd/MM/yyyy.
+        /// Throws FormatException when the text is not exactly dd/MM/yyyy; the slashes are quoted
+        /// as in FromDate.
         /// </summary>
         public static DateTime ToDate(this string dateString) =>
-            DateTime.ParseExact(dateString, "dd/MM/yyyy", null);
+            DateTime.ParseExact(dateString, "dd'/'MM'/'yyyy", null);
     }
 }

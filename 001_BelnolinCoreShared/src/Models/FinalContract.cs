@@ -107,8 +107,8 @@ namespace Belnolin.Core.Shared.Models
         public bool IsEmpty() => string.IsNullOrWhiteSpace(FullContract);
 
         /// <summary>
-        /// True only when Contract is exactly "".
+        /// True for the contract of a passed-out auction, whose Contract is "Pass".
         /// </summary>
-        public bool IsPass() => Contract == string.Empty;
+        public bool IsPass() => Contract == Bid72Constants.Bidding.PassStringRepresenation;
     }
 }

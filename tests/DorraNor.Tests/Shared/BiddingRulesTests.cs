@@ -39,6 +39,7 @@ namespace DorraNor.Tests.Shared
             var contract = BiddingHelper.GetFinalContract(calls, dealer);
             Assert.Equal(expected, contract.FullContract);
             Assert.Equal(expected == null, contract.IsEmpty());
+            Assert.Equal(expected == "Pass", contract.IsPass());
         }
 
         [Fact]
