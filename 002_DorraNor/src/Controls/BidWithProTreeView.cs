@@ -250,6 +250,7 @@ namespace DorraNor.Controls
             Label lblShortBio = GetLeftLabel(topic.ShortBio);
             Label lblTopics = GetLeftLabel(topic.Systems);
             Button btnBuy = RenderButton($"BID WITH {topic.FirstName}");
+            btnBuy.Clicked += (s, e) => BuyTopicCommand?.Execute(topic);
             Button btnMoreInfo = RenderButton($"MORE INFO ON {topic.FirstName}");
             btnMoreInfo.Margin = new Thickness(20,3,10,0);
             btnMoreInfo.Clicked += async (s, e) => {

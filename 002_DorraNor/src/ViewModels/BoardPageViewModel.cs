@@ -661,6 +661,12 @@ namespace DorraNor.ViewModels
                     await _boardInitializationTask;
                 }
 
+                if (Auctions == null || !(Auctions.Count >= 1))
+                {
+                    IsBusy = false;
+                    return;
+                }
+
                 // Wraps backwards. Index 0 moves to the last board.
                 CurrentBoardIndex = CurrentBoardIndex == 0
                     ? Auctions.Count - 1
@@ -717,8 +723,7 @@ namespace DorraNor.ViewModels
                 currentAuction.IsArchived = isArchived;
                 currentAuction.UpdateFinishedAuction();
 
-                await _bid72Service.ObserveFinishedBoardAsync(currentAuction.BoardId)
-                    .ConfigureAwait(false);
+                await _bid72Service.ObserveFinishedBoardAsync(currentAuction.BoardId);
             }
             else
             {

@@ -203,12 +203,12 @@ namespace DorraNor.ViewModels
             AnalyticsEvent.UndoCall();
             _boardPageView.IsBusy = true;
             IsBusy = true;
-            // The awaited call sits before the try, so only the block below it is guarded. The
-            // catch handles only NullReferenceException and records which of response, current
-            // player or board DTO was null.
-            var response = await _bid72Service.UndoLastCall(ActiveBoardDto.BoardId);
+            // A NullReferenceException is recorded with which of response, current player or
+            // board DTO was null; any other failure, such as a lost connection, is tracked as is.
+            Xamarin_Support.Models.WebcallResultModel response = null;
             try
             {
+                response = await _bid72Service.UndoLastCall(ActiveBoardDto.BoardId);
                 if (response.Result)
                 {
                     var chatMessage = new ChatMessage
@@ -241,6 +241,10 @@ namespace DorraNor.ViewModels
                     {"CurrentPlayer is null", (App.CurrentPlayer == null).ToString()},
                     {"ActiveBoardDto is null", (ActiveBoardDto == null).ToString()}
                 });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
             }
 
             IsBusy = false;
@@ -951,6 +955,7 @@ namespace DorraNor.ViewModels
         /// </summary>
         private void FulfillCorrectBiddingCollection()
         {
+            CorrectBidding.Clear();
             var actualCallIndex = 0;
             var roboCount = _actualRoboCalls.Count;
             while (actualCallIndex < roboCount)
@@ -1229,6 +1234,12 @@ namespace DorraNor.ViewModels
                         HeartsEnabled = false;
                         SpadesEnabled = false;
                         break;
+                }
+
+                // A strain the switch has just disabled is no longer the chosen one.
+                if (!CanSelectBidItem(_suitCall))
+                {
+                    _suitCall = "";
                 }
             }
         }

@@ -476,6 +476,7 @@ namespace DorraNor.ViewModels
             // With no server result, the previous active lists are kept unchanged.
             if (boardResults == null)
             {
+                IsRefreshing = false;
                 return;
             }
 

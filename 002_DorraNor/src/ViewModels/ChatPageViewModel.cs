@@ -270,7 +270,10 @@ namespace DorraNor.ViewModels
             }
             catch (Exception ex)
             {
+                // The text stays in the box, and sending is offered again.
                 Crashes.TrackError(ex);
+                IsBusy = false;
+                CreateChatEnabled = true;
             }
         }
 

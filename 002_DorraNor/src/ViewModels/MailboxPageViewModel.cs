@@ -198,9 +198,16 @@ namespace DorraNor.ViewModels
             _page = 0;
             _canLoadMore = true;
 
-            var documents = await _documentsService.GetDocuments(_page, _filter?.From, _filter?.To, _filter?.UnreadOnly ?? false, _filter?.ContentTypeId);
+            try
+            {
+                var documents = await _documentsService.GetDocuments(_page, _filter?.From, _filter?.To, _filter?.UnreadOnly ?? false, _filter?.ContentTypeId);
 
-            Documents = new ObservableCollection<Document>(documents);
+                Documents = new ObservableCollection<Document>(documents);
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
 
             IsRefreshing = false;
         }
@@ -213,16 +220,25 @@ namespace DorraNor.ViewModels
             {
                 _page++;
 
-                var documents = await _documentsService.GetDocuments(_page, _filter?.From, _filter?.To, _filter?.UnreadOnly ?? false, _filter?.ContentTypeId);
-
-                if (documents.Count == 0)
+                try
                 {
-                    _canLoadMore = false;
+                    var documents = await _documentsService.GetDocuments(_page, _filter?.From, _filter?.To, _filter?.UnreadOnly ?? false, _filter?.ContentTypeId);
+
+                    if (documents.Count == 0)
+                    {
+                        _canLoadMore = false;
+                    }
+
+                    foreach (var document in documents)
+                    {
+                        Documents.Add(document);
+                    }
                 }
-
-                foreach (var document in documents)
+                catch (Exception ex)
                 {
-                    Documents.Add(document);
+                    // The page is asked for again on the next load.
+                    _page--;
+                    Crashes.TrackError(ex);
                 }
             }
 
@@ -251,12 +267,13 @@ namespace DorraNor.ViewModels
                     using (var fileStream = File.Open(filename, FileMode.Create))
                     {
                         await stream.CopyToAsync(fileStream);
-
-                        var parameters = new NavigationParameters { { "file", filename } };
-                        await _navigationService.NavigateAsync("PdfPage", parameters);
-
-                        document.Read = await _documentsService.Read(document.Id);
                     }
+
+                    // The file is closed before the PDF page opens it.
+                    var parameters = new NavigationParameters { { "file", filename } };
+                    await _navigationService.NavigateAsync("PdfPage", parameters);
+
+                    document.Read = await _documentsService.Read(document.Id);
                 }
                 catch (Exception ex)
                 {
@@ -282,8 +299,15 @@ namespace DorraNor.ViewModels
 
             if (parameter is Document document)
             {
-                await _documentsService.ForwardToEmail(document.Id);
-                await _pageDialogService.DisplayAlertAsync(LocalizationResourceManager.Instance["Success"], LocalizationResourceManager.Instance["ForwardDocumentSuccess"], LocalizationResourceManager.Instance["OK"]);
+                try
+                {
+                    await _documentsService.ForwardToEmail(document.Id);
+                    await _pageDialogService.DisplayAlertAsync(LocalizationResourceManager.Instance["Success"], LocalizationResourceManager.Instance["ForwardDocumentSuccess"], LocalizationResourceManager.Instance["OK"]);
+                }
+                catch (Exception ex)
+                {
+                    Crashes.TrackError(ex);
+                }
             }
 
             IsBusy = false;

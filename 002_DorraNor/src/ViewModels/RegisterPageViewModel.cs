@@ -503,9 +503,10 @@ namespace DorraNor.ViewModels
             }
             catch (Exception ex)
             {
-                // Errors are reported to App Center and swallowed, so the user sees no alert.
-                // IsBusy is still cleared below.
+                // Errors are reported to App Center and shown with their message. IsBusy is still
+                // cleared below.
                 Crashes.TrackError(ex);
+                await _dialogService.DisplayAlertAsync(LocalizationResourceManager.Instance["Alert"], String.Format(LocalizationResourceManager.Instance["RegistrationError"], ex.Message), LocalizationResourceManager.Instance["OK"]);
             }
 
             IsBusy = false;

@@ -66,7 +66,15 @@ namespace DorraNor.ViewModels
                 if (!string.IsNullOrEmpty(PartnerName))
                 {
                     PartnerName = PartnerName.Trim();
-                    await GetSearchPartners();
+                    try
+                    {
+                        await GetSearchPartners();
+                    }
+                    catch (Exception ex)
+                    {
+                        Crashes.TrackError(ex);
+                        IsBusy = false;
+                    }
                 }
             }, () => !IsBusy && (App.CurrentPlayer?.HasValidLicense ?? true));
 
@@ -99,20 +107,27 @@ namespace DorraNor.ViewModels
             new Command<AppPlayerModel>(async (AppPlayerModel player) =>
             {
                 IsBusy = true;
-                await _bid72Service.DisablePartnershipVisibilityAsync(player.PlayerId);
-                await _finishedBoardRepository.HideBoardsByPartner(player.PlayerId);
+                try
+                {
+                    await _bid72Service.DisablePartnershipVisibilityAsync(player.PlayerId);
+                    await _finishedBoardRepository.HideBoardsByPartner(player.PlayerId);
 
-                // The lookup relies on the literal group name "Partners" given in GetPartners.
-                var connectedPartners = GroupedPartners.Where(item => !item.IsGuru)
-                                        .FirstOrDefault(item => item.GroupName == "Partners");
-                connectedPartners?.Remove(player);
+                    // The lookup relies on the literal group name "Partners" given in GetPartners.
+                    var connectedPartners = GroupedPartners.Where(item => !item.IsGuru)
+                                            .FirstOrDefault(item => item.GroupName == "Partners");
+                    connectedPartners?.Remove(player);
 
-                // The player is also dropped from the cached list, so a later search no longer
-                // treats them as a connected partner.
-                var removePlayer = _partnerItems.FirstOrDefault(item => item.PlayerId == player.PlayerId);
-                _partnerItems.Remove(removePlayer);
+                    // The player is also dropped from the cached list, so a later search no longer
+                    // treats them as a connected partner.
+                    var removePlayer = _partnerItems.FirstOrDefault(item => item.PlayerId == player.PlayerId);
+                    _partnerItems.Remove(removePlayer);
 
-                RaisePropertyChanged("GroupedPartners");
+                    RaisePropertyChanged("GroupedPartners");
+                }
+                catch (Exception ex)
+                {
+                    Crashes.TrackError(ex);
+                }
                 IsBusy = false;
             }, (player) => player?.IsGuru != true && (App.CurrentPlayer?.HasValidLicense ?? true));
 
@@ -369,6 +384,7 @@ namespace DorraNor.ViewModels
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                IsBusy = false;
             }
         }
 
@@ -396,7 +412,7 @@ namespace DorraNor.ViewModels
                 }
                 else
                 {
-                    Regex rx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+                    Regex rx = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
 
                     //new player should enter full name
                     if (rx.Match(PartnerName).Success)

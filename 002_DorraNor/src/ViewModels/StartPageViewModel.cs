@@ -66,12 +66,16 @@ namespace DorraNor.ViewModels
         }
 
         /// <summary>
-        /// Any connectivity change lands here. Only full internet access starts initialization.
+        /// Any connectivity change lands here. Only full internet access starts initialization,
+        /// once: the handler is removed before it runs.
         /// </summary>
         private async void OnConnectionChanged(object sender, ConnectivityChangedEventArgs e)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                Connectivity.ConnectivityChanged -= OnConnectionChanged;
                 await InitializeAsync();
+            }
         }
 
         private async Task InitializeAsync()

@@ -398,6 +398,12 @@ namespace DorraNor.ViewModels
             // Replaces the shared player, which also changes the license state read by every
             // CanExecute.
             App.CurrentPlayer = await _bid72Service.GetPlayerInfo();
+            // Without a player the balance keeps its last value, as in OnAppearing.
+            if (App.CurrentPlayer == null)
+            {
+                return;
+            }
+
             BidPoints = App.CurrentPlayer.BidPoints;
         }
 

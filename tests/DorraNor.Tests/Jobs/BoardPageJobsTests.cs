@@ -67,6 +67,9 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("#BidH [tap] (disabled)", phone.Screen);
             Assert.Contains("#BidX [tap] (disabled)", phone.Screen);
             Assert.Contains("error: the Grid is disabled", phone.Do("tap BidC"));
+            // A level too low for the strain picked drops the strain: no call is ready.
+            phone.Do("tap Bid2", "tap BidC", "tap Bid1");
+            Assert.False(Page().DisplayingBoard.CreateCallEnabled);
 
             phone.Do("tap BidPass", "tap Confirm");
 
@@ -101,6 +104,12 @@ namespace DorraNor.Tests.Jobs
                 Assert.Equal(new[] { "", "1H", "" }, board.Calls);
             Assert.True(Page().DisplayingBoard.MyTurn);
             Assert.DoesNotContain("1♠", phone.Screen);
+
+            // An undo that cannot reach the backend leaves the page usable.
+            phone.Do("tap Bid1", "tap BidS", "tap Confirm");
+            await phone.StopBackendAsync();
+            Assert.DoesNotContain("error:", phone.Do("tap Undo"));
+            Assert.False(Page().IsBusy);
         }
 
         // D3: the backend refuses an undo before the player has called
@@ -166,6 +175,7 @@ namespace DorraNor.Tests.Jobs
             lock (phone.Backend)
                 deal = phone.Backend.NextDeal(1, anna.Id, ben.Id);
             await PlayAsync(NewBoard(phone, carl, dora, deal), (dora, "1NT"), (carl, "Pass"));
+            await FinishedBoardAsync(phone, anna, ben, "1H");
             await PlayAsync(NewBoard(phone, anna, ben, deal), (ben, "1D"), (anna, "Pass"));
             phone.LogIn(anna);
 
@@ -176,6 +186,17 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("label \"Correct bidding\"", phone.Screen);
             Assert.Contains("\"1NT\"", phone.Screen);
             Assert.False(Page().DisplayingBoard.ShowStars);
+
+            // Next and Previous come back to this board: each board shown is built on the UI
+            // thread, and this one is rebuilt without repeating its rows.
+            var shown = Page().DisplayingBoard;
+            var rows = shown.CorrectBidding.Count;
+            var offThread = false;
+            Page().PropertyChanged += (_, _) => offThread |= !UiThread.Current.IsOnThread;
+            phone.Do("tap Next", "tap Previous");
+            Assert.Same(shown, Page().DisplayingBoard);
+            Assert.Equal(rows, shown.CorrectBidding.Count);
+            Assert.False(offThread);
         }
 
         // D5: a topic board above the starter level: stars, the ranking slide and the statistic

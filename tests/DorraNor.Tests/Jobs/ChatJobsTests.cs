@@ -63,6 +63,14 @@ namespace DorraNor.Tests.Jobs
             Show(board);
             Assert.Contains("--- BoardPage", board);
             Assert.Contains("icon_chat_available.png", board);
+
+            // A message that cannot reach the backend stays in the box, ready to be sent again.
+            phone.Do("tap icon_chat");
+            await phone.StopBackendAsync();
+            chat = phone.Do("type MessageEditor Still there?", "tap Send");
+            Show(chat);
+            Assert.DoesNotContain("error:", chat);
+            Assert.Contains("button [Send]", chat);
         }
 
         [Fact]

@@ -111,10 +111,13 @@ namespace DorraNor.Tests.Jobs
             phone.Do("type Nickname or e-mail address of your partner nobody", "tap Invite");
             Shows(phone, "No player found with nickname nobody.");
 
-            phone.Do("type Nickname or e-mail address of your partner nora@example.org", "tap Invite", "tap Cancel");
+            // A top-level domain of more than three letters is an e-mail address too.
+            phone.Do("type Nickname or e-mail address of your partner nora@example.info", "tap Invite");
+            Shows(phone, "nora@example.info does not play yet.");
+            phone.Do("tap Cancel");
             Assert.DoesNotContain("=== popup", phone.Screen);
             Shows(phone, "--- SelectPartnerPage");
-            Assert.DoesNotContain(phone.Backend.Players, p => p.Email == "nora@example.org");
+            Assert.DoesNotContain(phone.Backend.Players, p => p.Email == "nora@example.info");
             Assert.Empty(PartnersOnBoards(phone, anna));
         }
 
@@ -159,6 +162,25 @@ namespace DorraNor.Tests.Jobs
             lock (phone.Backend)
                 Assert.Contains(bob.Id, phone.Backend.HiddenPartners[anna.Id]);
             Assert.True(await cache.IsHiddenAsync(finished.Id));
+        }
+
+        [Fact]
+        public async Task WithoutTheBackendHidingSearchingAndComingBackLeaveThePageUsable()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            var anna = phone.SignUp("anna");
+            BoardWith(phone, anna, phone.SignUp("bob"));
+            LogIn(phone, anna);
+            SelectPartner(phone);
+            await phone.StopBackendAsync();
+
+            Assert.DoesNotContain("error:", phone.Do("tap Hide"));
+            Shows(phone, "label \"bob\"");
+            Assert.DoesNotContain("error:", phone.Do("type Nickname or e-mail address of your partner nobody", "tap Invite"));
+            phone.Do("back", "tap Random boards");
+
+            Shows(phone, "--- SelectPartnerPage");
+            Assert.DoesNotContain("[Invite] (disabled)", phone.Screen);
         }
 
         [Fact]

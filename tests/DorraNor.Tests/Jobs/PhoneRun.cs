@@ -130,12 +130,20 @@ namespace DorraNor.Tests.Jobs
             (await asPlayer.PostAsJsonAsync($"api/boards/active/{boardId}/place-call", body)).EnsureSuccessStatusCode();
         }
 
-        /// <summary>Stops the backend at once, without waiting for the app's hub connection to close.</summary>
-        public async ValueTask DisposeAsync()
+        /// <summary>
+        /// Stops the backend at once, without waiting for the app's hub connection to close: to the
+        /// app on the phone, the network is down from now on.
+        /// </summary>
+        public async Task StopBackendAsync()
         {
             using var now = new CancellationTokenSource();
             now.Cancel();
             await _server.StopAsync(now.Token);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await StopBackendAsync();
             await _server.DisposeAsync();
         }
     }

@@ -217,6 +217,14 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("== alert: Success", phone.Screen);
             phone.Do("answer OK");
             Assert.Equal(new[] { (player.Email, welcome.Id) }, phone.Backend.SentMails.Select(m => (m.To, m.DocumentId)));
+
+            // Without the backend, forwarding, a pull and the last cell coming into view leave the list usable.
+            await phone.StopBackendAsync();
+            Assert.DoesNotContain("error:", phone.Do("tap forward_to_inbox"));
+            Assert.DoesNotContain("error:", OnMailboxList(phone, list => list.BeginRefresh()));
+            Assert.DoesNotContain("error:", OnMailboxList(phone, list => list.SendCellAppearing(((ITemplatedItemsView<Cell>)list).TemplatedItems.Last())));
+            var mailbox = ViewModel<MailboxPageViewModel>();
+            Assert.False(mailbox.IsBusy || mailbox.IsRefreshing);
         }
 
         static ServerState.PlayerDocument Letter(ServerState backend, Player player, string title, int contentTypeId, bool read, int minutes) => new ServerState.PlayerDocument

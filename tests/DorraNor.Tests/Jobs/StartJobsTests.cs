@@ -78,6 +78,19 @@ namespace DorraNor.Tests.Jobs
         }
 
         [Fact]
+        public async Task RegisterWithoutTheBackendAlerts()
+        {
+            await using var phone = await PhoneRun.StartAsync();
+            await phone.StopBackendAsync();
+
+            phone.Do("tap Register", "type FirstName Anna", "type LastName de Vries", "type NickName anna",
+                "type Email anna@example.org", "type Password secret1", "tap I accept the terms of use and privacy", "tap Register");
+
+            Assert.Contains("Registration failed: ", phone.Screen);
+            Assert.Contains("RegisterPage", phone.Do("answer OK"));
+        }
+
+        [Fact]
         public async Task ResetPasswordByNicknameReturnsToLogin()
         {
             await using var phone = await PhoneRun.StartAsync();

@@ -106,8 +106,8 @@ namespace DorraNor.Models.BoardModel
             for (int i = 0; i < ActualCalls.Count; i++)
             {
                 // Compares parity only, so the call's side counts as the side of turn, not just
-                // that seat. Passes and NT never count.
-                if (ToPositionInt(i) % 2 == (int)turn % 2 && !ActualCalls[i].IsPass && !ActualCalls[i].IsNT && ActualCalls[i].Suit == suit)
+                // that seat. Passes, doubles, redoubles and NT never count.
+                if (ToPositionInt(i) % 2 == (int)turn % 2 && !ActualCalls[i].IsSpecial && ActualCalls[i].Suit == suit)
                 {
                     return true;
                 }
@@ -203,7 +203,7 @@ namespace DorraNor.Models.BoardModel
                             return fromRobo;
                         }
                     }
-                    else if (fromRobo.CompareTo(HighestBid) > 0)
+                    else if (HighestBid == null || fromRobo.CompareTo(HighestBid) > 0)
                     {
                         bool alreadyBidThisColor = AlreadyBidThisColor(fromRobo.Suit, WhoseTurnIsIt());
                         // Adding 1 flips the parity to the other side. A result past the last
@@ -365,7 +365,7 @@ namespace DorraNor.Models.BoardModel
 
         /// <summary>
         /// obj must be a Card or null, because any other type fails the cast. Pass, X and XX match
-        /// by kind alone, and NT matches by level only.
+        /// by kind alone, NT matches by level only, and calls of different kinds never match.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -378,7 +378,7 @@ namespace DorraNor.Models.BoardModel
             if (this.IsReDoublet && o.IsDoublet) { return false; }
             if (this.IsNT && o.IsNT) { return _value == o._value; }
             if (this.IsNT && o._value == Value.One && o.Suit == Suit.Club) { return false; }
-            return Suit == o.Suit && _value == o._value;
+            return !IsSpecial && !o.IsSpecial && Suit == o.Suit && _value == o._value;
         }
 
         public Card(string valueString, bool isNT)
