@@ -92,7 +92,8 @@ namespace DorraNor.Models
             var isWestPlayerCurrentPlayer = App.CurrentPlayer.PlayerId.Equals(Board.WestPlayerId);
 
             BoardNumber = Board.Number;
-            Dealer = Board.Dealer.ToString();
+            // The seat's first letter, which DealerInFull maps to the localized name.
+            Dealer = Board.Dealer.ToString().Substring(0, 1);
             DealerPositionId = ToAppPositionType(Board.Dealer);
             Vulnerable = Board.Vulnerable;
             ActualAuctionId = Board.CompactBoardId;

@@ -630,6 +630,7 @@ namespace DorraNor.ViewModels
 
                 if (Auctions == null || !(Auctions.Count >= 1))
                 {
+                    IsBusy = false;
                     return;
                 }
 

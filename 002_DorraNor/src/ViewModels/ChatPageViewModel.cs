@@ -203,13 +203,13 @@ namespace DorraNor.ViewModels
 
         /// <summary>
         /// Adds only incoming messages whose MessageId is not already listed. They are appended
-        /// newest first: with new messages at 10:01 and 10:02, the 10:02 one is added first.
+        /// oldest first: with new messages at 10:01 and 10:02, the 10:02 one ends up last.
         /// </summary>
         private async System.Threading.Tasks.Task GetNewChats(int actualAuctionId)
         {
             var newestChats = await _chatService.GetChats(actualAuctionId);
             var newest = newestChats.Where(n => n.IsIncoming).ToList()
-                .Where(p => ChatItems.All((p2) => p2.MessageId != p.MessageId)).OrderByDescending(t => t.MessageDateTimeUtc);
+                .Where(p => ChatItems.All((p2) => p2.MessageId != p.MessageId)).OrderBy(t => t.MessageDateTimeUtc);
             foreach (var item in newest)
                 ChatItems.Add(item);
         }

@@ -24,7 +24,7 @@ namespace DorraNor.ViewModels
         /// Full list from the service. Clubs holds the filtered view, so each search starts again
         /// from all clubs rather than from the previous results.
         /// </summary>
-        private List<Club> _clubs;
+        private List<Club> _clubs = new List<Club>();
 
         private ObservableCollection<Club> clubs;
         public ObservableCollection<Club> Clubs

@@ -166,12 +166,24 @@ namespace DorraNor.ViewModels
         public async Task OnAppearing()
         {
             IsBusy = true;
-            // The player is refreshed before contests load, so BidPoints and the license check in
-            // ToggleTopicSelectionCommand reflect the latest server data.
-            App.CurrentPlayer = await _bid72Service.GetPlayerInfo();
-            BidPoints = App.CurrentPlayer.BidPoints;
-            await LoadContests();
-            IsBusy = false;
+            try
+            {
+                // The player is refreshed before contests load, so BidPoints and the license check
+                // in ToggleTopicSelectionCommand reflect the latest server data. Without a player,
+                // loading stops.
+                App.CurrentPlayer = await _bid72Service.GetPlayerInfo();
+                if (App.CurrentPlayer == null)
+                {
+                    return;
+                }
+
+                BidPoints = App.CurrentPlayer.BidPoints;
+                await LoadContests();
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         public Task OnDisappearing()

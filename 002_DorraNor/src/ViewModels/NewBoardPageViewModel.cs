@@ -169,10 +169,9 @@ namespace DorraNor.ViewModels
         
        
         /// <summary>
-        /// The parameter is an Action, so the async lambdas passed here are not awaited. IsBusy is
-        /// cleared as soon as navigation starts, not when it ends.
+        /// The navigation passed here is awaited, so IsBusy is cleared when it ends.
         /// </summary>
-        private async Task Navigate(Action action)
+        private async Task Navigate(Func<Task> action)
         {
             IsBusy = true;
             // Without a subscription, IsBusy is cleared before going to the store, so the commands
@@ -184,7 +183,7 @@ namespace DorraNor.ViewModels
             }
             else
             {
-                action.Invoke();
+                await action();
                 IsBusy = false;
             }
         }

@@ -465,6 +465,10 @@ namespace DorraNor.ViewModels
                             // Navigate To Game page
                             await _navigationService.NavigateAsync("/MainPage");
                         }
+                        else
+                        {
+                            await _dialogService.DisplayAlertAsync(LocalizationResourceManager.Instance["Alert"], LocalizationResourceManager.Instance["LoginError"], LocalizationResourceManager.Instance["OK"]);
+                        }
 
                         IsBusy = false;
                     }

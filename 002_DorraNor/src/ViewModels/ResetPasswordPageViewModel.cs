@@ -119,10 +119,10 @@ namespace DorraNor.ViewModels
                                                                                     }
                                                                                     catch (Exception ex)
                                                                                     {
-                                                                                        // Errors are reported to App Center and swallowed.
-                                                                                        // ServerResponse stays empty, and IsBusy is still
-                                                                                        // cleared below.
+                                                                                        // Errors are reported to App Center and their
+                                                                                        // message is shown; IsBusy is still cleared below.
                                                                                         Crashes.TrackError(ex);
+                                                                                        ServerResponse = ex.Message;
                                                                                     }
 
                                                                                     IsBusy = false;

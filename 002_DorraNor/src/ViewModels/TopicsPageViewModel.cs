@@ -309,9 +309,9 @@ namespace DorraNor.ViewModels
             topic.SetAsPurchased();
             await RefreshBidPointsAsync();
             RefreshSelectedTopicsCounters();
-            // Execute starts a full reload of topics and points and returns without waiting for it
-            // to finish.
-            RefreshCommand.Execute(null);
+            // The topics are reloaded before BuyTopicCommand clears IsBusy; the points are already
+            // fresh.
+            await LoadTopicsAsync();
         }
 
         /// <summary>

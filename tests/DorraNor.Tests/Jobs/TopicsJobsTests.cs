@@ -113,6 +113,11 @@ namespace DorraNor.Tests.Jobs
             Assert.Contains("alert: Purchase failed", phone.Screen);
             Assert.Contains("This contest round costs 40 bid points; you have 0.", phone.Screen);
             Assert.Empty(phone.Backend.ContestPurchases);
+
+            // Back on the contests without the backend, the page is not left busy.
+            await phone.StopBackendAsync();
+            Assert.Contains("--- MagazineContestsPage", phone.Do("answer OK", "back"));
+            Assert.False(UiThread.Current.Invoke(() => ((MagazineContestsViewModel)PageUtilities.GetOnScreenPage().BindingContext).IsBusy));
         }
 
         [Fact]
