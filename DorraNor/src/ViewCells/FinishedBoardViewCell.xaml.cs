@@ -1,3 +1,4 @@
+using DorraNor.Models;
 using DorraNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
