@@ -39,10 +39,9 @@ namespace DorraNor.BoardsCreation
         }
 
         /// <summary>
-        /// Runs the strategy. The first letter of the name is the Cyrillic "С" (U+0421), as
-        /// BoardPageViewModel calls it.
+        /// Runs the strategy.
         /// </summary>
-        public Task<BoardsCreationResult> СreateBoardsAsync()
+        public Task<BoardsCreationResult> CreateBoardsAsync()
         {
             return _strategy.CreateBoardsAsync(_partnerId, _boardsCount, _bid72Service, _topicService, _dialogService);
         }

@@ -12,10 +12,7 @@ namespace DorraNor.Interfaces
 
         Task Disconnect();
 
-        /// <summary>
-        /// The target room is given by an int, not a string.
-        /// </summary>
-        Task Send(ChatMessage message, int roomName);
+        Task Send(ChatMessage message, int partnerId);
 
         event EventHandler<ChatMessage> OnMessageReceived;
     }

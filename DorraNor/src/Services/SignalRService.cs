@@ -97,11 +97,11 @@ namespace DorraNor.Services
         }
 
         /// <summary>
-        /// Tells the player roomName (the partner's player id) that the board in message changed.
+        /// Tells the partner, by player id, that the board in message changed.
         /// Without a connection one attempt to connect is made first. A message that cannot be
         /// delivered is tracked and not retried: the partner sees the change on the next refresh.
         /// </summary>
-        public async Task Send(ChatMessage message, int roomName)
+        public async Task Send(ChatMessage message, int partnerId)
         {
             if (message == null)
             {
@@ -122,7 +122,7 @@ namespace DorraNor.Services
             }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex, Properties(message, roomName));
+                Crashes.TrackError(ex, Properties(message, partnerId));
                 return;
             }
             finally
@@ -132,17 +132,17 @@ namespace DorraNor.Services
 
             if (connection == null || connection.State != HubConnectionState.Connected)
             {
-                Crashes.TrackError(new InvalidOperationException("The live update was not sent: the hub is not connected."), Properties(message, roomName));
+                Crashes.TrackError(new InvalidOperationException("The live update was not sent: the hub is not connected."), Properties(message, partnerId));
                 return;
             }
 
             try
             {
-                await connection.InvokeAsync(SendMessageMethod, message, roomName);
+                await connection.InvokeAsync(SendMessageMethod, message, partnerId);
             }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex, Properties(message, roomName));
+                Crashes.TrackError(ex, Properties(message, partnerId));
             }
         }
 

@@ -409,7 +409,7 @@ namespace DorraNor.ViewModels
 
                     CurrentBoardIndex = 0;
                     board.UpdateActiveAuction();
-                    SendEvents(board);
+                    UpdateChatIcon(board);
                 }
                 else
                 {
@@ -431,7 +431,7 @@ namespace DorraNor.ViewModels
                         board.UpdateChatIndicators(boardActionItem.ActiveChat, boardActionItem.NewChat);
 
                         CurrentBoardIndex = Auctions.IndexOf(board);
-                        SendEvents(board);
+                        UpdateChatIcon(board);
                     }
                     else
                     {
@@ -476,7 +476,7 @@ namespace DorraNor.ViewModels
                         }
 
                         CurrentBoardIndex = Auctions.IndexOf(board);
-                        SendEvents(board);
+                        UpdateChatIcon(board);
 
                         // The position is 1-based. For example, index 3 gives position 4.
                         var boardPosition = CurrentBoardIndex + 1;
@@ -518,7 +518,7 @@ namespace DorraNor.ViewModels
                     case WebSocketMessageType.Chat:
 
                         // The icon is only changed when the chat belongs to the board being shown.
-                        // Other boards just get their flags set, which SendEvents reads when they
+                        // Other boards just get their flags set, which UpdateChatIcon reads when they
                         // are shown.
                         if (Auctions.IndexOf(auction) == CurrentBoardIndex)
                         {
@@ -734,7 +734,7 @@ namespace DorraNor.ViewModels
             // Updates title, persistence and create-ability for the board now shown.
             await UpdateCurrentAuctionInfoAsync(Auctions.IndexOf(currentAuction));
 
-            SendEvents(currentAuction);
+            UpdateChatIcon(currentAuction);
 
             // Published last, after the displayed board and chat icon are up to date.
             _eventAggregator.GetEvent<BoardNavigatedEvent>().Publish();
@@ -746,7 +746,7 @@ namespace DorraNor.ViewModels
         /// new icon, an active chat alone shows the available icon, and no active chat always shows
         /// the normal icon, whatever NewChat holds.
         /// </summary>
-        public void SendEvents(BoardViewModel displayingAuction)
+        public void UpdateChatIcon(BoardViewModel displayingAuction)
         {
             if (displayingAuction.ActiveChat && displayingAuction.NewChat)
             {
@@ -928,7 +928,7 @@ namespace DorraNor.ViewModels
                 }
 
                 _boardsCreator.SetCreationParameters(partnerId, boardsDto.CountOfBoards);
-                var result = await _boardsCreator.СreateBoardsAsync();
+                var result = await _boardsCreator.CreateBoardsAsync();
 
                 // Failed, declined or failed-purchase results need no action here. Any status not
                 // listed throws, and the catch reports it.

@@ -1,5 +1,6 @@
 using AutoMapper;
 using BridgeModel;
+using Belnolin.Core.Shared;
 using Belnolin.Core.Shared.ApiRequests;
 using Belnolin.Core.Shared.ApiResponses;
 using Belnolin.Core.Shared.ApiResponses.Topics;
@@ -29,9 +30,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin_Support.Events;
 using AppPositionType = DorraNor.Enums.PositionType;
-using Card = DorraNor.Models.BoardModel.Card;
-using DTOs = DorraNor.DTOs;
-using PointContracts = DorraNor.Models.PointContracts;
 
 namespace DorraNor.ViewModels
 {
@@ -162,7 +160,7 @@ namespace DorraNor.ViewModels
         /// <summary>
         /// Page-level view model whose IsBusy and new-board handling this view model drives.
         /// </summary>
-        private readonly BoardPageViewModel _boardPageView;
+        private readonly BoardPageViewModel _boardPageViewModel;
         private bool _isActiveAuction;
         private readonly ISubscriptionService _subscriptionService;
         private int _partnerId;
@@ -177,7 +175,7 @@ namespace DorraNor.ViewModels
             IBid72Service bid72Service, IPageDialogService dialogService,
             ISignalRService signalRService,
             IFinishedBoardRepository finishedBoardRepository,
-            BoardPageViewModel boardPageView,
+            BoardPageViewModel boardPageViewModel,
             ISubscriptionService subscriptionService,
             int boardId)
         {
@@ -187,7 +185,7 @@ namespace DorraNor.ViewModels
             _dialogService = dialogService;
             _signalRService = signalRService;
             _finishedBoardRepository = finishedBoardRepository;
-            _boardPageView = boardPageView;
+            _boardPageViewModel = boardPageViewModel;
             _subscriptionService = subscriptionService;
             BoardId = boardId;
         }
@@ -201,7 +199,7 @@ namespace DorraNor.ViewModels
         public ICommand UndoCallCommand => new Command(async () =>
         {
             AnalyticsEvent.UndoCall();
-            _boardPageView.IsBusy = true;
+            _boardPageViewModel.IsBusy = true;
             IsBusy = true;
             // A NullReferenceException is recorded with which of response, current player or
             // board DTO was null; any other failure, such as a lost connection, is tracked as is.
@@ -248,7 +246,7 @@ namespace DorraNor.ViewModels
             }
 
             IsBusy = false;
-            _boardPageView.IsBusy = false;
+            _boardPageViewModel.IsBusy = false;
         }
         , () => !IsBusy && !MyTurn && (App.CurrentPlayer?.HasValidLicense ?? true));
 
@@ -256,7 +254,7 @@ namespace DorraNor.ViewModels
         {
             AnalyticsEvent.PlaceCall();
             IsBusy = true;
-            _boardPageView.IsBusy = true;
+            _boardPageViewModel.IsBusy = true;
             // Board numbers 300000 to 399999 (IsFreemium) skip the subscription check. Every other
             // board needs a current subscription before a call is sent.
             if (!IsFreemium)
@@ -267,7 +265,7 @@ namespace DorraNor.ViewModels
                     // it waits for the user. Navigation to the subscription page happens only when
                     // the popup returns true.
                     IsBusy = false;
-                    _boardPageView.IsBusy = false;
+                    _boardPageViewModel.IsBusy = false;
                     if (await _subscriptionService.ShowSubscriptionExpiredPopupAsync())
                     {
                         await _navigationService.NavigateAsync(nameof(Views.SubscriptionPage));
@@ -323,10 +321,10 @@ namespace DorraNor.ViewModels
                             var newBoard = await _bid72Service.GetNewBoardAfterFinishedAsync(BoardId);
                             if (newBoard != null)
                             {
-                                _boardPageView.NewBoard = newBoard;
+                                _boardPageViewModel.NewBoard = newBoard;
                             }
 
-                            await _boardPageView.CreateNewGameWithAsync(true);
+                            await _boardPageViewModel.CreateNewGameWithAsync(true);
                         }
                         else
                         {
@@ -343,7 +341,7 @@ namespace DorraNor.ViewModels
             }
 
             IsBusy = false;
-            _boardPageView.IsBusy = false;
+            _boardPageViewModel.IsBusy = false;
         }
         ,
         () => !IsBusy);
@@ -579,7 +577,7 @@ namespace DorraNor.ViewModels
                 FirstInitializeCompleted = true;
                 _isActiveAuction = true;
                 IsBusy = true;
-                _boardPageView.IsBusy = true;
+                _boardPageViewModel.IsBusy = true;
                 _partnerId = ActiveBoardDto.GetOppositePlayerId(App.CurrentPlayer.PlayerId);
                 FulfillActualCallsCollections(ActiveBoardDto);
 
@@ -625,7 +623,7 @@ namespace DorraNor.ViewModels
             finally
             {
                 IsBusy = false;
-                _boardPageView.IsBusy = false;
+                _boardPageViewModel.IsBusy = false;
             }
         }
 
@@ -641,7 +639,7 @@ namespace DorraNor.ViewModels
                 FirstInitializeCompleted = true;
                 _isActiveAuction = false;
                 IsBusy = true;
-                _boardPageView.IsBusy = true;
+                _boardPageViewModel.IsBusy = true;
                 _partnerId = FinishedBoardDto.GetOppositePlayerId(App.CurrentPlayer.PlayerId);
                 FinishedAuction = true;
                 FulfillActualCallsCollections(FinishedBoardDto);
@@ -681,7 +679,7 @@ namespace DorraNor.ViewModels
             finally
             {
                 IsBusy = false;
-                _boardPageView.IsBusy = false;
+                _boardPageViewModel.IsBusy = false;
             }
         }
 
@@ -703,12 +701,12 @@ namespace DorraNor.ViewModels
             var biddingAreaItemIndex = 0;
             if (_actualCalls.Any())
             {
-                // Holds the number of calls, which is also the loop bound for both loops.
-                var numberOfRows = _actualCalls.Count;
-                while (actualCallIndex < numberOfRows)
+                // The number of calls bounds both loops.
+                var callCount = _actualCalls.Count;
+                while (actualCallIndex < callCount)
                 {
                     var playerBidding = new BiddingRound();
-                    while (actualCallIndex < numberOfRows)
+                    while (actualCallIndex < callCount)
                     {
                         var actualCall = _actualCalls[actualCallIndex];
                         var roboCall = _roboCallsCards.ElementAtOrDefault(actualCallIndex);
@@ -716,18 +714,17 @@ namespace DorraNor.ViewModels
                         var roundWithoutRobo = _actualCalls.Take(takenRoundItems).Select(c => c.Call);
                         var roundWithRobo = _roboCallsCards.Take(takenRoundItems).Select(c => c.ToTechnicalString());
 
-                        // For board numbers from 210000 to 299999, a call equal to the robo call
-                        // at its index keeps its explanation even after the auction has left the
-                        // robo sequence.
-                        bool isCorrectPass = boardNumber >= 210000 && boardNumber <= 299999 && actualCall.Call == roboCall?.ToTechnicalString();
+                        // On a special board, a call equal to the robo call at its index keeps its
+                        // explanation even after the auction has left the robo sequence.
+                        bool keepsRoboExplanation = boardNumber >= Bid72Constants.SpecialBoards.MinBoardNumber && boardNumber <= Bid72Constants.SpecialBoards.MaxBoardNumber && actualCall.Call == roboCall?.ToTechnicalString();
                         // Outside that case, an explanation is shown only while every call so far
                         // matches the robo calls. Example: actual 1C 1H 2H against robo 1C 1S 2H
                         // explains only 1C. With no robo call at this index the explanation is
                         // null.
-                        var explanation = !roundWithoutRobo.SequenceEqual(roundWithRobo) && !isCorrectPass ? "" : roboCall?.Explanation?.ConvertSuitToIcon();
+                        var explanation = !roundWithoutRobo.SequenceEqual(roundWithRobo) && !keepsRoboExplanation ? "" : roboCall?.Explanation?.ConvertSuitToIcon();
                         playerBidding.SetCall(actualCall, explanation);
                         actualCallIndex++;
-                        if (actualCallIndex != 0 && actualCallIndex < numberOfRows && _actualCalls[actualCallIndex].PositionId == (int)AppPositionType.West)
+                        if (actualCallIndex != 0 && actualCallIndex < callCount && _actualCalls[actualCallIndex].PositionId == (int)AppPositionType.West)
                         {
                             break;
                         }

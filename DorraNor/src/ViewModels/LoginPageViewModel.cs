@@ -38,7 +38,7 @@ namespace DorraNor.ViewModels
         private readonly INavigationService _navigationService;
         private readonly IPageDialogService _dialogService;
         private readonly ILoginService _loginService;
-        private readonly ISecureStorageService _settingsService;
+        private readonly ISecureStorageService _secureStorageService;
         private readonly IBid72Service _bid72Service;
         private readonly INotificationsService _notificationsService;
         private readonly ISignalRService _signalRService;
@@ -49,13 +49,13 @@ namespace DorraNor.ViewModels
         private int _wrongPassword = 0;
 
         public LoginPageViewModel(INavigationService navigationService, IPageDialogService dialogService,
-            ILoginService loginService, ISecureStorageService settingsService, IBid72Service bid72Service,
+            ILoginService loginService, ISecureStorageService secureStorageService, IBid72Service bid72Service,
             INotificationsService notificationsService, ISignalRService signalRService)
         {
             _navigationService = navigationService;
             _dialogService = dialogService;
             _loginService = loginService;
-            _settingsService = settingsService;
+            _secureStorageService = secureStorageService;
             _bid72Service = bid72Service;
             _notificationsService = notificationsService;
             _signalRService = signalRService;
@@ -89,7 +89,7 @@ namespace DorraNor.ViewModels
             // GetInstallIdAsync returns a nullable Guid, and a null id is not stored.
             if (installId != null)
             {
-                await _settingsService.SetAppCenterGuidAsync(installId.Value);
+                await _secureStorageService.SetAppCenterGuidAsync(installId.Value);
             }
         }
 

@@ -190,7 +190,7 @@ namespace DorraNor.ViewModels
                         int.TryParse(PartnerName.Replace("#", string.Empty), out boardNr);
                     }
 
-                    bool hasTopicPopupView = _selectedTopicsModel != null;
+                    bool isFromTopics = _selectedTopicsModel != null;
                     CreateBoardResponse response;
 
                     if(boardNr > 0)
@@ -199,11 +199,11 @@ namespace DorraNor.ViewModels
                     }
                     else if(fromGuruSelection)
                     {
-                        response = await _bid72Service.GetNewBoardWithGuruAsync(playerModel.PlayerId, hasTopicPopupView);
+                        response = await _bid72Service.GetNewBoardWithGuruAsync(playerModel.PlayerId, isFromTopics);
                     }
                     else
                     {
-                        response = await _bid72Service.GetNewBoardAsync(playerModel.PlayerId, hasTopicPopupView);
+                        response = await _bid72Service.GetNewBoardAsync(playerModel.PlayerId, isFromTopics);
                     }
 
                     // Only a board-number request gets this alert when no board comes back. Other

@@ -244,12 +244,12 @@ namespace DorraNor.ViewModels
         }
 
         /// <summary>
-        /// The argument is a difficulty level. Values other than the three handled leave all flags
-        /// unchanged, so the flags only ever go from false to true.
+        /// Difficulties other than the three handled leave all flags unchanged, so the flags only
+        /// ever go from false to true.
         /// </summary>
-        public void DetermineTopicLevelSelection(DifficultyLevel topicTitle, ref bool starterLevelSelected, ref bool intermediateLevelSelected, ref bool expertLevelSelected)
+        public void DetermineTopicLevelSelection(DifficultyLevel difficulty, ref bool starterLevelSelected, ref bool intermediateLevelSelected, ref bool expertLevelSelected)
         {
-            switch (topicTitle)
+            switch (difficulty)
             {
                 case DifficultyLevel.Starter:
                     starterLevelSelected = true;

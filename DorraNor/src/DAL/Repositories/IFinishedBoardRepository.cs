@@ -42,7 +42,7 @@ namespace DorraNor.DAL.Repositories
 
         Task UnHideBoard(int id);
 
-        Task HideBoardsByPartner(int partnerName);
+        Task HideBoardsByPartner(int partnerPlayerId);
 
         Task<bool> IsHiddenAsync(int compactBoardId);
 
