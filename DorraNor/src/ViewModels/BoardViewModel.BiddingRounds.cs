@@ -4,7 +4,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
-using BidDetailModel = DorraNor.Models.BiddingRound;
 
 namespace DorraNor.ViewModels
 {
@@ -65,7 +64,7 @@ namespace DorraNor.ViewModels
             await _navigationService.NavigateAsync(page);
         }
 
-        public async void OnSelectItemAction(BidDetailModel data)
+        public async void OnSelectItemAction(BiddingRound data)
         {
             var param = new NavigationParameters();
             param.Add("BidDetailData", data);
@@ -73,8 +72,8 @@ namespace DorraNor.ViewModels
         }
         #endregion
 
-        // Stand-in for the old variant's game manager, which this app does not have. Nothing sets
-        // GameRecord, so it stays null.
+        // The game record the bidding rounds are read from. Nothing sets GameRecord, so it stays
+        // null.
         private static class GameManager
         {
             public static GameRecordModel GameRecord;

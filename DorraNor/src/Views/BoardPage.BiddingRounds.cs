@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using System;
-using BidDetailModel = DorraNor.Models.BiddingRound;
 
 namespace DorraNor.Views
 {
@@ -22,9 +21,9 @@ namespace DorraNor.Views
             // ignored.
             if (e.SelectedItem != null)
             {
-                // The cast gives null when the item is not a BidDetailModel, and null is then
+                // The cast gives null when the item is not a BiddingRound, and null is then
                 // passed on.
-                var bidDetail = e.SelectedItem as BidDetailModel;
+                var bidDetail = e.SelectedItem as BiddingRound;
                 (this.BindingContext as BoardViewModel).OnSelectItemAction(bidDetail);
                 
             }

@@ -30,7 +30,7 @@ namespace DorraNor.Views
         {
         }
 
-        // Stand-in for the old variant's event-args type, which no library here provides.
+        // The carousel's selection change carries no data.
         private class DataTransferEventArgs : EventArgs { }
         #endregion
 
