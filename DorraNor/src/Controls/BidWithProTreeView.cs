@@ -145,28 +145,28 @@ namespace DorraNor.Controls
             if (ItemsSource != null)
             {
                 Children.Clear();
-                foreach (var level in ItemsSource)
+                foreach (var pro in ItemsSource)
                 {
-                    var levelView = CreateLevelHeaderView(level);
-                    Children.Add(levelView);
+                    var proView = CreateProHeaderView(pro);
+                    Children.Add(proView);
                     // The body is built collapsed or expanded from the entry's current IsExpanded,
                     // so a re-render keeps each entry's state.
-                    var levelChildren = new StackLayout { Spacing = 1, IsVisible = level.IsExpanded };
-                    Children.Add(levelChildren);
+                    var proChildren = new StackLayout { Spacing = 1, IsVisible = pro.IsExpanded };
+                    Children.Add(proChildren);
                     var tgr = new TapGestureRecognizer();
                     // Flips the model flag as well as the view, so the state survives the next
                     // rebuild.
                     tgr.Tapped += (s, e) => {
-                        level.IsExpanded = !level.IsExpanded;
-                        levelChildren.IsVisible = level.IsExpanded;
+                        pro.IsExpanded = !pro.IsExpanded;
+                        proChildren.IsVisible = pro.IsExpanded;
                         // Finds the arrow as the first Image in the header; adding another Image
                         // before it would make the tap change the wrong one.
-                        var btnExpand = (Image)levelView.Children.First(x => x.GetType() == typeof(Image));
-                        btnExpand.Source = level.IsExpanded ? "icon_fold" : "icon_unfold";
+                        var btnExpand = (Image)proView.Children.First(x => x.GetType() == typeof(Image));
+                        btnExpand.Source = pro.IsExpanded ? "icon_fold" : "icon_unfold";
                     };
-                    levelView.GestureRecognizers.Add(tgr);
-                    var levelContent = CreateTopicView(level);
-                    levelChildren.Children.Add(levelContent);
+                    proView.GestureRecognizers.Add(tgr);
+                    var proContent = CreateProView(pro);
+                    proChildren.Children.Add(proContent);
                 }
             }
         }
@@ -174,30 +174,30 @@ namespace DorraNor.Controls
         /// Header row: name fills the free width, price and arrow sit at the right in the order
         /// they are added.
         /// </summary>
-        StackLayout CreateLevelHeaderView(BidWithPro level){
-            var levelHeaderView = new StackLayout();
-            levelHeaderView.Margin = new Thickness(0,10,0,0);
-            levelHeaderView.Padding = new Thickness(20,12,20,12);
-            levelHeaderView.Orientation = StackOrientation.Horizontal;
-            levelHeaderView.BackgroundColor = Color.White;
-            var lblLevelTitle = new Label
+        StackLayout CreateProHeaderView(BidWithPro pro){
+            var proHeaderView = new StackLayout();
+            proHeaderView.Margin = new Thickness(0,10,0,0);
+            proHeaderView.Padding = new Thickness(20,12,20,12);
+            proHeaderView.Orientation = StackOrientation.Horizontal;
+            proHeaderView.BackgroundColor = Color.White;
+            var lblName = new Label
             {
-				Text = $"{level.FirstName} {level.LastName}",
+				Text = $"{pro.FirstName} {pro.LastName}",
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Style = (Style)Application.Current.Resources["ExtraBoldLabelStyle"],
 				TextColor = GreenColor
 			};
-            levelHeaderView.Children.Add(lblLevelTitle);
-            var btnExpand = new Image { Source = level.IsExpanded ? "icon_fold" : "icon_unfold" };                        
+            proHeaderView.Children.Add(lblName);
+            var btnExpand = new Image { Source = pro.IsExpanded ? "icon_fold" : "icon_unfold" };                        
 			var lblPrice = new Label
 			{               
 				Margin = new Thickness(0, 0, 6, 0),
 				TextColor = GreenColor,
-				Text = $"{level.PricePerBoard} bp/board"
+				Text = $"{pro.PricePerBoard} bp/board"
             };
-			levelHeaderView.Children.Add(lblPrice);
-			levelHeaderView.Children.Add(btnExpand);
-            return levelHeaderView;
+			proHeaderView.Children.Add(lblPrice);
+			proHeaderView.Children.Add(btnExpand);
+            return proHeaderView;
         }
 		/// <summary>
 		/// Fixed 150 wide with no padding, so long partner names in the title can be clipped.
@@ -232,7 +232,7 @@ namespace DorraNor.Controls
 		/// Body layout: five fixed-height rows over two columns at a 1.8 : 1.2 ratio; the left
 		/// column holds bio and systems, the right four stat lines, and the last row both buttons.
 		/// </summary>
-		Grid CreateTopicView(BidWithPro topic)
+		Grid CreateProView(BidWithPro pro)
 		{
 			var grid = new Grid()
 			{
@@ -247,36 +247,36 @@ namespace DorraNor.Controls
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1.8, GridUnitType.Star) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1.2, GridUnitType.Star) });
 
-            Label lblShortBio = GetLeftLabel(topic.ShortBio);
-            Label lblTopics = GetLeftLabel(topic.Systems);
-            Button btnBuy = RenderButton($"BID WITH {topic.FirstName}");
-            btnBuy.Clicked += (s, e) => BuyTopicCommand?.Execute(topic);
-            Button btnMoreInfo = RenderButton($"MORE INFO ON {topic.FirstName}");
+            Label lblShortBio = GetLeftLabel(pro.ShortBio);
+            Label lblSystems = GetLeftLabel(pro.Systems);
+            Button btnBuy = RenderButton($"BID WITH {pro.FirstName}");
+            btnBuy.Clicked += (s, e) => BuyTopicCommand?.Execute(pro);
+            Button btnMoreInfo = RenderButton($"MORE INFO ON {pro.FirstName}");
             btnMoreInfo.Margin = new Thickness(20,3,10,0);
             btnMoreInfo.Clicked += async (s, e) => {
                 // Launcher.OpenAsync throws on a null or malformed URL, and the exception surfaces
                 // from this async void handler.
-                await Launcher.OpenAsync(topic.LandingPageURL);
+                await Launcher.OpenAsync(pro.LandingPageURL);
             };
             // Age in whole years by averaging leap years: 12000 days / 365.25 is 32.85, truncated
             // to 32. Near a birthday this can be off by one.
-            var dob = System.DateTime.Now.Subtract(topic.DateOfBirth);
+            var dob = System.DateTime.Now.Subtract(pro.DateOfBirth);
             // A DateOfBirth later than now gives a negative span; the cast truncates toward zero,
             // so under a year shows 0.
             int age = (int)(dob.TotalDays / 365.25);
-            var lblCountry = SpannedText("Nationality:", $"  {topic.IsoCode}");
+            var lblCountry = SpannedText("Nationality:", $"  {pro.IsoCode}");
             var lblAge = SpannedText("Age: ", $"  {age}");
-            var lblReivesRate = SpannedText("Review rate: ", $"  {topic.ReviewRate}");
-            var lblResRate = SpannedText("Response rate: ", $"  {topic.ResponseRate}");
+            var lblReviewRate = SpannedText("Review rate: ", $"  {pro.ReviewRate}");
+            var lblResRate = SpannedText("Response rate: ", $"  {pro.ResponseRate}");
 			grid.Children.Add(lblShortBio, 0, 0);
             // Bio spans rows 0 and 1 and systems rows 2 and 3, matching the four stat rows on the
             // right; MaxLines 3 keeps them within roughly that height.
             Grid.SetRowSpan(lblShortBio, 2);
-			grid.Children.Add(lblTopics, 0, 2);
-            Grid.SetRowSpan(lblTopics, 2);
+			grid.Children.Add(lblSystems, 0, 2);
+            Grid.SetRowSpan(lblSystems, 2);
             grid.Children.Add(lblCountry, 1, 0);
             grid.Children.Add(lblAge, 1, 1);
-            grid.Children.Add(lblReivesRate, 1, 2);
+            grid.Children.Add(lblReviewRate, 1, 2);
             grid.Children.Add(lblResRate, 1, 3);
             grid.Children.Add(btnMoreInfo, 0, 4);
             grid.Children.Add(btnBuy, 1, 4);

@@ -12,13 +12,13 @@ namespace DorraNor.Controls
         #region BindableProperties
 
         public static BindableProperty ContractsSourceProperty =
-            BindableProperty.Create("ContractsSource", typeof(FormattedString), typeof(ContractView), null, BindingMode.TwoWay, null, DeclarerSourcePropertyChanged);
+            BindableProperty.Create("ContractsSource", typeof(FormattedString), typeof(ContractView), null, BindingMode.TwoWay, null, ContractsSourcePropertyChanged);
 
         /// <summary>
         /// Runs on value changes made through bindings as well, which do not go through the
         /// property setter.
         /// </summary>
-        private static void DeclarerSourcePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
+        private static void ContractsSourcePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
             (bindable as ContractView).Draw();
         }

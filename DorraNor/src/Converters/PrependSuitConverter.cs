@@ -12,7 +12,7 @@ namespace DorraNor.Converters
         public object Convert(object value, Type targetType,
             object parameter, CultureInfo culture)
         {
-            string fix = "";
+            string prefix = "";
 
             // A null parameter throws here, so every binding must supply one.
             switch (parameter.ToString().ToLower())
@@ -20,24 +20,24 @@ namespace DorraNor.Converters
                 case "spades":
                     // The variation selector after each symbol asks for emoji presentation, and
                     // the trailing space separates it from the value, e.g. "♠️ 4".
-                    fix = "♠\uFE0F ";
+                    prefix = "♠\uFE0F ";
                     break;
 
                 case "hearts":
-                    fix = "♥\uFE0F ";
+                    prefix = "♥\uFE0F ";
                     break;
 
                 case "diamonds":
-                    fix = "♦\uFE0F ";
+                    prefix = "♦\uFE0F ";
                     break;
 
                 case "clubs":
-                    fix = "♣\uFE0F ";
+                    prefix = "♣\uFE0F ";
                     break;
             }
 
             // A null value throws here.
-            return fix + value.ToString();
+            return prefix + value.ToString();
         }
 
         public object ConvertBack(object value, Type targetType,

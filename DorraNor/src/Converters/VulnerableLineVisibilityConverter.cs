@@ -14,20 +14,20 @@ namespace DorraNor.Converters
             object parameter, CultureInfo culture)
         {
             // A non-string value becomes null and hides the line.
-            var valid = value as string;
+            var vulnerability = value as string;
 
             // The parameter must be a boxed PositionType; anything else hides the line.
             PositionType? playerPosition
                 = parameter as PositionType?;
 
-            if (string.IsNullOrWhiteSpace(valid)
+            if (string.IsNullOrWhiteSpace(vulnerability)
                 || !playerPosition.HasValue)
             {
                 return false;
             }
 
             // Matching is case-sensitive: "ns" or "all" fall to the default and hide the line.
-            switch (valid)
+            switch (vulnerability)
             {
                 case "NS":
                     return (PositionType)parameter

@@ -37,17 +37,17 @@ namespace DorraNor.ViewModels
         {
             // A null response is treated as a failed version check, while a value of another type
             // makes this cast throw.
-            var routingResponse = (AppVersionResponse)parameters["versionCheckResponse"];
+            var versionCheckResponse = (AppVersionResponse)parameters["versionCheckResponse"];
             // Only an UpdateWarning action lets the user dismiss; a missing response or any other action
             // leaves the update as the only way forward.
-            DismissButtonVisible = routingResponse != null && routingResponse.VersionAction == VersionAction.UpdateWarning;
-            if (routingResponse == null)
+            DismissButtonVisible = versionCheckResponse != null && versionCheckResponse.VersionAction == VersionAction.UpdateWarning;
+            if (versionCheckResponse == null)
             {
                 MessageText = "There went something wrong while checking your current app version.";
             }
             else
             {
-                if (routingResponse.VersionAction == VersionAction.UpdateWarning)
+                if (versionCheckResponse.VersionAction == VersionAction.UpdateWarning)
                 {
                     MessageText = $"A new version of the app is available, though you can still use the current version ({CrossDeviceInfo.Current.AppVersion}).";
                 }
@@ -70,7 +70,7 @@ namespace DorraNor.ViewModels
         public ICommand UpdateCommand => new Command(async () =>
         {
             // Any platform other than Android gets the App Store link.
-            await Launcher.OpenAsync(new Uri(Device.RuntimePlatform == "Android" ?
+            await Launcher.OpenAsync(new Uri(Device.RuntimePlatform == Device.Android ?
                 "https://play.google.com/store/apps/details?id=APP_PACKAGE_ID_PLACEHOLDER" :
                 "https://itunes.apple.com/us/app/apple-store/idAPP_STORE_ID_PLACEHOLDER?mt=8"));
         });

@@ -498,7 +498,7 @@ namespace DorraNor.ViewModels
                 }
             }
 
-            _finishedBoards = await GetFinishedBoardsAsync(App.ForceFinishedBoardUpdate || false);
+            _finishedBoards = await GetFinishedBoardsAsync(App.ForceFinishedBoardUpdate);
 
             NumberOfMyBoards = _myBoards.Count;
             // The forced download request is consumed once and cleared after the finished list has

@@ -46,7 +46,7 @@ namespace DorraNor.ViewModels
         /// Counts "unknownpassword" replies since the page was last navigated to. OnNavigatedTo
         /// sets it back to zero, including when the user returns from the reset page.
         /// </summary>
-        private int _wrongPassword = 0;
+        private int _wrongPasswordCount = 0;
 
         public LoginPageViewModel(INavigationService navigationService, IPageDialogService dialogService,
             ILoginService loginService, ISecureStorageService secureStorageService, IBid72Service bid72Service,
@@ -82,7 +82,7 @@ namespace DorraNor.ViewModels
             NotValidEmailAddress = false;
             NotValidPassword = false;
 
-            _wrongPassword = 0;
+            _wrongPasswordCount = 0;
 
             var installId = await AppCenter.GetInstallIdAsync();
 
@@ -143,11 +143,11 @@ namespace DorraNor.ViewModels
                                     case "unknownpassword":
                                         ServerResponse = LocalizationResourceManager.Instance["UnknownPassword"];
                                         NotValidPassword = true;
-                                        _wrongPassword++;
+                                        _wrongPasswordCount++;
 
                                         // For example, the first four wrong passwords only mark
                                         // the field, and the fifth opens the reset page.
-                                        if (_wrongPassword >= 5)
+                                        if (_wrongPasswordCount >= 5)
                                         {
                                             // The field highlight is removed because the user is
                                             // being moved to reset rather than asked to retype.

@@ -21,21 +21,21 @@ namespace DorraNor.Views
             _eventAggregator.GetEvent<ScrollToBottomEvent>().Subscribe(HandleScrollToBottomEvent);
         }
 
-        public void HandleScrollToBottomEvent(string lstObject)
+        public void HandleScrollToBottomEvent(string payload)
         {
             if (lstChats.ItemsSource != null)
             {
                 // Copies the items so the scroll target stays fixed; Cast throws if any item is
                 // not a MessageModel.
-                List<MessageModel> someVar = lstChats.ItemsSource.Cast<MessageModel>().ToList();
+                List<MessageModel> messages = lstChats.ItemsSource.Cast<MessageModel>().ToList();
 
                 // An empty list has no last item to scroll to.
-                if (someVar != null && someVar.Count > 0)
+                if (messages != null && messages.Count > 0)
                 {
                     // The event may be published off the UI thread, so the scroll is posted to the
                     // main thread.
                     Device.BeginInvokeOnMainThread(() =>
-                    { lstChats.ScrollTo(someVar[someVar.Count - 1], ScrollToPosition.End, true); });
+                    { lstChats.ScrollTo(messages[messages.Count - 1], ScrollToPosition.End, true); });
                 }
             }
         }
