@@ -40,7 +40,7 @@ namespace DorraNor.Helpers
             var language = this.SupportedLanguages.FirstOrDefault(l => l.Iso == languageIso) ?? this.SupportedLanguages.First();
 
             AppResources.Culture = new CultureInfo(language.Iso);
-            Preferences.Set("PreferredLanguageKey", language.Iso);
+            Preferences.Set(IDeviceLocalisationService.PreferredLanguageKey, language.Iso);
 
             Invalidate();
         }

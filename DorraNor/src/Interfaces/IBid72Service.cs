@@ -15,7 +15,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Xamarin_Support.Models;
-using PartnershipModel = Belnolin.Core.Shared.Models.PartnershipModel;
 
 namespace DorraNor.Interfaces
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using DorraNor.Helpers;
 using DorraNor.Interfaces;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
@@ -96,8 +97,7 @@ namespace DorraNor.Services
             return new PushDevice
             {
                 PushToken = installId.Value.ToString("D"),
-                // Android is 1 and every other platform 2, as in GetProductCodes.
-                Platform = Device.RuntimePlatform == Device.Android ? 1 : 2,
+                Platform = Device.RuntimePlatform == Device.Android ? Platforms.Android : Platforms.iOS,
                 InstallId = installId.Value
             };
         }

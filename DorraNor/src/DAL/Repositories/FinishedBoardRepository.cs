@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DorraNor.DAL.Entities;
 using DorraNor.Models;
 using Microsoft.EntityFrameworkCore;
-using DateTime = System.DateTime;
 
 namespace DorraNor.DAL.Repositories
 {
@@ -454,8 +453,6 @@ namespace DorraNor.DAL.Repositories
                 var query = (includeHidden ? database.Boards : database.Boards.Where(
                         item => !item.IsHidden)).AsQueryable();
 
-                var first = await query.FirstOrDefaultAsync(b => b.HasUnreadMessage);
-
                 return await query.AnyAsync(b => b.HasUnreadMessage);
             }
             finally
@@ -523,8 +520,8 @@ namespace DorraNor.DAL.Repositories
             try
             {
                 using var database = _contextFactory.Create();
-                var chats = database.Boards.Select(c => c);
-                database.Boards.RemoveRange(chats);
+                var boards = database.Boards.Select(c => c);
+                database.Boards.RemoveRange(boards);
                 return await database.SaveChangesAsync();
             }
             finally

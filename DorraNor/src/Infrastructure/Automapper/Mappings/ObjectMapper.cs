@@ -81,7 +81,7 @@ namespace DorraNor.Infrastructure.Automapper.Mappings
                 .MapProperties(dest => dest.Notes,
                     src => src.EastPlayerId == App.CurrentPlayer.PlayerId ? src.EastPlayerNotes : src.WestPlayerNotes)
                 .MapProperties(dest => dest.IsObserved,
-                    src => src.EastPlayerId == App.CurrentPlayer.PlayerId ? (int) src.EastObservingStatus == 1 : (int) src.WestObservingStatus == 1);
+                    src => src.EastPlayerId == App.CurrentPlayer.PlayerId ? src.EastObservingStatus == Belnolin.Core.Shared.Enum.ObservingStatus.Opened : src.WestObservingStatus == Belnolin.Core.Shared.Enum.ObservingStatus.Opened);
 
             cfg.CreateMap<DAL.Entities.Board, FinishedBoardPreview>();
             cfg.CreateMap<DAL.Entities.Board, FinishedBoardPreviewDto>();
