@@ -397,17 +397,17 @@ namespace DorraNor.Models
             // so this list must stay in auction order.
             var turnIndex = AuctionModel.ToAppPositionType(activeBoardApiResponse.Dealer);
 
-            var export = new List<ActualCall>();
+            var replayedCalls = new List<ActualCall>();
             foreach (var item in actualCalls)
             {
                 var call = AuctionModel.CreateCall(item.ToTechnicalString(), turnIndex, item.Explanation);
-                export.Add(call);
+                replayedCalls.Add(call);
                 turnIndex += 1;
             }
             
             // With no recorded calls, the dealer is next to call. Otherwise the position is worked
             // out from the number of calls replayed and the dealer.
-            var nextCallPosition = export.Any() ? BiddingHelper.GetCallPositionByNumber(export.Count, activeBoardApiResponse.Dealer) : activeBoardApiResponse.Dealer;
+            var nextCallPosition = replayedCalls.Any() ? BiddingHelper.GetCallPositionByNumber(replayedCalls.Count, activeBoardApiResponse.Dealer) : activeBoardApiResponse.Dealer;
 
             // The player seated West also bids for South, and the player seated East also bids for
             // North. Any other player id leaves IsMyTurn false.

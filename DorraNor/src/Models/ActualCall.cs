@@ -51,7 +51,7 @@ namespace DorraNor.Models
             get { return !string.IsNullOrEmpty(Call) && Call.ToLower() == "pass"; }
         }
 
-        public int SuitNumber
+        public int Level
         {
             get
             {

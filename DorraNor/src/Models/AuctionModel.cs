@@ -7,7 +7,6 @@ using DorraNor.Helpers;
 using DorraNor.Resources;
 using Prism.Mvvm;
 using Xamarin.Forms;
-using Card = DorraNor.Models.BoardModel.Card;
 
 namespace DorraNor.Models
 {

@@ -1068,7 +1068,7 @@ namespace DorraNor.ViewModels
             if (call != null)
             {
                 var lastCallNumber =
-                    call.SuitNumber;
+                    call.Level;
 
                 if (call.IsNoTrumpCall)
                     lastCallNumber++;
@@ -1173,7 +1173,7 @@ namespace DorraNor.ViewModels
             if (call != null)
             {
                 var lastCallNumber =
-                    call.SuitNumber;
+                    call.Level;
 
                 if (call.IsNoTrumpCall)
                     lastCallNumber++;

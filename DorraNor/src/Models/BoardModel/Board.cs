@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belnolin.Core.Shared.Enum;
-using Deck = BridgeModel.Deck;
+using BridgeModel;
 
 namespace DorraNor.Models.BoardModel
 {
@@ -149,9 +149,9 @@ namespace DorraNor.Models.BoardModel
         {
             // Positions run 1 to 4, so a remainder of 0 means position 4. With Dealer 3, call 0 is
             // position 3, call 1 is 4 and call 2 is 1.
-            int intv = ((int)Dealer + callNumber) % 4;
-            if (intv == 0) { intv = 4; }
-            return intv;
+            int position = ((int)Dealer + callNumber) % 4;
+            if (position == 0) { position = 4; }
+            return position;
         }
 
         public PositionType WhoseTurnIsIt()
@@ -283,8 +283,8 @@ namespace DorraNor.Models.BoardModel
 
         public static List<Card> FromBidAndExplanationString(string calls, string explanations)
         {
-            var calls2 = new List<Card>();
-            if (string.IsNullOrWhiteSpace(calls)) return calls2;
+            var parsedCalls = new List<Card>();
+            if (string.IsNullOrWhiteSpace(calls)) return parsedCalls;
 
             var callStrings = calls.Split('|');
             // Missing trailing explanations leave Explanation null on the remaining calls.
@@ -293,10 +293,10 @@ namespace DorraNor.Models.BoardModel
             {
                 var bid = Card.FromBidString(callStrings[i]);
                 if (explanationStrings.Length > i) bid.Explanation = explanationStrings[i];
-                calls2.Add(bid);
+                parsedCalls.Add(bid);
             }
 
-            return calls2;
+            return parsedCalls;
         }
 
         public void InitCallsAndHands(string roboCalls, string roboCallsExplanation, string actualCalls, string handWest, string handEast)
@@ -404,13 +404,13 @@ namespace DorraNor.Models.BoardModel
                 return CreatePassCard();
 
             }
-            if (bidString.EndsWith("NT")) { return new Card(bidString[0].ToString() ?? "", true); }
+            if (bidString.EndsWith("NT")) { return new Card(bidString[0].ToString(), true); }
 
             if (bidString.Equals("X")) { return CreateDoubletCard(); }
 
             if (bidString.Equals("XX")) { return CreateRedoubletCard(); }
 
-            return new Card(FromSuitString(bidString[1].ToString() ?? ""), FromValueString(bidString[0].ToString() ?? ""));
+            return new Card(FromSuitString(bidString[1].ToString()), FromValueString(bidString[0].ToString()));
         }
 
         public static Card CreatePassCard()
@@ -437,16 +437,16 @@ namespace DorraNor.Models.BoardModel
         public static string ToUTF(Value value)
         {
             // Value is indexed from 1, so value n maps to entry n - 1.
-            return utfValue[(int)value - 1] ?? "";
+            return utfValue[(int)value - 1];
         }
 
         public static Value FromValueString(string valueString)
         {
-            foreach (object value in Enum.GetValues(typeof(Value)))
+            foreach (Value value in Enum.GetValues(typeof(Value)))
             {
-                if (ToUTF((Value)value).Equals(valueString))
+                if (ToUTF(value).Equals(valueString))
                 {
-                    return (Value)value;
+                    return value;
                 }
             }
             // Throws for any text not in utfValue, so parsing stops on a malformed call.
@@ -462,21 +462,21 @@ namespace DorraNor.Models.BoardModel
             if (IsReDoublet) { return "XX"; }
             if (IsNT) { return ToUTF(_value) + "NT"; }
 
-            return ToUTF(_value) + FromStringSuit(Suit);
+            return ToUTF(_value) + ToSuitString(Suit);
         }
 
-        public static string FromStringSuit(Suit suit)
+        public static string ToSuitString(Suit suit)
         {
             return stringSuit[(int)suit];
         }
 
         public static Suit FromSuitString(string suitString)
         {
-            foreach (object value in Enum.GetValues(typeof(Suit)))
+            foreach (Suit value in Enum.GetValues(typeof(Suit)))
             {
-                if (FromStringSuit((Suit)value).Equals(suitString))
+                if (ToSuitString(value).Equals(suitString))
                 {
-                    return (Suit)value;
+                    return value;
                 }
             }
             throw new Exception("Invalid Card Suit:" + suitString);
@@ -499,9 +499,9 @@ namespace DorraNor.Models.BoardModel
             if (o.IsPass || o.IsDoublet || o.IsReDoublet) { if (!IsPass && !IsDoublet && !IsReDoublet) { return 1; } }
             if (IsPass || o.IsPass || IsDoublet || o.IsDoublet || IsReDoublet || o.IsReDoublet) { return 0; }
             if (_value != o._value) { return _value.CompareTo(o._value); }
-            int mytmpSuit = IsNT ? 5 : (int)this.Suit;
-            int othertmpSuit = o.IsNT ? 5 : (int)o.Suit;
-            return mytmpSuit.CompareTo(othertmpSuit);
+            int suitRank = IsNT ? 5 : (int)this.Suit;
+            int otherSuitRank = o.IsNT ? 5 : (int)o.Suit;
+            return suitRank.CompareTo(otherSuitRank);
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace DorraNor.Models.BoardModel
             if (IsPass) { return "Pass"; }
             if (IsDoublet) { return "X"; }
             if (IsReDoublet) { return "XX"; }
-            return IsNT ? (ToUTF(_value) + "NT") : (ToUTF(_value) + FromStringSuit(Suit));
+            return IsNT ? (ToUTF(_value) + "NT") : (ToUTF(_value) + ToSuitString(Suit));
         }
 
         public string ToDisplayString()

@@ -15,9 +15,9 @@ namespace DorraNor.Models.Statistic
             NumberOfBoardsBidCorrectly = $"{correctBiddingsCount} out of {playedBoardsCount}";
             // Zero played boards yields 0 rather than dividing by zero, so "0%" shows instead of
             // NaN.
-            var topicAverageSum = playedBoardsCount.Equals(0) ? 0 : (correctBiddingsCount / playedBoardsCount) * 100;
+            var topicAverage = playedBoardsCount.Equals(0) ? 0 : (correctBiddingsCount / playedBoardsCount) * 100;
             // No decimals are kept: 2 of 3 correct gives 66.67, shown as "67%".
-            Average = $"{topicAverageSum:##0}%";
+            Average = $"{topicAverage:##0}%";
             PlayedBoardsCount = playedBoardsCount;
         }
 
