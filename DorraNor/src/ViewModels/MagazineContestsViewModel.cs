@@ -153,11 +153,11 @@ namespace DorraNor.ViewModels
 
         private async Task LoadContests()
         {
-            var magazineContest = await _magazineContestService.GetMagazineContest();
-            Console.WriteLine(magazineContest.Count);
+            var contests = await _magazineContestService.GetMagazineContest();
+            Console.WriteLine(contests.Count);
             // Contests sharing an eventdescription form one group, in order of first appearance.
             // For example, descriptions A, B, A give group A with 2 contests and group B with 1.
-            Levels = new ObservableCollection<GroupMagazineContest>(magazineContest.GroupBy(x => x.eventdescription).Select(x => new GroupMagazineContest() { Key = x.Key, Value = new ObservableCollection<MagazineContest>(x.ToList()) }));
+            Levels = new ObservableCollection<GroupMagazineContest>(contests.GroupBy(x => x.eventdescription).Select(x => new GroupMagazineContest() { Key = x.Key, Value = new ObservableCollection<MagazineContest>(x.ToList()) }));
             // Bindings re-read AnyTopicsSelected after the list is replaced, even though its value
             // is not changed here.
             RaisePropertyChanged(nameof(AnyTopicsSelected));

@@ -31,7 +31,7 @@ namespace DorraNor.Views
             // Picks a layout from the device orientation before any size is known, so the page has
             // content on first display; OnSizeAllocated then replaces it from the actual size.
             AdaptPage();
-            eventAggregator.GetEvent<BoardNavigatedEvent>().Subscribe(HandleBoardNavigatedEventAsync);
+            eventAggregator.GetEvent<BoardNavigatedEvent>().Subscribe(HandleBoardNavigatedEvent);
             eventAggregator.GetEvent<ShowSlideEvent>().Subscribe(HandleShowSlideEvent);
             _toolTipManager = DependencyService.Get<IToolTipManager>();
 
@@ -43,7 +43,7 @@ namespace DorraNor.Views
             _toolTipManager.Dismiss();
         }
 
-        private void HandleBoardNavigatedEventAsync()
+        private void HandleBoardNavigatedEvent()
         {
             // The event may be raised off the UI thread, and the banner's label and animations
             // must be changed on the main thread.
