@@ -1,4 +1,5 @@
 using System;
+using DorraNor.Enums;
 
 namespace DorraNor.Models
 {
@@ -14,8 +15,8 @@ namespace DorraNor.Models
 
         public bool IsCompetitiveCall
         {
-            // True only for positions 1 and 3; any other value counts as non-competitive.
-            get { return PositionId == 1 || PositionId == 3; }
+            // True only for North and South; any other value counts as non-competitive.
+            get { return PositionId == (int)PositionType.North || PositionId == (int)PositionType.South; }
         }
 
         public bool IsNoTrumpCall

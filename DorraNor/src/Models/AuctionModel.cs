@@ -896,19 +896,19 @@ namespace DorraNor.Models
         {
             if (pos.Equals(PositionType.North))
             {
-                return 1;
+                return (int)Enums.PositionType.North;
             }
             if (pos.Equals(PositionType.East))
             {
-                return 2;
+                return (int)Enums.PositionType.East;
             }
             if (pos.Equals(PositionType.South))
             {
-                return 3;
+                return (int)Enums.PositionType.South;
             }
             if (pos.Equals(PositionType.West))
             {
-                return 4;
+                return (int)Enums.PositionType.West;
             }
 
             return 0;

@@ -1,3 +1,4 @@
+using DorraNor.Enums;
 using DorraNor.Helpers;
 using Prism.Mvvm;
 using Xamarin.Forms;
@@ -198,25 +199,24 @@ namespace DorraNor.Models
 
         public void SetCall(ActualCall actualCall, string roboExplanation)
         {
-            // Seat ids map 1 North, 2 East, 3 South, 4 West. Any other id leaves the row
-            // unchanged. actualCall must not be null.
+            // Any other seat id leaves the row unchanged. actualCall must not be null.
             switch (actualCall.PositionId)
             {
-                case 1:
+                case (int)PositionType.North:
                     // Each case writes the call and the explanation together, so a seat does not
                     // show a new call beside an older explanation.
                     NorthCall = StringHelper.Format(GeneralCards.ConvertToCardIcon(actualCall.Call));
                     NorthExplanation = roboExplanation;
                     break;
-                case 2:
+                case (int)PositionType.East:
                     EastCall = StringHelper.Format(GeneralCards.ConvertToCardIcon(actualCall.Call));
                     EastExplanation = roboExplanation;
                     break;
-                case 3:
+                case (int)PositionType.South:
                     SouthCall = StringHelper.Format(GeneralCards.ConvertToCardIcon(actualCall.Call));
                     SouthExplanation = roboExplanation;
                     break;
-                case 4:
+                case (int)PositionType.West:
                     WestCall = StringHelper.Format(GeneralCards.ConvertToCardIcon(actualCall.Call));
                     WestExplanation = roboExplanation;
                     break;
@@ -232,14 +232,14 @@ namespace DorraNor.Models
         {
             switch (dealerPositionId)
             {
-                case 1:
+                case (int)PositionType.North:
                     WestCall = CreateHyphensFormattedString();
                     break;
-                case 2:
+                case (int)PositionType.East:
                     WestCall = CreateHyphensFormattedString();
                     NorthCall = CreateHyphensFormattedString();
                     break;
-                case 3:
+                case (int)PositionType.South:
                     WestCall = CreateHyphensFormattedString();
                     NorthCall = CreateHyphensFormattedString();
                     EastCall = CreateHyphensFormattedString();
